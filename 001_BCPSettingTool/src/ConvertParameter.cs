@@ -5,6 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml.Serialization;
+using XML_Editor;
 
 namespace BCP_Setting_Tool
 {

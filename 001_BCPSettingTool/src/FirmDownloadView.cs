@@ -5,6 +5,7 @@ namespace BCP_Setting_Tool {
     using System.Collections.Generic;
     using System.Windows.Forms;
     using System.Reflection;
+    using XML_Editor;
 
     public class FirmDownloadView {
         public Binheader binheader;

@@ -3,6 +3,7 @@ using FileManager;
 using System;
 using System.Text;
 using System.Threading;
+using XML_Editor;
 
 namespace BCP_Setting_Tool
 {

@@ -8,6 +8,7 @@ namespace BCP_Setting_Tool
 	using System.Drawing;
 	using System.Windows.Forms;
 	using System.Text.RegularExpressions;
+	using XML_Editor;
 
 	///************************************************************************************/
 	/// <summary>コントロール描画メソッド定義</summary>

@@ -6,6 +6,7 @@ using Serialcommunication;
 using BCP_Setting_Tool.ZMode;
 using System.IO.Compression;
 using System.Security.Principal;
+using XML_Editor;
 
 namespace BCP_Setting_Tool
 {

@@ -341,6 +341,7 @@ namespace XML_Editor
 			dataGridViewCellStyle5.SelectionForeColor = System.Drawing.SystemColors.WindowText;
 			this.SelectData.RowsDefaultCellStyle = dataGridViewCellStyle5;
 			this.SelectData.RowTemplate.Height = 21;
+			this.Column1.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
 			this.SelectData.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullColumnSelect;
 			this.SelectData.ShowCellToolTips = false;
 			this.SelectData.ShowEditingIcon = false;
@@ -357,7 +358,6 @@ namespace XML_Editor
 			this.Column1.HeaderText = "Column1";
 			this.Column1.Name = "Column1";
 			this.Column1.Resizable = System.Windows.Forms.DataGridViewTriState.False;
-			this.Column1.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
 			this.Column1.Width = 320;
 			// 
 			// SelectTitle

@@ -3,10 +3,11 @@ using System.Text;
 using System.Security.Cryptography;
 using System.IO;
 using Microsoft.Win32;
+using System.Collections.Generic;
 
 namespace XML_Editor
 {
-    class Utility
+    partial class Utility
     {
         /// <summary>
         /// 暗号化
@@ -203,6 +204,112 @@ namespace XML_Editor
             }
 
             return BCPSettingToolFolder;
+        }
+
+        /// <summary>
+        /// GetFileBinaryData      ファイルの内容をすべて読み込む。
+        /// </summary>
+        /// <param name="FileName">フルパスのファイル名</param>
+        /// <returns>ファイルの内容（読み込めない場合はnull）</returns>
+        public static byte[] GetFileBinaryData(string FileName)
+        {
+            try
+            {
+                return File.ReadAllBytes(FileName);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// WriteFileBinaryData    データをファイルに書き込む（既存ファイルは上書き）。
+        /// </summary>
+        /// <param name="FileName">フルパスのファイル名</param>
+        /// <param name="Data">書き込むデータ</param>
+        /// <returns>true:正常 false:書き込み失敗</returns>
+        public static bool WriteFileBinaryData(string FileName, byte[] Data)
+        {
+            try
+            {
+                File.WriteAllBytes(FileName, Data);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// GetFileStringData      テキストファイルを１行ずつ読み込み、Dataの後ろに追加する。
+        /// </summary>
+        /// <param name="FileName">フルパスのファイル名</param>
+        /// <param name="Data">読み込んだ行の格納先</param>
+        /// <returns>true:正常 false:読み込み失敗</returns>
+        public static bool GetFileStringData(string FileName, List<string> Data)
+        {
+            try
+            {
+                using (StreamReader sr = new StreamReader(FileName, Encoding.Default))
+                {
+                    string Line;
+                    while ((Line = sr.ReadLine()) != null)
+                    {
+                        Data.Add(Line);
+                    }
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// WriteFileStringArray   Dataの各要素を１行（CR LF区切り）としてファイルに書き込む。
+        /// </summary>
+        /// <param name="FileName">フルパスのファイル名</param>
+        /// <param name="Data">書き込む行</param>
+        /// <returns>true:正常 false:書き込み失敗</returns>
+        public static bool WriteFileStringArray(string FileName, List<string> Data)
+        {
+            try
+            {
+                StringBuilder Text = new StringBuilder();
+                foreach (string Line in Data)
+                {
+                    Text.Append(Line).Append("\r\n");
+                }
+                // GetBytes writes no byte order mark, so the file holds the lines only.
+                File.WriteAllBytes(FileName, Encoding.Default.GetBytes(Text.ToString()));
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// SetCommandData         コマンド文字列をコントロールコードで囲んだ送信データを作成する。
+        ///                        ControlCode[0] + コマンド + ControlCode[1] + ControlCode[2]
+        /// </summary>
+        /// <param name="Command">コマンド文字列</param>
+        /// <param name="ControlCode">コントロールコード（3バイト）</param>
+        /// <returns>送信データ</returns>
+        public static byte[] SetCommandData(string Command, byte[] ControlCode)
+        {
+            byte[] CommandData = Encoding.Default.GetBytes(Command);
+            byte[] SendData = new byte[CommandData.Length + 3];
+
+            SendData[0] = ControlCode[0];
+            Array.Copy(CommandData, 0, SendData, 1, CommandData.Length);
+            SendData[CommandData.Length + 1] = ControlCode[1];
+            SendData[CommandData.Length + 2] = ControlCode[2];
+            return SendData;
         }
 
         //SetExistenceData      保存されているデータが存在しているのかを確認する。

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using System.Xml.Serialization;
+using BCP_Setting_Tool.EMode;
+using XML_Editor;
 
 
 namespace BCP_Setting_Tool.DMode

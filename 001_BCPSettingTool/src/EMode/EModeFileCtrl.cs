@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using System.Windows.Forms;
+using XML_Editor;
 
 
 namespace BCP_Setting_Tool.EMode

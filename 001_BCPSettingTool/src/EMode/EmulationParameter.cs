@@ -30,6 +30,8 @@ namespace BCP_Setting_Tool.EMode
             public Convert[] ConvertList { get; set; }
             [DataMember(Name = "Title")]
             public string Title { get; set; }
+            [DataMember(Name = "ItemList")]
+            public string[] ItemList { get; set; }  // "Convert Code Array"の項目タイトル（Dモード）
         }
 
         /// <summary>

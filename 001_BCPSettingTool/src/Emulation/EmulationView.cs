@@ -8,6 +8,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using XML_Editor;
 
 namespace BCP_Setting_Tool.Emulation
 {

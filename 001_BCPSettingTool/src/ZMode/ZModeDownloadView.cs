@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Threading;
+using XML_Editor;
 
 namespace BCP_Setting_Tool.ZMode
 {
@@ -100,14 +101,14 @@ namespace BCP_Setting_Tool.ZMode
             // Replacing 4 and 5 with read-only text cells removes the browse and clear buttons
             // from the on/off row.
             Grid[3, BASIC_PROGRAM_ROW_INDEX].ReadOnly = false;
-            Grid[3, BASIC_PROGRAM_ROW_INDEX] = dataGridViewComboBoxCell;
-            Grid[1, BASIC_PROGRAM_ROW_INDEX] = new DataGridViewTextBoxCell();
+            ReplaceCell(Grid.Rows[BASIC_PROGRAM_ROW_INDEX], 3, dataGridViewComboBoxCell);
+            ReplaceCell(Grid.Rows[BASIC_PROGRAM_ROW_INDEX], 1, new DataGridViewTextBoxCell());
             Grid[1, BASIC_PROGRAM_ROW_INDEX].ReadOnly = true;
-            Grid[2, BASIC_PROGRAM_ROW_INDEX] = new DataGridViewTextBoxCell();
+            ReplaceCell(Grid.Rows[BASIC_PROGRAM_ROW_INDEX], 2, new DataGridViewTextBoxCell());
             Grid[2, BASIC_PROGRAM_ROW_INDEX].ReadOnly = true;
-            Grid[4, BASIC_PROGRAM_ROW_INDEX] = new DataGridViewTextBoxCell();
+            ReplaceCell(Grid.Rows[BASIC_PROGRAM_ROW_INDEX], 4, new DataGridViewTextBoxCell());
             Grid[4, BASIC_PROGRAM_ROW_INDEX].ReadOnly = true;
-            Grid[5, BASIC_PROGRAM_ROW_INDEX] = new DataGridViewTextBoxCell();
+            ReplaceCell(Grid.Rows[BASIC_PROGRAM_ROW_INDEX], 5, new DataGridViewTextBoxCell());
             Grid[5, BASIC_PROGRAM_ROW_INDEX].ReadOnly = true;
 
 
@@ -184,7 +185,7 @@ namespace BCP_Setting_Tool.ZMode
             {
                 return;
             }
-            if (viewData.IsItemData(control) == false)
+            if (control != null && viewData.IsItemData(control) == false)
             {
                 return;       //フレーム内のコントロールで無い場合 
             }
@@ -311,8 +312,8 @@ namespace BCP_Setting_Tool.ZMode
             row.CreateCells(Grid);
             row.SetValues(SendFileDefault);
             row.ReadOnly = true;
-            row.Cells[1] = new DataGridViewTextBoxCell();
-            row.Cells[2] = new DataGridViewTextBoxCell();
+            ReplaceCell(row, 1, new DataGridViewTextBoxCell());
+            ReplaceCell(row, 2, new DataGridViewTextBoxCell());
             Grid.Rows.Add(row);
             return;
         }
