@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using XML_Editor;
 
 namespace BCP_Setting_Tool
 {
@@ -16,7 +15,7 @@ namespace BCP_Setting_Tool
         protected ViewData viewData;                // このビューのデータ（なければnull）
 
         /// <summary>
-        /// 行番号がこれより大きい行はファイル送信行（派生クラスのコンストラクタで設定）
+        /// 行番号がこれより大きい行は追加データ／ファイル送信行（ここでは4、派生クラスのコンストラクタで設定し直す）
         /// </summary>
         protected int BASIC_PROGRAM_ROW_INDEX;
 
