@@ -749,7 +749,7 @@ namespace BCP_Setting_Tool
 
         private void OptionButton_Click(object sender, EventArgs e)
         {
-            // TODO(P11): option dialog (AppConfig.Option: multi communication, start-up read,
+            // TODO(P3): option dialog (AppConfig.Option: multi communication, start-up read,
             // DNS name, control code, model change prompt).
         }
         #endregion
