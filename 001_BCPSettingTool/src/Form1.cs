@@ -265,6 +265,8 @@ namespace BCP_Setting_Tool
                     ViewPanelCtrl.ChangeExtendedMode3(View);
                 }
             }
+            // The interface rows come from AppConfig.IFList once the list view exists.
+            PrinterView.DispInterfaceList();
             // The communication buttons include "ParameterSet", so its own rule is applied last.
             ViewPanelCtrl.ParameterGetButtonEnable(AppConfig.EnableInterfaceCount() > 0);
             ViewPanelCtrl.ParameterSetButtonEnable(ViewPanelCtrl.ParameterCheckON());
@@ -301,6 +303,60 @@ namespace BCP_Setting_Tool
             DispHeader();
             this.ResumeLayout(true);
             fViewCreated = true;
+        }
+
+        /// <summary>
+        /// プリンタ・言語の変更：その定義ファイルとメッセージを読み直し、メニュー・ヘッダー・
+        /// サイドバー・ビューを作り直す（読めなければ元のプリンタ・言語に戻す）
+        /// </summary>
+        /// <returns>false: 定義ファイルかメッセージが読めない</returns>
+        public bool ChangeDefinition(string Printer, string Language)
+        {
+            string OldPrinter = AppConfig.SelectPrinter;
+            string OldLanguage = AppConfig.SelectLanguage;
+            List<ViewData> OldViewList = AppConfig.ViewList;
+            ContextMenuInfo OldContextMenu = AppConfig.ContextMenu;
+
+            AppConfig.SelectPrinter = Printer;
+            AppConfig.SelectLanguage = Language;
+            bool fResult = AppConfig.LoadPrinterDefinition();
+            if (!fResult)
+            {
+                AppConfig.SelectPrinter = OldPrinter;
+                AppConfig.SelectLanguage = OldLanguage;
+                AppConfig.LoadPrinterDefinition();
+                MessageBox.Show(AppConfig.GetDispMessage("FileOpenErrorMessage"), AppConfig.AppInfo.AppTitle,
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+
+            // The old screen goes: its panels belong to the views of the old definition.
+            fViewCreated = false;
+            foreach (TabControl Tab in TabList)
+            {
+                Tab.Dispose();
+            }
+            foreach (ViewData View in OldViewList)
+            {
+                if (View.ViewPanel != null)
+                {
+                    View.ViewPanel.Dispose();
+                }
+            }
+            foreach (Button Btn in SideBarButtons)
+            {
+                Btn.Dispose();
+            }
+            SideBarPanel.ContextMenuStrip = null;
+            SideBarTitle.ContextMenuStrip = null;
+            if (OldContextMenu != null)
+            {
+                OldContextMenu.SubMenu.Dispose();
+            }
+            ActiveTab = -1;
+
+            CreateViewObjects();
+            CreateMainView();
+            return fResult;
         }
 
         /// <summary>
@@ -378,7 +434,7 @@ namespace BCP_Setting_Tool
         /// <summary>
         /// ヘッダーの表示更新（選択中のプリンタとチェックされたインターフェイス）
         /// </summary>
-        private void DispHeader()
+        public void DispHeader()
         {
             PrinterNameLabel.Text = AppConfig.SelectPrinter;
             StringBuilder Text = new StringBuilder();
@@ -747,10 +803,18 @@ namespace BCP_Setting_Tool
             // TODO(P11): about box (AppConfig.AppInfo).
         }
 
+        /// <summary>
+        /// オプション設定（言語が変わったらその言語の定義で画面を作り直す）
+        /// </summary>
         private void OptionButton_Click(object sender, EventArgs e)
         {
-            // TODO(P3): option dialog (AppConfig.Option: multi communication, start-up read,
-            // DNS name, control code, model change prompt).
+            using (OptionDlg Dlg = new OptionDlg(AppConfig))
+            {
+                if (Dlg.ShowDialog(this) == DialogResult.OK && Dlg.SelectLanguage != AppConfig.SelectLanguage)
+                {
+                    ChangeDefinition(AppConfig.SelectPrinter, Dlg.SelectLanguage);
+                }
+            }
         }
         #endregion
 
