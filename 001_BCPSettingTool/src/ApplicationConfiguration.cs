@@ -259,6 +259,12 @@ namespace BCP_Setting_Tool
             {
                 return false;
             }
+            // 選択言語のヘルプファイル（言語ごとの定義ファイルのルートのHelp属性）
+            Language Lang = LanguageList.Find(l => l.LanguageID == SelectLanguage);
+            if (Lang != null)
+            {
+                Lang.Help = HelpFileName;
+            }
             if (!LoadMessage())
             {
                 return false;
@@ -1716,7 +1722,7 @@ namespace BCP_Setting_Tool
         /// <summary>
         /// カスタマイズファイルのフォルダ（XML Editorの保存先）
         /// </summary>
-        private string GetCustomFolder()
+        public string GetCustomFolder()
         {
             return Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments) + CUSTOM_FOLDER;
         }

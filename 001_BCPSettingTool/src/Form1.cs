@@ -249,7 +249,8 @@ namespace BCP_Setting_Tool
             {
                 ViewPanelCtrl.ChangeAllItemStat(View, !IsParameterView(View));
             }
-            // TODO(P11): switching the expert modes; a mode already on at start is applied here.
+            // Expert modes that are on when the window is rebuilt (ReloadDefinition) are applied
+            // again; the key combinations of ProcessCmdKey switch them.
             foreach (ViewData View in AppConfig.ViewList)
             {
                 if (AppConfig.fExtendMode)
@@ -722,29 +723,203 @@ namespace BCP_Setting_Tool
             }
         }
 
+        /// <summary>
+        /// カスタマイズファイルのインポート：zipのファイルをカスタマイズフォルダに展開して再読込
+        /// </summary>
         private void CustomImport_Click(object sender, EventArgs e)
         {
-            // TODO(P11): import customisation files (ZipCtrl.ImportCustomFile).
+            OpenFileDialog Dlg = new OpenFileDialog();
+            Dlg.Filter = AppConfig.GetFileFilter("CustomFile");
+            if (Dlg.ShowDialog(this) != DialogResult.OK)
+            {
+                return;
+            }
+            ZipCtrl Zip = new ZipCtrl();
+            if (!Zip.ImportCustomFile(Dlg.FileName))
+            {
+                MessageBox.Show(AppConfig.GetDispMessage("FileOpenErrorMessage"), AppConfig.AppInfo.AppTitle,
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            ReloadDefinition();
         }
 
+        /// <summary>
+        /// カスタマイズファイルのエクスポート：カスタマイズフォルダの定義ファイル・メッセージファイルをzipに
+        /// </summary>
         private void CustomExport_Click(object sender, EventArgs e)
         {
-            // TODO(P11): export customisation files (ZipCtrl.ExportCustomFile).
+            SaveFileDialog Dlg = new SaveFileDialog();
+            Dlg.Filter = AppConfig.GetFileFilter("CustomFile");
+            if (Dlg.ShowDialog(this) != DialogResult.OK)
+            {
+                return;
+            }
+            ZipCtrl Zip = new ZipCtrl();
+            if (!Zip.ExportCustomFile(Dlg.FileName))
+            {
+                MessageBox.Show(AppConfig.GetDispMessage("FileWriteErrorMessage"), AppConfig.AppInfo.AppTitle,
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
+        /// <summary>
+        /// カスタマイズの初期化：カスタマイズフォルダの定義ファイル・メッセージファイル（エクスポートの
+        /// 対象と同じ *.xm_ / *.jso_）を削除し、工場出荷時のファイルで再読込
+        /// </summary>
         private void CustomInitialize_Click(object sender, EventArgs e)
         {
-            // TODO(P11): remove the customised files and reload the factory definition.
+            if (MessageBox.Show(AppConfig.GetDispMessage("CustomInitializeMessage"), AppConfig.AppInfo.AppTitle,
+                    MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                return;
+            }
+            string Folder = AppConfig.GetCustomFolder();
+            if (Directory.Exists(Folder))
+            {
+                foreach (string File in Directory.GetFiles(Folder))
+                {
+                    string Extension = Path.GetExtension(File).ToLower();
+                    if (Extension == ".xm_" || Extension == ".jso_")
+                    {
+                        System.IO.File.Delete(File);
+                    }
+                }
+            }
+            ReloadDefinition();
         }
 
+        /// <summary>
+        /// ヘルプ：選択中の言語のヘルプファイル（ツールのフォルダ）
+        /// </summary>
         private void HelpContents_Click(object sender, EventArgs e)
         {
-            // TODO(P11): open AppConfig.HelpFileName.
+            Language Lang = AppConfig.LanguageList.Find(delegate(Language l) { return l.LanguageID == AppConfig.SelectLanguage; });
+            if (Lang == null || Lang.Help == "")
+            {
+                return;
+            }
+            Help.ShowHelp(this, Path.Combine(AppConfig.ApplicationRootPath, Lang.Help));
         }
 
+        /// <summary>
+        /// バージョン情報
+        /// </summary>
         private void HelpAbout_Click(object sender, EventArgs e)
         {
-            // TODO(P11): about box (AppConfig.AppInfo).
+            using (AboutDlg Dlg = new AboutDlg(AppConfig.AppInfo))
+            {
+                Dlg.ShowDialog(this);
+            }
+        }
+
+        /// <summary>
+        /// 定義ファイル・メッセージの再読込と画面の再構築（カスタマイズのインポート・初期化の後）
+        /// </summary>
+        private void ReloadDefinition()
+        {
+            fViewCreated = false;
+            if (!AppConfig.LoadPrinterDefinition())
+            {
+                MessageBox.Show("The setting file or the printer definition could not be read.",
+                    Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Close();
+                return;
+            }
+            foreach (Button Btn in SideBarButtons)
+            {
+                SideBarPanel.Controls.Remove(Btn);
+                Btn.Dispose();
+            }
+            SideBarButtons.Clear();
+            foreach (TabControl Tab in TabList)
+            {
+                ViewAreaPanel.Controls.Remove(Tab);
+                Tab.Dispose();
+            }
+            TabList.Clear();
+            ActiveTab = -1;
+            CreateViewObjects();
+            CreateMainView();
+        }
+
+        /// <summary>
+        /// エキスパートモードの切り替えキー：Ctrl+Shift+1 (fExtendMode)、Ctrl+Shift+2 (fExtendMode2)、
+        /// Ctrl+Shift+3 (fExtendMode3)
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (fViewCreated)
+            {
+                switch (keyData)
+                {
+                    case Keys.Control | Keys.Shift | Keys.D1:
+                        SwitchExtendedMode(1);
+                        return true;
+                    case Keys.Control | Keys.Shift | Keys.D2:
+                        SwitchExtendedMode(2);
+                        return true;
+                    case Keys.Control | Keys.Shift | Keys.D3:
+                        SwitchExtendedMode(3);
+                        return true;
+                }
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
+        /// <summary>
+        /// エキスパートモードの切り替え。オンにするときは保存データのパスワードを確認し、全ビューに
+        /// ChangeExtendedMode(2/3)を適用する。オフにするときは全ビューの状態を起動時と同じく設定し直し、
+        /// オンのまま残るモードを再び適用する。
+        /// </summary>
+        /// <param name="Mode">1: fExtendMode, 2: fExtendMode2, 3: fExtendMode3</param>
+        private void SwitchExtendedMode(int Mode)
+        {
+            bool fOn = !((Mode == 1) ? AppConfig.fExtendMode : (Mode == 2) ? AppConfig.fExtendMode2 : AppConfig.fExtendMode3);
+            if (fOn)
+            {
+                using (PasswordDlg Dlg = new PasswordDlg(this, Password))
+                {
+                    if (Dlg.ShowDialog(this) != DialogResult.OK)
+                    {
+                        return;
+                    }
+                }
+            }
+            switch (Mode)
+            {
+                case 1:
+                    AppConfig.fExtendMode = fOn;
+                    break;
+                case 2:
+                    AppConfig.fExtendMode2 = fOn;
+                    break;
+                default:
+                    AppConfig.fExtendMode3 = fOn;
+                    break;
+            }
+            foreach (ViewData View in AppConfig.ViewList)
+            {
+                if (!fOn)
+                {
+                    // Hides the items of the modes that are off, unlocks by the remaining flags.
+                    ViewPanelCtrl.ChangeAllItemStat(View, !IsParameterView(View));
+                }
+                if (AppConfig.fExtendMode && (Mode == 1 || !fOn))
+                {
+                    ViewPanelCtrl.ChangeExtendedMode(View);
+                }
+                if (AppConfig.fExtendMode2 && (Mode == 2 || !fOn))
+                {
+                    ViewPanelCtrl.ChangeExtendedMode2(View);
+                }
+                if (AppConfig.fExtendMode3 && (Mode == 3 || !fOn))
+                {
+                    ViewPanelCtrl.ChangeExtendedMode3(View);
+                }
+            }
+            ViewPanelCtrl.ParameterGetButtonEnable(AppConfig.EnableInterfaceCount() > 0);
+            ViewPanelCtrl.ParameterSetButtonEnable(ViewPanelCtrl.ParameterCheckON());
         }
 
         private void OptionButton_Click(object sender, EventArgs e)
