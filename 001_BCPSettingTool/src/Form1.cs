@@ -874,29 +874,7 @@ namespace BCP_Setting_Tool
         /// </summary>
         private void ReloadDefinition()
         {
-            fViewCreated = false;
-            if (!AppConfig.LoadPrinterDefinition())
-            {
-                MessageBox.Show("The setting file or the printer definition could not be read.",
-                    Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                Close();
-                return;
-            }
-            foreach (Button Btn in SideBarButtons)
-            {
-                SideBarPanel.Controls.Remove(Btn);
-                Btn.Dispose();
-            }
-            SideBarButtons.Clear();
-            foreach (TabControl Tab in TabList)
-            {
-                ViewAreaPanel.Controls.Remove(Tab);
-                Tab.Dispose();
-            }
-            TabList.Clear();
-            ActiveTab = -1;
-            CreateViewObjects();
-            CreateMainView();
+            ChangeDefinition(AppConfig.SelectPrinter, AppConfig.SelectLanguage);
         }
 
         /// <summary>
