@@ -116,8 +116,7 @@ namespace BCP_Setting_Tool
             fEnd = true;
             CommCancelButton.Text = "OK";
             CommCancelButton.Enabled = true;
-            // TODO(P4): whether the dialog closes by itself at the end or waits for OK (current
-            // behaviour) follows the comm layer's end messages.
+            // The end and error messages stay in the lines until the user closes the dialog.
         }
 
         /// <summary>

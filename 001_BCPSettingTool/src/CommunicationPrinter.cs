@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using XML_Editor;
 using BaseFunction;
 using BCP_Setting_Tool.Communication;
 using FileManager;
@@ -28,11 +29,22 @@ namespace BCP_Setting_Tool
         /// </summary>
         public readonly int ALLOCATE_WAIT_COUNT = 80;
 
+        private const int CONNECT_TIMEOUT = 5000;                  // 接続タイムアウト（ms）
+        private const int DEFAULT_TIMEOUT = 10000;                 // 送受信の既定タイムアウト（ms）
+        private const byte STX = 0x02;                             // 応答データの開始
+        private const byte ETX = 0x03;                             // 応答データの終了
+        private const byte ACK = 0x06;                             // 肯定応答
+        private const byte NAK = 0x15;                             // 否定応答
+
         private Form1 MainForm;
         private DeviceType Device = DeviceType.DEVICE_TYPE_LAN;   // オープン中のデバイス
         private LanPort Lan;                                       // LAN
+        private UsbPort Usb;                                       // USB
         private SerialPortAccess Serial;                           // シリアル
         private FilePort FileDevice;                               // FILE
+        private bool fOpen = false;                                // オープン中
+        private bool fInSettingMode = false;                       // OpenProcess/ReOpenで設定モードに移行した
+        private System.Collections.Generic.List<byte> ReceiveData = new System.Collections.Generic.List<byte>();   // 受信済みで未処理のデータ
 
         /// <summary>
         /// 処理のタイトル（メッセージID）
@@ -73,9 +85,43 @@ namespace BCP_Setting_Tool
         /// <returns>false:失敗（エラー表示とクローズは済み）</returns>
         public bool OpenProcess(InterfaceData IFData, bool fSettingMode = false, bool fIdolCheck = false, int iProgress = 0)
         {
-            // TODO(P4): open the interface (LAN/serial/USB/FILE), report errors to the dialog.
             this.IFData = IFData;
-            return false;
+            ShowMessage(MainForm.AppConfig.GetConnectionMessage(TitleID, "PrinterPreparingMessage"));
+
+            if (OpenPort() == false)
+            {
+                EndProcess(MainForm.AppConfig.GetConnectionMessage(TitleID, "ConnectErrorMessage"), false);
+                return false;
+            }
+
+            //  アイドル確認（動作中のプリンタには設定しない）
+            if (fIdolCheck == true)
+            {
+                string Status;
+                if (IsPrinterIdol(out Status) == false)
+                {
+                    if (Status != "")
+                    {
+                        ErrorMessage = string.Format(MainForm.AppConfig.GetDispMessage("PrinterErrorMessage"), Status);
+                    }
+                    ErrorCancelPostProcese(false);
+                    return false;
+                }
+            }
+
+            //  設定モードへの移行
+            if (fSettingMode == true)
+            {
+                if (RequestAcknowledge("SettingModeStart", DEFAULT_TIMEOUT) == false)
+                {
+                    ErrorCancelPostProcese(false);
+                    return false;
+                }
+                fInSettingMode = true;
+            }
+
+            UpProgressPercent(iProgress);
+            return true;
         }
 
         /// <summary>
@@ -90,7 +136,15 @@ namespace BCP_Setting_Tool
         /// <param name="MessageID">終了メッセージID</param>
         public void CloseProcess(bool fSettingMode = false, bool fReset = false, bool fWait = false, bool fResult = true, int iProgress = 0, bool fOption = false, string MessageID = "EndMessage")
         {
-            // TODO(P4): leave setting mode if asked, close the port, show the end message.
+            UpProgressPercent(iProgress);
+            if (fResult == true)
+            {
+                EndProcess(MainForm.AppConfig.GetConnectionMessage(TitleID, MessageID), fSettingMode);
+            }
+            else
+            {
+                ErrorCancelPostProcese(fSettingMode);
+            }
         }
 
         /// <summary>
@@ -101,8 +155,29 @@ namespace BCP_Setting_Tool
         /// <param name="fIdolCheck">true:アイドル状態を確認する</param>
         public bool ReOpen(bool fSettingMode = false, int Timeout = 0, bool fIdolCheck = false)
         {
-            // TODO(P4): close and reconnect until Timeout.
-            return false;
+            ClosePort();
+            DateTime Limit = DateTime.Now.AddMilliseconds(Timeout);
+            while (OpenPort() == false)
+            {
+                if (DateTime.Now >= Limit)
+                {
+                    return false;
+                }
+                Thread.Sleep(500);
+            }
+            if (fIdolCheck == true && IsPrinterIdol() == false)
+            {
+                return false;
+            }
+            if (fSettingMode == true)
+            {
+                if (RequestAcknowledge("SettingModeStart", DEFAULT_TIMEOUT) == false)
+                {
+                    return false;
+                }
+                fInSettingMode = true;
+            }
+            return true;
         }
 
         /// <summary>
@@ -111,7 +186,16 @@ namespace BCP_Setting_Tool
         /// <param name="fSettingMode">true:設定モードを解除する</param>
         public void ErrorCancelPostProcese(bool fSettingMode = true)
         {
-            // TODO(P4): show ErrorMessage (or the default error text) and close.
+            string Message;
+            if (string.IsNullOrEmpty(ErrorMessage))
+            {
+                Message = MainForm.AppConfig.GetConnectionMessage(TitleID, "CommErrorMessage");
+            }
+            else
+            {
+                Message = MainForm.AppConfig.GetConnectionMessage(TitleID, " : ", ErrorMessage);
+            }
+            EndProcess(Message, fSettingMode);
         }
 
         /// <summary>
@@ -121,7 +205,7 @@ namespace BCP_Setting_Tool
         /// <param name="fSettingMode">true:設定モードを解除する</param>
         public void PostProcese(string Message, bool fSettingMode)
         {
-            // TODO(P4): show Message and close.
+            EndProcess(Message, fSettingMode);
         }
 
         /// <summary>
@@ -130,7 +214,11 @@ namespace BCP_Setting_Tool
         /// <returns>false:キャンセルされた（クローズは済み）</returns>
         public bool CheckCancel()
         {
-            // TODO(P4): ask the dialog whether the user cancelled; close when so.
+            if (MainForm.CommDlg.fCancel == false)
+            {
+                return true;
+            }
+            EndProcess(MainForm.AppConfig.GetConnectionMessage(TitleID, "CancelMessage"), true);
             return false;
         }
 
@@ -140,7 +228,7 @@ namespace BCP_Setting_Tool
         /// <param name="Percent">加算する％</param>
         public void UpProgressPercent(int Percent)
         {
-            // TODO(P4): add Percent to the dialog's progress bar.
+            MainForm.CommDlg.UpProgressPercent(Percent);
         }
 
         #endregion
@@ -152,8 +240,12 @@ namespace BCP_Setting_Tool
         /// </summary>
         public bool Send(byte[] Data, int Timeout = 0)
         {
-            // TODO(P4)
-            return false;
+            if (Device == DeviceType.DEVICE_TYPE_FILE)
+            {
+                // FILE：コマンド１つを１行に出力
+                return fOpen && FileDevice.Send(Data);
+            }
+            return Send(Data, 0, Data.Length, Timeout);
         }
 
         /// <summary>
@@ -161,8 +253,25 @@ namespace BCP_Setting_Tool
         /// </summary>
         public bool Send(byte[] Data, int Offset, int Length, int Timeout = 0)
         {
-            // TODO(P4)
-            return false;
+            if (fOpen == false)
+            {
+                return false;
+            }
+            if (Timeout <= 0)
+            {
+                Timeout = DEFAULT_TIMEOUT;
+            }
+            switch (Device)
+            {
+                case DeviceType.DEVICE_TYPE_LAN:
+                    return Lan.Send(Data, Offset, Length, Timeout);
+                case DeviceType.DEVICE_TYPE_USB:
+                    return Usb.Send(Data, Offset, Length, Timeout);
+                case DeviceType.DEVICE_TYPE_SERIAL:
+                    return Serial.Send(Data, Offset, Length, Timeout);
+                default:
+                    return FileDevice.Send(Data, Offset, Length);
+            }
         }
 
         /// <summary>
@@ -174,8 +283,11 @@ namespace BCP_Setting_Tool
         /// <param name="fQuery">true:問い合わせ（否定応答はエラーにしない）</param>
         public bool SendAndReceiveResponse(byte[] Data, int SendTimeout, int ReceiveTimeout, bool fQuery)
         {
-            // TODO(P4)
-            return false;
+            if (Send(Data, SendTimeout) == false)
+            {
+                return false;
+            }
+            return IsAcknowledge(ReceiveReply(ReceiveTimeout));
         }
 
         /// <summary>
@@ -183,8 +295,7 @@ namespace BCP_Setting_Tool
         /// </summary>
         public bool ReceiveResponse(int Timeout = 0)
         {
-            // TODO(P4)
-            return false;
+            return IsAcknowledge(ReceiveReply(Timeout));
         }
 
         /// <summary>
@@ -222,9 +333,27 @@ namespace BCP_Setting_Tool
         /// </summary>
         public bool CheckCurrentPrintMode(PrintMode Mode, out PrintMode CurrentMode, bool fErrorMessage)
         {
-            // TODO(P4): ask the printer for its mode and compare it with Mode (FILE: true).
-            CurrentMode = 0;
-            return false;
+            CurrentMode = Mode;
+            // FILE：プリンタが無いので確認しない。モード判定なしの機種も同じ
+            if (Device == DeviceType.DEVICE_TYPE_FILE || MainForm.AppConfig.Option.fModeCheck == false)
+            {
+                return true;
+            }
+            string Reply = Request("PrintModeRequest", DEFAULT_TIMEOUT);
+            if (Reply == null || Enum.IsDefined(typeof(PrintMode), Reply) == false)
+            {
+                return false;
+            }
+            CurrentMode = (PrintMode)Enum.Parse(typeof(PrintMode), Reply);
+            if ((CurrentMode & Mode) == 0)
+            {
+                if (fErrorMessage == true)
+                {
+                    ErrorMessage = MainForm.AppConfig.GetDispMessage("ModeErrorMessage");
+                }
+                return false;
+            }
+            return true;
         }
 
         /// <summary>
@@ -241,9 +370,8 @@ namespace BCP_Setting_Tool
         /// </summary>
         public bool IsPrinterIdol(out string Status)
         {
-            // TODO(P4)
-            Status = "";
-            return false;
+            Status = GetStatus();
+            return Status == "00";
         }
 
         /// <summary>
@@ -261,8 +389,24 @@ namespace BCP_Setting_Tool
         /// <returns>ステータス（"55"/"02":開始 "06":ブロック超過）</returns>
         public string WaitStartAllocate()
         {
-            // TODO(P4)
-            return "";
+            // FILE：割り当て開始とみなす
+            if (Device == DeviceType.DEVICE_TYPE_FILE)
+            {
+                return "55";
+            }
+            // 割り当て開始（待機中"00"以外）まで100ms間隔で確認する
+            string Status = "";
+            DateTime Limit = DateTime.Now.AddMilliseconds(DEFAULT_TIMEOUT);
+            do
+            {
+                Status = GetStatus();
+                if (Status != "00")
+                {
+                    break;
+                }
+                Thread.Sleep(100);
+            } while (DateTime.Now < Limit);
+            return Status;
         }
 
         /// <summary>
@@ -270,8 +414,15 @@ namespace BCP_Setting_Tool
         /// </summary>
         public string GetPrinterStatus(int Timeout, bool fWait)
         {
-            // TODO(P4)
-            return "";
+            // fWait：動作中（"02"）の間はTimeoutまで待つ
+            string Status = GetStatus();
+            DateTime Limit = DateTime.Now.AddMilliseconds(Timeout);
+            while (fWait == true && Status == "02" && DateTime.Now < Limit)
+            {
+                Thread.Sleep(100);
+                Status = GetStatus();
+            }
+            return Status;
         }
 
         /// <summary>
@@ -335,8 +486,7 @@ namespace BCP_Setting_Tool
         /// </summary>
         public string GetDiagAndMaintenanceData(string CommandName)
         {
-            // TODO(P4)
-            return null;
+            return Request(CommandName, DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -344,8 +494,7 @@ namespace BCP_Setting_Tool
         /// </summary>
         public string GetZModeSystemParameterData(string CommandName)
         {
-            // TODO(P4)
-            return null;
+            return Request(CommandName, DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -353,8 +502,7 @@ namespace BCP_Setting_Tool
         /// </summary>
         public string[] GetReceiveParameter(string Data)
         {
-            // TODO(P4)
-            return null;
+            return Data.Trim().Split(',');
         }
 
         /// <summary>
@@ -364,8 +512,23 @@ namespace BCP_Setting_Tool
         /// <param name="Length">データ長の桁数</param>
         public byte[] GetLogData(int LengthOffset, int Length)
         {
-            // TODO(P4)
-            return null;
+            // FILE：受信データなし
+            if (Device == DeviceType.DEVICE_TYPE_FILE)
+            {
+                return new byte[0];
+            }
+            // データ長の桁まで受信してから、全体の長さまで受信する
+            int Total;
+            if (ReceiveBytes(LengthOffset + Length, DEFAULT_TIMEOUT) == false ||
+                int.TryParse(System.Text.Encoding.ASCII.GetString(ReceiveData.ToArray(), LengthOffset, Length), out Total) == false ||
+                ReceiveBytes(Total, DEFAULT_TIMEOUT) == false)
+            {
+                ErrorCancelPostProcese();
+                return null;
+            }
+            byte[] Log = ReceiveData.GetRange(0, Total).ToArray();
+            ReceiveData.RemoveRange(0, Total);
+            return Log;
         }
 
         /// <summary>
@@ -408,8 +571,17 @@ namespace BCP_Setting_Tool
         /// </summary>
         public byte[] MemoryAllocateCommand(int TTF, int Gaiji, int Basic, int Form, int Graphic)
         {
-            // TODO(P4)
-            return null;
+            // MA;TTF,外字,BASIC[,フォーム[,グラフィック]]（無い領域(-1)は付けない）
+            string Command = string.Format("MA;{0},{1},{2}", TTF, Gaiji, Basic);
+            if (Form >= 0)
+            {
+                Command += "," + Form;
+                if (Graphic >= 0)
+                {
+                    Command += "," + Graphic;
+                }
+            }
+            return Utility.SetCommandData(Command, MainForm.AppConfig.Option.ControlCode);
         }
 
         /// <summary>
@@ -417,8 +589,9 @@ namespace BCP_Setting_Tool
         /// </summary>
         public byte[] MemoryFormatCommand(int Drive, int Format)
         {
-            // TODO(P4)
-            return null;
+            // MF;ドライブ,範囲（レシートモードはドライブ(-1)なしで MF;範囲）
+            string Command = (Drive < 0) ? string.Format("MF;{0}", Format) : string.Format("MF;{0},{1}", Drive, Format);
+            return Utility.SetCommandData(Command, MainForm.AppConfig.Option.ControlCode);
         }
 
         /// <summary>
@@ -426,8 +599,7 @@ namespace BCP_Setting_Tool
         /// </summary>
         public byte[] CounterClearCommand(int Type)
         {
-            // TODO(P4)
-            return null;
+            return Utility.SetCommandData("CC;" + Type, MainForm.AppConfig.Option.ControlCode);
         }
 
         /// <summary>
@@ -435,8 +607,7 @@ namespace BCP_Setting_Tool
         /// </summary>
         public byte[] CounterParameterCommand(int Destination)
         {
-            // TODO(P4)
-            return null;
+            return Utility.SetCommandData("PC;" + Destination, MainForm.AppConfig.Option.ControlCode);
         }
 
         /// <summary>
@@ -444,8 +615,218 @@ namespace BCP_Setting_Tool
         /// </summary>
         public byte[] ModeChangeCommand(int Mode)
         {
-            // TODO(P4)
-            return null;
+            return Utility.SetCommandData("CM;" + Mode, MainForm.AppConfig.Option.ControlCode);
+        }
+
+        #endregion
+
+        #region 内部処理
+
+        /// <summary>
+        /// IFDataのインターフェイスを開く（LAN:デバイス名と定義のポート番号、USB:デバイス名、
+        /// シリアル:ポート名と定義の回線設定、FILE:デバイス名のファイル）
+        /// </summary>
+        private bool OpenPort()
+        {
+            ReceiveData.Clear();
+            switch (IFData.Name)
+            {
+                case "LAN":
+                    Device = DeviceType.DEVICE_TYPE_LAN;
+                    Lan = new LanPort(IFData.DeviceName, MainForm.AppConfig.Option.LANPortNumber);
+                    fOpen = Lan.Open(CONNECT_TIMEOUT);
+                    break;
+                case "USB":
+                    Device = DeviceType.DEVICE_TYPE_USB;
+                    Usb = new UsbPort(IFData.DeviceName);
+                    fOpen = Usb.Open();
+                    break;
+                case "FILE":
+                    Device = DeviceType.DEVICE_TYPE_FILE;
+                    FileDevice = new FilePort(MainForm, IFData.DeviceName);
+                    fOpen = FileDevice.Open();
+                    break;
+                default:
+                    Device = DeviceType.DEVICE_TYPE_SERIAL;
+                    Serial = new SerialPortAccess(IFData.PortName);
+                    Serial.SetLineSetting(MainForm.AppConfig.Serial.Default);
+                    fOpen = Serial.Open();
+                    break;
+            }
+            return fOpen;
+        }
+
+        /// <summary>
+        /// インターフェイスを閉じる
+        /// </summary>
+        private void ClosePort()
+        {
+            if (fOpen == false)
+            {
+                return;
+            }
+            fOpen = false;
+            switch (Device)
+            {
+                case DeviceType.DEVICE_TYPE_LAN: Lan.Close(); break;
+                case DeviceType.DEVICE_TYPE_USB: Usb.Close(); break;
+                case DeviceType.DEVICE_TYPE_SERIAL: Serial.Close(); break;
+                default: FileDevice.Close(); break;
+            }
+        }
+
+        /// <summary>
+        /// 終了処理：設定モードの解除（指定され、移行していた場合）、クローズ、メッセージ表示
+        /// </summary>
+        private void EndProcess(string Message, bool fSettingMode)
+        {
+            if (fSettingMode == true && fInSettingMode == true && fOpen == true)
+            {
+                RequestAcknowledge("SettingModeEnd", DEFAULT_TIMEOUT);
+            }
+            fInSettingMode = false;
+            ClosePort();
+            ShowMessage(Message);
+        }
+
+        /// <summary>
+        /// 通信中ダイアログの自分の行にメッセージを表示する
+        /// </summary>
+        private void ShowMessage(string Message)
+        {
+            MainForm.CommDlg.Invoke(new CommAddMessage(MainForm.CommDlg.SetMessage),
+                                    new object[] { IFData.Name, IFData.DeviceName, Message });
+        }
+
+        /// <summary>
+        /// ステータス要求（"00":待機中 "02":動作中 "55":割り当て中 ...、""：応答なし。FILEは"00"）
+        /// </summary>
+        private string GetStatus()
+        {
+            if (Device == DeviceType.DEVICE_TYPE_FILE)
+            {
+                return "00";
+            }
+            string Reply = Request("StatusRequest", DEFAULT_TIMEOUT);
+            return (Reply == null) ? "" : Reply.Trim();
+        }
+
+        /// <summary>
+        /// コマンド名のコマンドを送信し、応答を受信する
+        /// </summary>
+        /// <returns>応答（STX～ETXの文字列、ACK/NAKは１文字）null:送信失敗・応答なし</returns>
+        private string Request(string CommandName, int Timeout)
+        {
+            if (Send(MainForm.AppConfig.GetCommandCode(CommandName)) == false)
+            {
+                return null;
+            }
+            return ReceiveReply(Timeout);
+        }
+
+        /// <summary>
+        /// コマンド名のコマンドを送信し、肯定応答を待つ
+        /// </summary>
+        private bool RequestAcknowledge(string CommandName, int Timeout)
+        {
+            return IsAcknowledge(Request(CommandName, Timeout));
+        }
+
+        /// <summary>
+        /// 肯定応答か（FILEは常に肯定）
+        /// </summary>
+        private bool IsAcknowledge(string Reply)
+        {
+            if (Device == DeviceType.DEVICE_TYPE_FILE)
+            {
+                return fOpen;
+            }
+            return Reply != null && Reply != ((char)NAK).ToString();
+        }
+
+        /// <summary>
+        /// 応答１つの受信：ACK、NAK、または STX データ ETX（データを文字列で返す）。
+        /// 応答の前の他のバイトは読み捨てる。
+        /// </summary>
+        /// <param name="Timeout">タイムアウト（ms、0は既定値）</param>
+        /// <returns>応答 null:タイムアウト・切断（FILEは空文字列）</returns>
+        private string ReceiveReply(int Timeout)
+        {
+            if (Device == DeviceType.DEVICE_TYPE_FILE)
+            {
+                return fOpen ? "" : null;
+            }
+            DateTime Limit = DateTime.Now.AddMilliseconds((Timeout <= 0) ? DEFAULT_TIMEOUT : Timeout);
+            while (true)
+            {
+                while (ReceiveData.Count > 0 && ReceiveData[0] != STX && ReceiveData[0] != ACK && ReceiveData[0] != NAK)
+                {
+                    ReceiveData.RemoveAt(0);
+                }
+                if (ReceiveData.Count > 0 && ReceiveData[0] != STX)
+                {
+                    string Reply = ((char)ReceiveData[0]).ToString();
+                    ReceiveData.RemoveAt(0);
+                    return Reply;
+                }
+                int End = ReceiveData.IndexOf(ETX);
+                if (End > 0)
+                {
+                    string Reply = System.Text.Encoding.Default.GetString(ReceiveData.ToArray(), 1, End - 1);
+                    ReceiveData.RemoveRange(0, End + 1);
+                    return Reply;
+                }
+                int Rest = (int)(Limit - DateTime.Now).TotalMilliseconds;
+                if (Rest <= 0 || ReceiveMore(Rest) == false)
+                {
+                    return null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 受信済みデータがCountバイトになるまで受信する
+        /// </summary>
+        private bool ReceiveBytes(int Count, int Timeout)
+        {
+            while (ReceiveData.Count < Count)
+            {
+                if (ReceiveMore(Timeout) == false)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Timeoutまで待って受信したデータを受信済みデータに加える
+        /// </summary>
+        /// <returns>false:タイムアウト・切断</returns>
+        private bool ReceiveMore(int Timeout)
+        {
+            if (fOpen == false)
+            {
+                return false;
+            }
+            byte[] Buffer = new byte[4096];
+            int Count;
+            switch (Device)
+            {
+                case DeviceType.DEVICE_TYPE_LAN: Count = Lan.Receive(Buffer, Timeout); break;
+                case DeviceType.DEVICE_TYPE_USB: Count = Usb.Receive(Buffer, Timeout); break;
+                case DeviceType.DEVICE_TYPE_SERIAL: Count = Serial.Receive(Buffer, Timeout); break;
+                default: Count = 0; break;
+            }
+            if (Count <= 0)
+            {
+                return false;
+            }
+            for (int i = 0; i < Count; i++)
+            {
+                ReceiveData.Add(Buffer[i]);
+            }
+            return true;
         }
 
         #endregion

@@ -1,4 +1,6 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
 
 namespace BCP_Setting_Tool.Communication
 {
@@ -13,6 +15,8 @@ namespace BCP_Setting_Tool.Communication
         public int PortNumber { get; private set; }        // ポート番号
         public string ErrorMessage = "";                   // エラー内容
 
+        private Socket Client = null;
+
         public LanPort(string HostName, int PortNumber)
         {
             this.HostName = HostName;
@@ -20,12 +24,41 @@ namespace BCP_Setting_Tool.Communication
         }
 
         /// <summary>
-        /// 接続
+        /// 接続（ホスト名は名前解決する）
         /// </summary>
         public bool Open(int Timeout)
         {
-            // TODO(P4): connect (TcpClient), resolving host names.
-            return false;
+            try
+            {
+                IPAddress Address;
+                if (IPAddress.TryParse(HostName, out Address) == false)
+                {
+                    // ホスト名：IPv4のアドレスを優先する
+                    IPAddress[] List = Dns.GetHostAddresses(HostName);
+                    Address = Array.Find(List, delegate(IPAddress a) { return a.AddressFamily == AddressFamily.InterNetwork; });
+                    if (Address == null)
+                    {
+                        Address = List[0];
+                    }
+                }
+                Client = new Socket(Address.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+                Client.NoDelay = true;
+                IAsyncResult Result = Client.BeginConnect(new IPEndPoint(Address, PortNumber), null, null);
+                if (Result.AsyncWaitHandle.WaitOne(Timeout) == false)
+                {
+                    ErrorMessage = "timeout";
+                    Close();
+                    return false;
+                }
+                Client.EndConnect(Result);
+            }
+            catch (Exception e)
+            {
+                ErrorMessage = e.Message;
+                Close();
+                return false;
+            }
+            return true;
         }
 
         /// <summary>
@@ -33,7 +66,22 @@ namespace BCP_Setting_Tool.Communication
         /// </summary>
         public void Close()
         {
-            // TODO(P4)
+            if (Client == null)
+            {
+                return;
+            }
+            try
+            {
+                if (Client.Connected)
+                {
+                    Client.Shutdown(SocketShutdown.Both);
+                }
+            }
+            catch (Exception)
+            {
+            }
+            Client.Close();
+            Client = null;
         }
 
         /// <summary>
@@ -41,8 +89,26 @@ namespace BCP_Setting_Tool.Communication
         /// </summary>
         public bool Send(byte[] Data, int Offset, int Length, int Timeout)
         {
-            // TODO(P4)
-            return false;
+            if (Client == null)
+            {
+                return false;
+            }
+            try
+            {
+                Client.SendTimeout = Timeout;
+                while (Length > 0)
+                {
+                    int Sent = Client.Send(Data, Offset, Length, SocketFlags.None);
+                    Offset += Sent;
+                    Length -= Sent;
+                }
+            }
+            catch (Exception e)
+            {
+                ErrorMessage = e.Message;
+                return false;
+            }
+            return true;
         }
 
         /// <summary>
@@ -50,8 +116,25 @@ namespace BCP_Setting_Tool.Communication
         /// </summary>
         public int Receive(byte[] Buffer, int Timeout)
         {
-            // TODO(P4)
-            return -1;
+            if (Client == null)
+            {
+                return -1;
+            }
+            try
+            {
+                if (Client.Poll(Timeout * 1000, SelectMode.SelectRead) == false)
+                {
+                    return 0;
+                }
+                // 読み込み可能で0バイトは相手の切断
+                int Count = Client.Receive(Buffer);
+                return (Count == 0) ? -1 : Count;
+            }
+            catch (Exception e)
+            {
+                ErrorMessage = e.Message;
+                return -1;
+            }
         }
 
         /// <summary>
@@ -59,7 +142,14 @@ namespace BCP_Setting_Tool.Communication
         /// </summary>
         public void ClearReceiveData()
         {
-            // TODO(P4)
+            byte[] Buffer = new byte[1024];
+            while (Client != null && Client.Available > 0)
+            {
+                if (Receive(Buffer, 0) <= 0)
+                {
+                    break;
+                }
+            }
         }
     }
 }

@@ -1,11 +1,12 @@
 using System;
+using System.IO.Ports;
 
 namespace Serialcommunication
 {
     /// <summary>
     /// シリアルポートアクセス
     /// The port name is InterfaceData.PortName (COMn); the line settings come from the printer
-    /// definition (SerialSetting).
+    /// definition (SerialSetting.Default: baud rate, data length, parity, stop bits).
     /// </summary>
     public class SerialPortAccess
     {
@@ -16,9 +17,31 @@ namespace Serialcommunication
         public System.IO.Ports.StopBits StopBits = System.IO.Ports.StopBits.One;   // ストップビット
         public string ErrorMessage = "";                   // エラー内容
 
+        private SerialPort Port = null;
+
         public SerialPortAccess(string PortName)
         {
             this.PortName = PortName;
+        }
+
+        /// <summary>
+        /// 回線設定（定義の既定値 "9600,8,NONE,1" の並び）
+        /// </summary>
+        public void SetLineSetting(string[] Setting)
+        {
+            if (Setting == null || Setting.Length < 4)
+            {
+                return;
+            }
+            int.TryParse(Setting[0], out BaudRate);
+            int.TryParse(Setting[1], out DataBits);
+            switch (Setting[2].ToUpper())
+            {
+                case "EVEN": Parity = System.IO.Ports.Parity.Even; break;
+                case "ODD": Parity = System.IO.Ports.Parity.Odd; break;
+                default: Parity = System.IO.Ports.Parity.None; break;
+            }
+            StopBits = (Setting[3] == "2") ? System.IO.Ports.StopBits.Two : System.IO.Ports.StopBits.One;
         }
 
         /// <summary>
@@ -26,8 +49,19 @@ namespace Serialcommunication
         /// </summary>
         public bool Open()
         {
-            // TODO(P4): open System.IO.Ports.SerialPort with the settings above.
-            return false;
+            try
+            {
+                Port = new SerialPort(PortName, BaudRate, Parity, DataBits, StopBits);
+                Port.Handshake = Handshake.None;
+                Port.Open();
+            }
+            catch (Exception e)
+            {
+                ErrorMessage = e.Message;
+                Port = null;
+                return false;
+            }
+            return true;
         }
 
         /// <summary>
@@ -35,7 +69,18 @@ namespace Serialcommunication
         /// </summary>
         public void Close()
         {
-            // TODO(P4)
+            if (Port == null)
+            {
+                return;
+            }
+            try
+            {
+                Port.Close();
+            }
+            catch (Exception)
+            {
+            }
+            Port = null;
         }
 
         /// <summary>
@@ -43,8 +88,21 @@ namespace Serialcommunication
         /// </summary>
         public bool Send(byte[] Data, int Offset, int Length, int Timeout)
         {
-            // TODO(P4)
-            return false;
+            if (Port == null)
+            {
+                return false;
+            }
+            try
+            {
+                Port.WriteTimeout = Timeout;
+                Port.Write(Data, Offset, Length);
+            }
+            catch (Exception e)
+            {
+                ErrorMessage = e.Message;
+                return false;
+            }
+            return true;
         }
 
         /// <summary>
@@ -52,8 +110,24 @@ namespace Serialcommunication
         /// </summary>
         public int Receive(byte[] Buffer, int Timeout)
         {
-            // TODO(P4)
-            return -1;
+            if (Port == null)
+            {
+                return -1;
+            }
+            try
+            {
+                Port.ReadTimeout = Math.Max(1, Timeout);
+                return Port.Read(Buffer, 0, Buffer.Length);
+            }
+            catch (TimeoutException)
+            {
+                return 0;
+            }
+            catch (Exception e)
+            {
+                ErrorMessage = e.Message;
+                return -1;
+            }
         }
 
         /// <summary>
@@ -61,7 +135,17 @@ namespace Serialcommunication
         /// </summary>
         public void ClearReceiveData()
         {
-            // TODO(P4)
+            if (Port == null)
+            {
+                return;
+            }
+            try
+            {
+                Port.DiscardInBuffer();
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }

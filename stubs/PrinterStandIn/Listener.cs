@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace PrinterStandIn
+{
+    /// <summary>
+    /// Accepts TCP connections and cuts each byte stream into command frames:
+    /// ControlCode[0] + command text + ControlCode[1] + ControlCode[2]. Bytes outside a frame
+    /// (such as the lone LF NUL that ends a half-sent command) are dropped. Each frame goes to
+    /// Printer.Handle, and its answer (if any) is written back on the same connection.
+    /// Tests start it in-process on port 0 and read the port it got from Port.
+    /// </summary>
+    public class Listener
+    {
+        public byte[] ControlCode = new byte[] { 0x1B, 0x0A, 0x00 };
+        public int Port { get; private set; }
+        public Action<string> Log = delegate(string s) { };
+
+        private readonly Printer Printer;
+        private readonly TcpListener Server;
+        private readonly List<Socket> Clients = new List<Socket>();
+        private volatile bool fStop = false;
+
+        public Listener(Printer printer, IPAddress address, int port)
+        {
+            Printer = printer;
+            Server = new TcpListener(address, port);
+        }
+
+        public void Start()
+        {
+            Server.Start();
+            Port = ((IPEndPoint)Server.LocalEndpoint).Port;
+            Thread Accept = new Thread(AcceptLoop) { IsBackground = true };
+            Accept.Start();
+        }
+
+        /// <summary>Stops listening and drops the open connections.</summary>
+        public void Stop()
+        {
+            fStop = true;
+            Server.Stop();
+            lock (Clients)
+            {
+                foreach (Socket Client in Clients)
+                {
+                    Client.Close();
+                }
+            }
+        }
+
+        private void AcceptLoop()
+        {
+            while (!fStop)
+            {
+                Socket Client;
+                try
+                {
+                    Client = Server.AcceptSocket();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                lock (Clients)
+                {
+                    Clients.Add(Client);
+                }
+                Thread Serve = new Thread(ServeLoop) { IsBackground = true };
+                Serve.Start(Client);
+            }
+        }
+
+        private void ServeLoop(object Data)
+        {
+            Socket Client = (Socket)Data;
+            Log("connection from " + Client.RemoteEndPoint);
+            List<byte> Frame = null;
+            byte[] Buffer = new byte[4096];
+            try
+            {
+                while (true)
+                {
+                    int Count = Client.Receive(Buffer);
+                    if (Count == 0)
+                    {
+                        break;
+                    }
+                    for (int i = 0; i < Count; i++)
+                    {
+                        byte b = Buffer[i];
+                        if (Frame == null)
+                        {
+                            if (b == ControlCode[0])
+                            {
+                                Frame = new List<byte>();
+                            }
+                            continue;
+                        }
+                        Frame.Add(b);
+                        int n = Frame.Count;
+                        if (n >= 2 && Frame[n - 2] == ControlCode[1] && Frame[n - 1] == ControlCode[2])
+                        {
+                            string Text = Encoding.UTF8.GetString(Frame.ToArray(), 0, n - 2);
+                            Frame = null;
+                            byte[] Answer = Printer.Handle(Text);
+                            Log("<- " + Text + (Answer == null ? "" : "  -> " + Answer.Length + " bytes"));
+                            if (Answer != null)
+                            {
+                                Client.Send(Answer);
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            lock (Clients)
+            {
+                Clients.Remove(Client);
+            }
+            Client.Close();
+        }
+    }
+}

@@ -1,0 +1,294 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Threading;
+
+namespace PrinterStandIn
+{
+    /// <summary>
+    /// The printer's state and its answers. Handle looks up the command name (the frame text up
+    /// to ';') in Commands and calls that command's handler with the rest of the text; a handler
+    /// returns the bytes to send back, or null when the command has no answer. Answers are
+    /// ACK (0x06), NAK (0x15, unknown command or bad arguments) or STX text ETX; the log is sent
+    /// as raw bytes with its total length as 8 digits at offset 27.
+    /// A later command is added as one more entry in Commands and one handler method.
+    /// </summary>
+    public class Printer
+    {
+        public const byte STX = 0x02, ETX = 0x03, ACK = 0x06, NAK = 0x15;
+
+        // --- state (initial values; FactoryReset returns to them) ---
+        public string Mode = "TPCL";            // current command mode (a PrintMode name of the tool)
+        public bool InSettingMode = false;      // setting mode reports the mode SYSTEM
+        public bool HeadError = false;          // the head check finds a broken head
+        public int MemoryUnits = 256;           // memory size in 64 KB units
+        public int[] Allocation = { 0, 0, 1, 0, 0 };   // TTF, gaiji, BASIC, form, graphic (64 KB units)
+        public int FormatCount = 0;             // formats done
+        public string LastFormat = "";          // arguments of the last format
+        public long FeedLength = 12345;         // counters in metres
+        public long PrintLength = 6789;
+        public int Destination = 1;             // parameter: destination (0 = Japanese, else English)
+        public string JmOsi = "1";              // parameter: JM/OSI
+        public int RestartMilliseconds = 1000;  // time to restart after a factory reset
+        public int FormatPolls = 3;             // status requests that see a format running
+        public readonly List<string> OperationLog = new List<string>();
+        public readonly List<string> ErrorLog = new List<string>();
+
+        // Status answers still to come (one per status request), then "00".
+        public readonly Queue<string> StatusQueue = new Queue<string>();
+        private readonly Dictionary<string, Func<string, byte[]>> Commands;
+
+        public Printer()
+        {
+            Commands = new Dictionary<string, Func<string, byte[]>>
+            {
+                { "ST", StatusRequest },
+                { "MD", PrintModeRequest },
+                { "SS", SettingModeStart },
+                { "SE", SettingModeEnd },
+                { "DG", GetDiagData },
+                { "MT", GetMaintenanceData },
+                { "ME", MaintenanceInfoEP },
+                { "MA", MemoryAllocate },
+                { "MF", MemoryFormat },
+                { "CC", CounterClear },
+                { "PC", ParameterClear },
+                { "CM", ModeChange },
+                { "HC", HeadCheck },
+                { "RS", PrinterReset },
+                { "MH", ChangeTPCLModeHiSpeed },
+                { "FR", FactoryReset },
+                { "GL0", GetLogData },
+                { "GL1", GetErrorLog },
+            };
+        }
+
+        /// <summary>Answers one command frame (the text between the control codes).</summary>
+        public byte[] Handle(string Text)
+        {
+            lock (this)
+            {
+                int Semi = Text.IndexOf(';');
+                string Name = (Semi < 0) ? Text : Text.Substring(0, Semi);
+                string Args = (Semi < 0) ? "" : Text.Substring(Semi + 1);
+                Func<string, byte[]> Handler;
+                if (!Commands.TryGetValue(Name, out Handler))
+                {
+                    ErrorLog.Add("unknown command " + Text);
+                    return new byte[] { NAK };
+                }
+                if (Name != "ST" && Name != "MD")
+                {
+                    OperationLog.Add(Text);
+                }
+                try
+                {
+                    return Handler(Args);
+                }
+                catch (FormatException)
+                {
+                    ErrorLog.Add("bad arguments " + Text);
+                    return new byte[] { NAK };
+                }
+            }
+        }
+
+        // --- answers ---
+        static byte[] Ack() { return new byte[] { ACK }; }
+
+        static byte[] Text(string s)
+        {
+            byte[] Body = Encoding.UTF8.GetBytes(s);
+            byte[] Answer = new byte[Body.Length + 2];
+            Answer[0] = STX;
+            Body.CopyTo(Answer, 1);
+            Answer[Answer.Length - 1] = ETX;
+            return Answer;
+        }
+
+        static int[] Numbers(string Args)
+        {
+            return Array.ConvertAll(Args.Split(','), int.Parse);
+        }
+
+        // --- status and modes ---
+        byte[] StatusRequest(string Args)
+        {
+            return Text(StatusQueue.Count > 0 ? StatusQueue.Dequeue() : "00");
+        }
+
+        byte[] PrintModeRequest(string Args)
+        {
+            return Text(InSettingMode ? "SYSTEM" : Mode);
+        }
+
+        byte[] SettingModeStart(string Args)
+        {
+            InSettingMode = true;
+            return Ack();
+        }
+
+        byte[] SettingModeEnd(string Args)
+        {
+            InSettingMode = false;
+            return Ack();
+        }
+
+        byte[] ModeChange(string Args)
+        {
+            int Code = Numbers(Args)[0];
+            Mode = (Code == 0) ? "LABEL" : (Code == 1) ? "RECEIPT" : "TPCL";
+            return null;
+        }
+
+        byte[] ChangeTPCLModeHiSpeed(string Args)
+        {
+            InSettingMode = false;
+            return null;
+        }
+
+        // --- maintenance information ---
+        byte[] GetDiagData(string Args)
+        {
+            return Text(string.Format(
+                "Mode            : {0}\r\nHead            : {1}\r\nMemory (64 KB)  : TTF {2}, Gaiji {3}, BASIC {4}, Form {5}, Graphic {6} of {7}\r\nFormat          : {8} times {9}\r\n",
+                Mode, HeadError ? "ERROR" : "OK", Allocation[0], Allocation[1], Allocation[2], Allocation[3], Allocation[4],
+                MemoryUnits, FormatCount, LastFormat));
+        }
+
+        byte[] GetMaintenanceData(string Args)
+        {
+            return Text(string.Format("Feed length     : {0:F3} km\r\nPrint length    : {1:F3} km\r\nDestination     : {2}\r\n",
+                FeedLength / 1000.0, PrintLength / 1000.0, Destination));
+        }
+
+        byte[] MaintenanceInfoEP(string Args)
+        {
+            // Feed length and print length in metres (thousandths of km), JM/OSI, language.
+            return Text(string.Format("{0},{1},{2},{3}", FeedLength, PrintLength, JmOsi, Destination == 0 ? "0" : "1"));
+        }
+
+        // --- memory ---
+        byte[] MemoryAllocate(string Args)
+        {
+            int[] Areas = Numbers(Args);
+            int Sum = 0;
+            foreach (int a in Areas)
+            {
+                Sum += a;
+            }
+            if (Sum > MemoryUnits)
+            {
+                ErrorLog.Add("allocation over " + Args);
+                StatusQueue.Enqueue("06");
+                return null;
+            }
+            Allocation = new int[5];
+            Array.Copy(Areas, Allocation, Math.Min(Areas.Length, 5));
+            // allocating for three status requests
+            for (int i = 0; i < 3; i++)
+            {
+                StatusQueue.Enqueue("55");
+            }
+            return null;
+        }
+
+        byte[] MemoryFormat(string Args)
+        {
+            Numbers(Args);
+            FormatCount++;
+            LastFormat = Args;
+            // formatting for FormatPolls status requests
+            for (int i = 0; i < FormatPolls; i++)
+            {
+                StatusQueue.Enqueue("02");
+            }
+            return null;
+        }
+
+        // --- clears and resets ---
+        byte[] CounterClear(string Args)
+        {
+            int Type = Numbers(Args)[0];
+            if (Type == 0 || Type == 2)
+            {
+                FeedLength = 0;
+            }
+            if (Type == 1 || Type == 2)
+            {
+                PrintLength = 0;
+            }
+            return Ack();
+        }
+
+        byte[] ParameterClear(string Args)
+        {
+            Destination = Numbers(Args)[0];
+            JmOsi = "1";
+            return Ack();
+        }
+
+        byte[] HeadCheck(string Args)
+        {
+            // checking for two status requests, then the result
+            StatusQueue.Enqueue("02");
+            StatusQueue.Enqueue("02");
+            StatusQueue.Enqueue(HeadError ? "17" : "00");
+            if (HeadError)
+            {
+                ErrorLog.Add("head error");
+            }
+            return null;
+        }
+
+        byte[] PrinterReset(string Args)
+        {
+            InSettingMode = false;
+            StatusQueue.Clear();
+            return null;
+        }
+
+        byte[] FactoryReset(string Args)
+        {
+            Printer Initial = new Printer();
+            Mode = Initial.Mode;
+            InSettingMode = false;
+            Allocation = Initial.Allocation;
+            FeedLength = Initial.FeedLength;
+            PrintLength = Initial.PrintLength;
+            Destination = Initial.Destination;
+            JmOsi = Initial.JmOsi;
+            StatusQueue.Clear();
+            // restarts, then reports that it is ready again
+            Thread.Sleep(RestartMilliseconds);
+            return Ack();
+        }
+
+        // --- logs ---
+        byte[] GetLogData(string Args)
+        {
+            return LogAnswer("OPERATION", OperationLog);
+        }
+
+        byte[] GetErrorLog(string Args)
+        {
+            return LogAnswer("ERROR", ErrorLog);
+        }
+
+        static byte[] LogAnswer(string Kind, List<string> Lines)
+        {
+            StringBuilder Body = new StringBuilder();
+            for (int i = 0; i < Lines.Count; i++)
+            {
+                Body.AppendFormat("{0:D4} {1}\r\n", i + 1, Lines[i]);
+            }
+            string Header = ("PRINTER STAND-IN " + Kind + " LOG").PadRight(27).Substring(0, 27);
+            byte[] BodyBytes = Encoding.UTF8.GetBytes(Body.ToString());
+            string Length = (27 + 8 + BodyBytes.Length).ToString("D8");
+            byte[] Answer = new byte[27 + 8 + BodyBytes.Length];
+            Encoding.ASCII.GetBytes(Header + Length).CopyTo(Answer, 0);
+            BodyBytes.CopyTo(Answer, 35);
+            return Answer;
+        }
+    }
+}
