@@ -13,6 +13,11 @@ namespace BCP_Setting_Tool
     /// One instance serves one job on one interface (one worker thread): it opens the interface,
     /// talks to the printer, reports progress and messages to the communication dialog
     /// (MainForm.CommDlg) and closes. Members whose result is false/null make the caller stop.
+    /// A command is ControlCode[0] + text + ControlCode[1] + ControlCode[2] (the fixed ones from
+    /// the definition's command table through GetCommandCode); the printer answers ACK, NAK or
+    /// STX text ETX (status "00"/"02"/"55"/..., the mode as a PrintMode name, information text),
+    /// and the log as raw bytes carrying their total length. On FILE nothing is received: the
+    /// checks pass and reads give empty data.
     /// </summary>
     public class CommunicationPrinter
     {
@@ -136,6 +141,8 @@ namespace BCP_Setting_Tool
         /// <param name="MessageID">終了メッセージID</param>
         public void CloseProcess(bool fSettingMode = false, bool fReset = false, bool fWait = false, bool fResult = true, int iProgress = 0, bool fOption = false, string MessageID = "EndMessage")
         {
+            // fReset, fWait and fOption change nothing on the connection: the callers show no
+            // meaning for them beyond the read-only end (fReset).
             UpProgressPercent(iProgress);
             if (fResult == true)
             {
