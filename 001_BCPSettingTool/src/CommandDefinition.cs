@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Runtime.Serialization.Json;
 
 namespace BCP_Setting_Tool
 {
@@ -15,8 +17,17 @@ namespace BCP_Setting_Tool
         /// <returns>作成したオブジェクト（読み込めない場合はnull）</returns>
         public static object GetDefineFromJson(string FileName, Type DefineType)
         {
-            // TODO(P5): read FileName and deserialize it into DefineType (DataContract json).
-            return null;
+            try
+            {
+                using (FileStream fs = new FileStream(FileName, FileMode.Open, FileAccess.Read))
+                {
+                    return new DataContractJsonSerializer(DefineType).ReadObject(fs);
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
     }
 }
