@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -230,24 +231,31 @@ namespace BCPSettingTool.Tests
         }
 
         [Fact]
-        public void GetLogOffersTheLogCommandsInTheFirstExpertMode()
+        public void ReadsALogThroughTheFirstExpertModesList()
         {
             Ui.Run(() =>
             {
-                Tool.Fresh();
-                Form1 form = Tool.Start();
-                ApplicationConfiguration config = form.AppConfig;
-                Button getLog = (Button)config.GetItemDataByTitle("GetLog").ItemControl;
-                // A communication button works once an interface is checked (what the interface list does).
-                config.IFList[0].fCheck = true;
-                form.ViewPanelCtrl.ParameterGetButtonEnable(true);
-                FieldInfo menuField = typeof(ViewPanelControl).GetField("contextMenu", BindingFlags.NonPublic | BindingFlags.Instance);
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    ApplicationConfiguration config = form.AppConfig;
+                    FieldInfo menuField = typeof(ViewPanelControl).GetField("contextMenu", BindingFlags.NonPublic | BindingFlags.Instance);
 
-                // No password is kept without save data: an empty entry switches the mode on.
-                Ui.WithDialogs(() => PressKeys(form, Keys.Control | Keys.Shift | Keys.D1), Password(""));
-                ContextMenuStrip menu = (ContextMenuStrip)menuField.GetValue(form.ViewPanelCtrl);
-                Assert.Equal(config.GetLogCommandList.Select(c => c.Name), menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
-                form.Close();
+                    // No password is kept without save data: an empty entry switches the mode on.
+                    Ui.WithDialogs(() => PressKeys(form, Keys.Control | Keys.Shift | Keys.D1), Password(""));
+                    ContextMenuStrip menu = (ContextMenuStrip)menuField.GetValue(form.ViewPanelCtrl);
+                    Assert.Equal(config.GetLogCommandList.Select(c => c.Name), menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
+
+                    // The list's second entry reads the error log into the chosen file.
+                    string path = Path.Combine(Path.GetTempPath(), "p11-error.log");
+                    File.Delete(path);
+                    List<string> lines = new List<string>();
+                    Ui.WithDialogs(() => menu.Items[1].PerformClick(), Job.SaveAs(path), Job.Finished(lines));
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "GetLogTitle") }, lines);
+                    Assert.StartsWith("PRINTER STAND-IN ERROR", File.ReadAllText(path));
+                    form.Close();
+                }
+                Tool.Fresh();
             });
         }
     }
