@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
+using BaseFunction;
 
 namespace BCP_Setting_Tool
 {
@@ -53,7 +55,8 @@ namespace BCP_Setting_Tool
             viewData = _ViewData;
             // 0,1:BASICプログラム 2〜4:データ（BasicListDefault1〜5）、これより後の行は追加データ
             BASIC_PROGRAM_ROW_INDEX = 4;
-            // TODO(P7): download messages of the BASIC download grid (sMsgID).
+            // 行ごとのメッセージ：0:メイン 1:システム 2以降:データ（追加データ行も最後のIDを使う）
+            sMsgID = new string[] { "BasicMainDLMessage", "BasicSystemDLMessage", "BasicDataDLMessage" };
         }
 
         /// <summary>
@@ -223,9 +226,65 @@ namespace BCP_Setting_Tool
         /// ダウンロードスレッド
         /// </summary>
         /// <param name="Data">インターフェイス（InterfaceData）</param>
+        /// <remarks>
+        /// 順に：オープン、受信データの破棄、（TPCLモードの確認と）メモリ割り当て、ファイルのある行を上から
+        /// エンコードして送信。0,1行目はプログラム、それ以外はデータ。失敗した時点でエラー終了する。
+        /// </remarks>
         public virtual void DownloadThread(object Data)
         {
-            // TODO(P7)
+            MainForm.WaitCommDlgActive();
+
+            InterfaceData IFData = (InterfaceData)Data;
+
+            CommunicationPrinter CommPrinter = new CommunicationPrinter(MainForm, "BasicDownloadTitle");
+            if (CommPrinter.OpenProcess(IFData, false, false, 0) == false)
+            {
+                return;
+            }
+            CommPrinter.ClearSerialReciveData();
+            if (MemoryAllocate(CommPrinter, iProcCount, true) == false)
+            {
+                return;
+            }
+
+            DataGridView Grid = (DataGridView)viewData.GetItemDataByTitle("BasicFileList").ItemControl;
+            BASICEncode BASICEncode = new BASICEncode(MainForm.AppConfig.MaintenanceBlockSize, MainForm.AppConfig.BASICData.encodeType);
+            for (int i = 0; i < Grid.Rows.Count; i++)
+            {
+                if (Grid[3, i].Value == null || Grid[3, i].Value.ToString() == "")
+                {
+                    continue;
+                }
+                if (CommPrinter.CheckCancel() == false)
+                {
+                    return;
+                }
+                int StartBlock = int.Parse(Grid[1, i].Value.ToString());
+                string FileName = Grid[3, i].Value.ToString();
+                int UseBlock;
+                bool fResult;
+                if (i < 2)
+                {
+                    fResult = BASICEncode.EncodeProgram(FileName, StartBlock, i == 0, out ReadBuffer, out UseBlock);
+                }
+                else
+                {
+                    fResult = BASICEncode.EncodeData(FileName, StartBlock, out ReadBuffer, out UseBlock, 3);
+                }
+                if (fResult == false)
+                {
+                    CommPrinter.ErrorMessage = BASICEncode.GetLastErrorMessage();
+                    CommPrinter.ErrorCancelPostProcese();
+                    return;
+                }
+                if (DownloadBasic(CommPrinter, i, iProcCount) == false)
+                {
+                    CommPrinter.ErrorCancelPostProcese();
+                    return;
+                }
+            }
+
+            CommPrinter.CloseProcess(false, false, false, true, 0, false, "EndMessage");
         }
 
         /// <summary>
@@ -465,25 +524,155 @@ namespace BCP_Setting_Tool
             Item = viewData.GetItemDataByTitle("BasicGraphicArea");
             GraphicArea = (Item != null) ? Item.selectItem[((ComboBox)Item.ItemControl).SelectedIndex].iCode : -1;
 
-            // TODO(P7): iProcCount (number of download steps for the progress) is set with the download.
+            // 処理数：割り当て＋ファイルのある行（進捗の割り当てに使う、0にはしない）
+            iProcCount = fAllocateMemory ? 1 : 0;
+            ItemData GridItem = viewData.ItemList.Find(delegate(ItemData x) { return x.ItemControl is DataGridView; });
+            if (GridItem != null)
+            {
+                DataGridView Grid = (DataGridView)GridItem.ItemControl;
+                for (int i = 0; i < Grid.Rows.Count; i++)
+                {
+                    if (Grid[3, i].Value != null && Grid[3, i].Value.ToString() != "")
+                    {
+                        iProcCount++;
+                    }
+                }
+            }
+            iProcCount = Math.Max(1, iProcCount);
             return true;
         }
 
         /// <summary>
         /// メモリ割り当て
         /// </summary>
-        protected bool MemoryAllocate(CommunicationPrinter CommPrinter, int ProcCount, bool fAllArea)
+        /// <param name="CommPrinter">通信</param>
+        /// <param name="ProcCount">処理数（進捗の割り当て）</param>
+        /// <param name="fModeCheck">true:先にTPCLモードであることを確認する</param>
+        /// <returns>false:失敗（エラー終了は済み）</returns>
+        /// <remarks>
+        /// "BasicAllocateCheck"がチェックされていなければ割り当てない。割り当てはメンテナンスと同じ手順：
+        /// コマンド送信、割り当て開始（"55"/"02"）の確認、アイドルになるまで500ms間隔で待つ。
+        /// </remarks>
+        protected bool MemoryAllocate(CommunicationPrinter CommPrinter, int ProcCount, bool fModeCheck)
         {
-            // TODO(P7)
-            return false;
+            if (fModeCheck && CommPrinter.CheckCurrentPrintMode(PrintMode.TPCL | PrintMode.TPCL1 | PrintMode.LABEL |
+                                                  PrintMode.TPCL_S | PrintMode.TPCL1_S | PrintMode.LABEL_S |
+                                                  PrintMode.TPCL_LE | PrintMode.TPCL_LE1) == false)
+            {
+                CommPrinter.ErrorCancelPostProcese();
+                return false;
+            }
+            if (fAllocateMemory == false)
+            {
+                return true;
+            }
+
+            int Progress = 90 / ProcCount;
+            CommAddMessage commAddMessage = new CommAddMessage(MainForm.CommDlg.SetMessage);
+            MainForm.CommDlg.Invoke(commAddMessage, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName,
+                MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, "BasicAllocateMessage") });
+
+            byte[] Send = CommPrinter.MemoryAllocateCommand(TTFArea, GaijiArea, BasicArea, FormArea, GraphicArea);
+            if (CommPrinter.Send(Send) == false)
+            {
+                CommPrinter.ErrorCancelPostProcese();
+                return false;
+            }
+            CommPrinter.UpProgressPercent(Progress / 2);
+
+            //	割り当て開始
+            string sInfomation = CommPrinter.WaitStartAllocate();
+            if ((sInfomation != "55") && (sInfomation != "02"))
+            {
+                if (sInfomation == "06")
+                {
+                    CommPrinter.ErrorMessage = MainForm.AppConfig.GetDispMessage("AllocateBlockOver");
+                }
+                else
+                {
+                    CommPrinter.ErrorMessage = string.Format(MainForm.AppConfig.GetDispMessage("PrinterErrorMessage"), sInfomation);
+                }
+                CommPrinter.ErrorCancelPostProcese();
+                return false;
+            }
+
+            //  メモリー割り当て待
+            for (int i = 0; i < CommPrinter.ALLOCATE_WAIT_COUNT; i++)
+            {
+                if (CommPrinter.CheckCancel() == false)
+                {
+                    return false;
+                }
+                Thread.Sleep(500);
+                if (CommPrinter.IsPrinterIdol(out sInfomation) == true)
+                {
+                    break;
+                }
+                if ((sInfomation != "55") && (sInfomation != "02"))
+                {
+                    CommPrinter.ErrorMessage = string.Format(MainForm.AppConfig.GetDispMessage("PrinterErrorMessage"), sInfomation);
+                    CommPrinter.ErrorCancelPostProcese();
+                    return false;
+                }
+            }
+            CommPrinter.UpProgressPercent(Progress - Progress / 2);
+            return true;
         }
 
         /// <summary>
         /// 指定行のエンコード済みデータ（ReadBuffer）の送信
         /// </summary>
+        /// <param name="CommPrinter">通信</param>
+        /// <param name="RowIndex">行（メッセージsMsgIDの選択）</param>
+        /// <param name="ProcCount">処理数（進捗の割り当て）</param>
+        /// <returns>false:失敗（CommPrinter.ErrorMessageを設定、クローズは呼び出し側）</returns>
+        /// <remarks>
+        /// ReadBufferはブロックのフレーム（BASICEncode、またはZモードのパラメータブロック）で、そのまま送る。
+        /// 送信後、プリンタが書き込みを終えてアイドル（"00"）になるのを待つ。"02"/"55"以外はエラー。
+        /// </remarks>
         protected bool DownloadBasic(CommunicationPrinter CommPrinter, int RowIndex, int ProcCount)
         {
-            // TODO(P7)
+            CommAddMessage commAddMessage = new CommAddMessage(MainForm.CommDlg.SetMessage);
+            string Message = MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, sMsgID[Math.Min(RowIndex, sMsgID.Length - 1)]);
+            MainForm.CommDlg.Invoke(commAddMessage, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName, Message });
+
+            if (ReadBuffer == null || ReadBuffer.Length == 0)
+            {
+                CommPrinter.ErrorMessage = ErrorMessage.IDS_ENCMSG_FAIL;
+                return false;
+            }
+
+            // 1024バイトずつ送り、進捗を送信量に合わせて進める
+            int Progress = 90 / ProcCount;
+            int Done = 0;
+            for (int Offset = 0; Offset < ReadBuffer.Length; Offset += 1024)
+            {
+                int Length = Math.Min(1024, ReadBuffer.Length - Offset);
+                if (CommPrinter.Send(ReadBuffer, Offset, Length, 5000) == false)
+                {
+                    return false;
+                }
+                int Now = (int)((long)Progress * (Offset + Length) / ReadBuffer.Length);
+                CommPrinter.UpProgressPercent(Now - Done);
+                Done = Now;
+            }
+
+            //  書き込み終了待ち
+            string sInfomation;
+            for (int i = 0; i < CommPrinter.ALLOCATE_WAIT_COUNT; i++)
+            {
+                if (CommPrinter.IsPrinterIdol(out sInfomation) == true)
+                {
+                    return true;
+                }
+                if ((sInfomation != "55") && (sInfomation != "02"))
+                {
+                    CommPrinter.ErrorMessage = string.Format(MainForm.AppConfig.GetDispMessage("PrinterErrorMessage"), sInfomation);
+                    return false;
+                }
+                Thread.Sleep(500);
+            }
+            CommPrinter.ErrorMessage = string.Format(MainForm.AppConfig.GetDispMessage("PrinterErrorMessage"), "02");
             return false;
         }
 

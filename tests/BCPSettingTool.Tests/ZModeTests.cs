@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BCP_Setting_Tool;
+using Tests.Shared;
+using Xunit;
+
+namespace BCPSettingTool.Tests
+{
+    /// <summary>
+    /// Z-mode views: the font table, system parameters and initial values (files and the printer).
+    /// </summary>
+    public class ZModeTests
+    {
+        /// <summary>Shows the page of the view as a user does: its side-bar or context-menu entry, then its tab.</summary>
+        public static void ShowView(Form1 form, string viewName)
+        {
+            for (int i = 0; i < form.TabList.Count; i++)
+            {
+                TabPage page = form.TabList[i].TabPages.Cast<TabPage>().FirstOrDefault(x => ((ViewData)x.Tag).Name == viewName);
+                if (page == null)
+                {
+                    continue;
+                }
+                Button side = Ui.All(form).OfType<Button>().FirstOrDefault(b => b.Tag is int && (int)b.Tag == i);
+                if (side != null)
+                {
+                    side.PerformClick();
+                }
+                else
+                {
+                    form.AppConfig.ContextMenu.SubMenu.Items.Cast<ToolStripItem>().First(x => (int)x.Tag == i).PerformClick();
+                }
+                form.TabList[i].SelectedTab = page;
+                Ui.Pump();
+                return;
+            }
+            throw new ArgumentException(viewName);
+        }
+
+        /// <summary>Types the path into Mono's file dialog and presses Open or Save.</summary>
+        public static Func<Form, Action> FileDialog(string path)
+        {
+            return f =>
+            {
+                ComboBox name = Ui.All(f).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType().Name != "DirComboBox");
+                Button ok = Ui.All(f).OfType<Button>().FirstOrDefault(b => b.Text == "Open" || b.Text == "Save");
+                if (name == null || ok == null) return null;
+                return () => { name.Text = path; ok.PerformClick(); };
+            };
+        }
+
+        public static string Temp(string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "p7-zmode");
+            Directory.CreateDirectory(dir);
+            return Path.Combine(dir, name);
+        }
+
+        static Control Item(Form1 form, string title)
+        {
+            return form.AppConfig.GetItemDataByTitle(title).ItemControl;
+        }
+
+        static void Click(Form1 form, string title)
+        {
+            ((Button)Item(form, title)).PerformClick();
+            Ui.Pump();
+        }
+
+        static List<string> FontRows(Form1 form)
+        {
+            return ((ListView)Item(form, "ZModeFontList")).Items.Cast<ListViewItem>()
+                .Select(x => x.SubItems[0].Text + ":" + x.SubItems[1].Text).ToList();
+        }
+
+        static void Select(Form1 form, int row)
+        {
+            ListView list = (ListView)Item(form, "ZModeFontList");
+            list.SelectedIndices.Clear();
+            list.Items[row].Selected = true;
+            Ui.Pump();
+        }
+
+        [Fact]
+        public void FontTableRowsAreAddedModifiedDeletedAndReset()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                // The sample definition: three convert rows and one change row.
+                Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", "C:FONT C" }, FontRows(form));
+
+                ShowView(form, "ZModeFontTable");
+                Click(form, "ZModeFontAdd");
+                Item(form, "ZFontName").Text = "MY FONT";
+                Click(form, "ZModeFontRegist");
+                List<string> rows = FontRows(form);
+                Assert.Equal(5, rows.Count);
+                Assert.EndsWith(":MY FONT", rows[4]);
+
+                Select(form, 4);
+                Click(form, "ZModeFontModify");
+                Item(form, "ZFontName").Text = "RENAMED";
+                Click(form, "ZModeFontRegist");
+                Assert.EndsWith(":RENAMED", FontRows(form)[4]);
+
+                // A default row cannot be deleted; an added one can.
+                Select(form, 0);
+                Assert.False(Item(form, "ZModeFontDelete").Enabled);
+                Select(form, 4);
+                Assert.True(Item(form, "ZModeFontDelete").Enabled);
+                Click(form, "ZModeFontDelete");
+                Assert.Equal(4, FontRows(form).Count);
+
+                Click(form, "ZModeFontAdd");
+                Item(form, "ZFontName").Text = "EXTRA";
+                Click(form, "ZModeFontRegist");
+                Assert.Equal(5, FontRows(form).Count);
+                Ui.WithDialogs(() => Click(form, "ZModeFontInitial"), f => Ui.Click(f, "Yes"));
+                Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", "C:FONT C" }, FontRows(form));
+                form.Close();
+            });
+        }
+    
+        static string Section(string name, params string[] items)
+        {
+            return "<" + name + ">" + string.Concat(items.Select(x => "<item name=\"" + x.Split('=')[0] + "\">" + x.Split('=')[1] + "</item>")) + "</" + name + ">";
+        }
+
+        [Fact]
+        public void InitialValuesAreImportedFromAnXmlFile()
+        {
+            string line = "ZPLFontName=\"{0}\" ZPLFontType=\"Scalable\" MinimunWidth=\"0\" MinimumHeight=\"0\" TPCLFontCode=\"A\" TPCLFontType=\"Outline Font\" BMPAdjustWidth=\"100\" BMPCAPHeight=\"100\" BMPDescender=\"0\" TrueTypeCAPHeight=\"800\" TrueTypeDescender=\"200\" TrueTypeAdjustWidth=\"100\" TrueTypeAdjustHeight=\"100\" CharSpace=\"0\" TrueTypeCaraSpace=\"0\" Drive=\"RAM\"";
+            string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><Z-Mode_InitialValueAndTable><InitialValues>"
+                + Section("BARCODEDefault", "BARCODE Height=20", "Module Size=3", "Rotation=R")
+                + Section("FIELDDefault", "Char Gap=4")
+                + Section("SerializationData", "INC/DEC=Decrement")
+                + Section("DotMmInch", "Unit=mm")
+                + Section("FieldBlockData", "Num Line=2")
+                + Section("LineData", "Line Width=3")
+                + Section("AdjustData", "Dens Adjust=-5")
+                + Section("CodePage", "CharSet=UK")
+                + Section("LABELDefault", "Home XPos=12")
+                + Section("PrintDefault", "Issue Count=7")
+                + Section("SAVEAreaAllocate", "PC Save Area=256")
+                + Section("GETCMDZBOperation", "GETCMDZB=Enable")
+                + "</InitialValues><DriverMapping><map Z-Drive=\"B:\">RAM</map><map Z-Drive=\"E:\">USB memory</map></DriverMapping>"
+                + "<FontConvertTable><line ZPLFontCode=\"0\" " + string.Format(line, "XML ONE") + " /></FontConvertTable>"
+                + "<FontChangeTable><line ZPLFontCode=\" \" " + string.Format(line, "XML TWO") + " /></FontChangeTable>"
+                + "<ResponseCommand><HIString length=\"3\">ABC</HIString></ResponseCommand></Z-Mode_InitialValueAndTable>";
+            string path = Temp("initial.xml");
+            File.WriteAllText(path, xml);
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "ZModeInitialValue");
+                Ui.WithDialogs(() => Click(form, "ZModeDefaultImport"), FileDialog(path));
+
+                Assert.Equal(20m, ((NumericUpDown)Item(form, "BARCODEHeight")).Value);
+                Assert.Equal(3m, ((NumericUpDown)Item(form, "ModuleSize")).Value);
+                Assert.Equal("R", Item(form, "Rotation").Text);
+                Assert.Equal("Decrement", Item(form, "INCDEC").Text);
+                Assert.Equal("UK", Item(form, "CharSet").Text);
+                Assert.Equal(256m, ((NumericUpDown)Item(form, "PCSaveArea")).Value);
+                Assert.Equal("Enable", Item(form, "GETCMDZB").Text);
+                Assert.Equal("RAM", Item(form, "ZModeDriveB").Text);
+                Assert.Equal("USB memory", Item(form, "ZModeDriveE").Text);
+                Assert.Equal("Flash ROM", Item(form, "ZModeDriveR").Text);
+                Assert.Equal(new[] { "0:XML ONE", " :XML TWO" }, FontRows(form));
+                Assert.Equal("ABC", Item(form, "ZModeHI").Text);
+                // Every view of the initial value file shows its name.
+                foreach (string view in new[] { "ZModeInitialValue", "ZModeFontTable", "ZModeDriveMapping", "ZModeResponseCommand" })
+                {
+                    Assert.Equal(path, form.AppConfig.GetViewDataByName(view).GetItemDataByTitle("Filename").ItemControl.Text);
+                }
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void AViewIsResetToItsDefaultsAfterConfirmation()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "ZModeDriveMapping");
+                ComboBox drive = (ComboBox)Item(form, "ZModeDriveB");
+                drive.SelectedIndex = 1;
+                ((ComboBox)Item(form, "ZModeDriveA")).SelectedIndex = 2;
+                ((NumericUpDown)Item(form, "BARCODEHeight")).Value = 99;
+
+                // "No" keeps the values.
+                Ui.WithDialogs(() => Click(form, "ZModeDriveInitial"), f => Ui.Click(f, "No"));
+                Assert.Equal("RAM", drive.Text);
+                Ui.WithDialogs(() => Click(form, "ZModeDriveInitial"), f => Ui.Click(f, "Yes"));
+                Assert.Equal("Flash ROM", drive.Text);
+                Assert.Equal("Flash ROM", Item(form, "ZModeDriveA").Text);
+                // Only that view is reset.
+                Assert.Equal(99m, ((NumericUpDown)Item(form, "BARCODEHeight")).Value);
+                ShowView(form, "ZModeInitialValue");
+                Ui.WithDialogs(() => Click(form, "ZModeDefaultInitial"), f => Ui.Click(f, "Yes"));
+                Assert.Equal(10m, ((NumericUpDown)Item(form, "BARCODEHeight")).Value);
+                form.Close();
+            });
+        }
+    }
+}
