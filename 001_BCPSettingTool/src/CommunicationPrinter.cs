@@ -190,11 +190,30 @@ namespace BCP_Setting_Tool
         /// <summary>
         /// ファイルデータの送信
         /// </summary>
+        /// <param name="Data">送信データ</param>
+        /// <param name="ProcCount">処理数（進捗は90%をこの数で分けた分を送信量に合わせて進める）</param>
         public bool SendDataProc(byte[] Data, int ProcCount)
         {
-            // TODO(P7): send a whole user file, moving the progress bar.
-            return false;
+            int Progress = 90 / ProcCount;
+            int Done = 0;
+            for (int Offset = 0; Offset < Data.Length; Offset += SEND_DATA_SIZE)
+            {
+                int Length = Math.Min(SEND_DATA_SIZE, Data.Length - Offset);
+                if (Send(Data, Offset, Length, 5000) == false)
+                {
+                    return false;
+                }
+                int Now = (int)((long)Progress * (Offset + Length) / Data.Length);
+                UpProgressPercent(Now - Done);
+                Done = Now;
+            }
+            return true;
         }
+
+        /// <summary>
+        /// SendDataProcの１回の送信サイズ
+        /// </summary>
+        private const int SEND_DATA_SIZE = 4096;
 
         /// <summary>
         /// 受信データの破棄

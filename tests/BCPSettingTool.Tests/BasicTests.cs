@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Windows.Forms;
 using BCP_Setting_Tool;
+using Tests.Shared;
 using Xunit;
 
 namespace BCPSettingTool.Tests
@@ -209,6 +211,72 @@ namespace BCPSettingTool.Tests
             Assert.Equal("Encoding failure", encoder.GetLastErrorMessage());
             Assert.False(encoder.EncodeData(Source("empty.dat", ""), 0, out buffer, out used, 3));
             Assert.Equal("Encoding failure", encoder.GetLastErrorMessage());
+        }
+    
+        /// <summary>A click on a grid cell's button, as the grid raises it.</summary>
+        public static void ClickCell(DataGridView grid, int column, int row)
+        {
+            typeof(DataGridView).GetMethod("OnCellContentClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(column, row) });
+            Ui.Pump();
+        }
+
+        /// <summary>Presses a message box's button and keeps its text.</summary>
+        public static Func<Form, Action> MessageBox(string button, List<string> texts)
+        {
+            return f =>
+            {
+                if (f.GetType().Name != "MessageBoxForm") return null;
+                Action click = Ui.Click(f, button);
+                if (click == null) return null;
+                var field = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                texts.Add(field == null ? "" : (string)field.GetValue(f));
+                return click;
+            };
+        }
+
+        [Fact]
+        public void ChosenFilesShowTheirBlocksAndABadProgramIsRefusedWithItsLine()
+        {
+            string good = Source("good.bas", "10 PRINT 1\r\n20 GOTO 10\r\n");
+            string bad = Source("bad.bas", "FOR I=1 TO 2\r\nNEXT\r\nNEXT\r\n");
+            string data = Path.Combine(Folder, "data.dat");
+            File.WriteAllBytes(data, new byte[5000]);
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                form.AppConfig.IFList[0].fCheck = true;
+                ZModeTests.ShowView(form, "DownloadBASIC");
+                DataGridView grid = (DataGridView)form.AppConfig.GetItemDataByTitle("BasicFileList").ItemControl;
+                Control start = form.AppConfig.GetItemDataByTitle("StartBASICDownload").ItemControl;
+                Assert.Equal(6, grid.Rows.Count);
+
+                Ui.WithDialogs(() => ClickCell(grid, 4, 0), ZModeTests.FileDialog(good));
+                Assert.Equal("1", grid[2, 0].Value.ToString());
+                Assert.Equal(good, grid[3, 0].Value);
+                Assert.True(start.Enabled);
+
+                // The last row is for more data: a file there adds a row that starts after it.
+                Ui.WithDialogs(() => ClickCell(grid, 4, 5), ZModeTests.FileDialog(data));
+                Assert.Equal("2", grid[2, 5].Value.ToString());
+                Assert.Equal(7, grid.Rows.Count);
+                Assert.Equal("2", grid[1, 6].Value.ToString());
+
+                List<string> texts = new List<string>();
+                Ui.WithDialogs(() => ClickCell(grid, 4, 1), ZModeTests.FileDialog(bad), MessageBox("OK", texts));
+                Assert.Equal(new[] { "3 : FOR and NEXT Error" }, texts);
+                Assert.Equal("0", grid[2, 1].Value.ToString());
+
+                // Clear removes a further data row and empties the others.
+                ClickCell(grid, 5, 5);
+                Assert.Equal(6, grid.Rows.Count);
+                ClickCell(grid, 5, 0);
+                ClickCell(grid, 5, 1);
+                Assert.Equal("", grid[3, 0].Value);
+                Assert.False(start.Enabled);
+                form.Close();
+            });
         }
     }
 }

@@ -120,6 +120,12 @@ namespace BCPSettingTool.Tests
                 Item(form, "ZFontName").Text = "EXTRA";
                 Click(form, "ZModeFontRegist");
                 Assert.Equal(5, FontRows(form).Count);
+                // A row of the definition's change table is modified too; the reset brings it back.
+                Select(form, 3);
+                Click(form, "ZModeFontModify");
+                Item(form, "ZFontName").Text = "CHANGED";
+                Click(form, "ZModeFontRegist");
+                Assert.Equal("C:CHANGED", FontRows(form)[3]);
                 Ui.WithDialogs(() => Click(form, "ZModeFontInitial"), f => Ui.Click(f, "Yes"));
                 Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", "C:FONT C" }, FontRows(form));
                 form.Close();

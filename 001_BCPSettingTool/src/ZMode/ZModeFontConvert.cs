@@ -263,11 +263,14 @@ namespace BCP_Setting_Tool.ZMode
             if (changeParam.Count > MaxAdditionalCount)
             {
                 // This trims the caller's list in place. It is also reached from Initialize with
-                // AdditionalListBackup. The entries are added without cloning, so Modify on an
-                // additional font also changes the object held by the passed list.
+                // AdditionalListBackup.
                 changeParam.RemoveRange(MaxAdditionalCount, changeParam.Count - MaxAdditionalCount); // Notice: Count > Index -> Error
             }
-            AdditionalList.AddRange(changeParam);
+            // Cloned like the defaults, so Modify leaves the passed list (the reset values) unchanged.
+            foreach (var param in changeParam)
+            {
+                AdditionalList.Add(param.Clone());
+            }
             return true;
         }
 
