@@ -279,7 +279,6 @@ namespace BCP_Setting_Tool
                 }
                 if (DownloadBasic(CommPrinter, i, iProcCount) == false)
                 {
-                    CommPrinter.ErrorCancelPostProcese();
                     return;
                 }
             }
@@ -625,7 +624,7 @@ namespace BCP_Setting_Tool
         /// <param name="CommPrinter">通信</param>
         /// <param name="RowIndex">行（メッセージsMsgIDの選択）</param>
         /// <param name="ProcCount">処理数（進捗の割り当て）</param>
-        /// <returns>false:失敗（CommPrinter.ErrorMessageを設定、クローズは呼び出し側）</returns>
+        /// <returns>false:失敗（エラー終了は済み）</returns>
         /// <remarks>
         /// ReadBufferはブロックのフレーム（BASICEncode、またはZモードのパラメータブロック）で、そのまま送る。
         /// 送信後、プリンタが書き込みを終えてアイドル（"00"）になるのを待つ。"02"/"55"以外はエラー。
@@ -639,6 +638,7 @@ namespace BCP_Setting_Tool
             if (ReadBuffer == null || ReadBuffer.Length == 0)
             {
                 CommPrinter.ErrorMessage = ErrorMessage.IDS_ENCMSG_FAIL;
+                CommPrinter.ErrorCancelPostProcese();
                 return false;
             }
 
@@ -650,6 +650,7 @@ namespace BCP_Setting_Tool
                 int Length = Math.Min(1024, ReadBuffer.Length - Offset);
                 if (CommPrinter.Send(ReadBuffer, Offset, Length, 5000) == false)
                 {
+                    CommPrinter.ErrorCancelPostProcese();
                     return false;
                 }
                 int Now = (int)((long)Progress * (Offset + Length) / ReadBuffer.Length);
@@ -658,7 +659,7 @@ namespace BCP_Setting_Tool
             }
 
             //  書き込み終了待ち
-            string sInfomation;
+            string sInfomation = "";
             for (int i = 0; i < CommPrinter.ALLOCATE_WAIT_COUNT; i++)
             {
                 if (CommPrinter.IsPrinterIdol(out sInfomation) == true)
@@ -667,12 +668,12 @@ namespace BCP_Setting_Tool
                 }
                 if ((sInfomation != "55") && (sInfomation != "02"))
                 {
-                    CommPrinter.ErrorMessage = string.Format(MainForm.AppConfig.GetDispMessage("PrinterErrorMessage"), sInfomation);
-                    return false;
+                    break;
                 }
                 Thread.Sleep(500);
             }
-            CommPrinter.ErrorMessage = string.Format(MainForm.AppConfig.GetDispMessage("PrinterErrorMessage"), "02");
+            CommPrinter.ErrorMessage = string.Format(MainForm.AppConfig.GetDispMessage("PrinterErrorMessage"), sInfomation);
+            CommPrinter.ErrorCancelPostProcese();
             return false;
         }
 
