@@ -336,9 +336,22 @@ namespace BCP_Setting_Tool
         /// <summary>
         /// 受信データの破棄
         /// </summary>
+        /// <remarks>
+        /// 受信済みで未処理のデータと、ポートに届いている未読のデータを捨てる（USB・FILEは受信済みのみ）。
+        /// </remarks>
         public void ClearSerialReciveData()
         {
-            // TODO(P7): drop pending received data.
+            ReceiveData.Clear();
+            if (fOpen == false)
+            {
+                return;
+            }
+            switch (Device)
+            {
+                case DeviceType.DEVICE_TYPE_LAN: Lan.ClearReceiveData(); break;
+                case DeviceType.DEVICE_TYPE_SERIAL: Serial.ClearReceiveData(); break;
+                default: break;
+            }
         }
 
         #endregion

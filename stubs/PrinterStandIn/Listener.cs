@@ -10,8 +10,11 @@ namespace PrinterStandIn
     /// <summary>
     /// Accepts TCP connections and cuts each byte stream into command frames:
     /// ControlCode[0] + command text + ControlCode[1] + ControlCode[2]. Bytes outside a frame
-    /// (such as the lone LF NUL that ends a half-sent command) are dropped. Each frame goes to
-    /// Printer.Handle, and its answer (if any) is written back on the same connection.
+    /// (such as the lone LF NUL that ends a half-sent command, or a plain file) go to
+    /// Printer.Outside. Each frame goes to Printer.Handle, and its answer (if any) is written back
+    /// on the same connection. A block frame "LP;" carries binary data: its length comes from the
+    /// block header, then the 0xFF fill, ControlCode[1], ControlCode[2] and a checksum byte follow;
+    /// it goes to Printer.Block.
     /// Tests start it in-process on port 0 and read the port it got from Port.
     /// </summary>
     public class Listener
@@ -80,6 +83,8 @@ namespace PrinterStandIn
             Socket Client = (Socket)Data;
             Log("connection from " + Client.RemoteEndPoint);
             List<byte> Frame = null;
+            List<byte> Block = null;        // LP block: name .. fill
+            int BlockTail = 0;              // 1: ControlCode[1] seen, 2: ControlCode[2] seen
             byte[] Buffer = new byte[4096];
             try
             {
@@ -93,16 +98,49 @@ namespace PrinterStandIn
                     for (int i = 0; i < Count; i++)
                     {
                         byte b = Buffer[i];
+                        if (Block != null)
+                        {
+                            if (BlockTail == 0 && (Block.Count < 16 || Block.Count < 16 + Block[12] * 256 + Block[13] || b == 0xFF))
+                            {
+                                Block.Add(b);
+                            }
+                            else if (BlockTail < 2)
+                            {
+                                BlockTail++;
+                            }
+                            else
+                            {
+                                byte[] Reply = Printer.Block(Block.ToArray(), b);
+                                Log("<- LP; block of " + Block.Count + " bytes");
+                                Block = null;
+                                if (Reply != null)
+                                {
+                                    Client.Send(Reply);
+                                }
+                            }
+                            continue;
+                        }
                         if (Frame == null)
                         {
                             if (b == ControlCode[0])
                             {
                                 Frame = new List<byte>();
                             }
+                            else
+                            {
+                                Printer.Outside(b);
+                            }
                             continue;
                         }
                         Frame.Add(b);
                         int n = Frame.Count;
+                        if (n == 3 && Frame[0] == 'L' && Frame[1] == 'P' && Frame[2] == ';')
+                        {
+                            Frame = null;
+                            Block = new List<byte>();
+                            BlockTail = 0;
+                            continue;
+                        }
                         if (n >= 2 && Frame[n - 2] == ControlCode[1] && Frame[n - 1] == ControlCode[2])
                         {
                             string Text = Encoding.UTF8.GetString(Frame.ToArray(), 0, n - 2);

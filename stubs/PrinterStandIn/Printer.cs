@@ -33,6 +33,15 @@ namespace PrinterStandIn
         public int FormatPolls = 3;             // status requests that see a format running
         public readonly List<string> OperationLog = new List<string>();
         public readonly List<string> ErrorLog = new List<string>();
+        public bool ZMode = false;              // the Z mode (emulation) is on
+        // Files written to the BASIC area by block downloads, by the name in their block header,
+        // and the block each starts at. A block that does not follow the file's last one starts it anew.
+        public readonly Dictionary<string, List<byte>> Files = new Dictionary<string, List<byte>>();
+        public readonly Dictionary<string, int> FileBlock = new Dictionary<string, int>();
+        private readonly Dictionary<string, int> LastBlock = new Dictionary<string, int>();
+        private int LoadBlock = -1, LoadKind = -1;     // announced by LDB for the next LP block
+        // Bytes that came outside any frame (a plain file sent as it is).
+        public readonly List<byte> OutsideFrames = new List<byte>();
 
         // Status answers still to come (one per status request), then "00".
         public readonly Queue<string> StatusQueue = new Queue<string>();
@@ -60,6 +69,11 @@ namespace PrinterStandIn
                 { "FR", FactoryReset },
                 { "GL0", GetLogData },
                 { "GL1", GetErrorLog },
+                { "LDB", LoadBlockStart },
+                { "ZON", ZModeOn },
+                { "ZOF", ZModeOff },
+                { "ZP", ZModeParameter },
+                { "ZD", ZModeDefaultParameter },
             };
         }
 
@@ -289,6 +303,94 @@ namespace PrinterStandIn
             Encoding.ASCII.GetBytes(Header + Length).CopyTo(Answer, 0);
             BodyBytes.CopyTo(Answer, 35);
             return Answer;
+        }
+    
+        // --- BASIC area blocks and the Z mode ---
+        // A block download is "LDB;block,kind" and then the block frame "LP;" name(12) length(2,
+        // big-endian) 0xF0 kind data 0xFF-fill LF NUL checksum, which Listener hands to Block.
+        byte[] LoadBlockStart(string Args)
+        {
+            int[] Values = Numbers(Args);
+            LoadBlock = Values[0];
+            LoadKind = Values[1];
+            return null;
+        }
+
+        /// <summary>
+        /// Stores one block (the payload from the name to the fill). A block without its LDB, with
+        /// another kind or a checksum that does not make the sum 0 is refused: the next status
+        /// request answers "06".
+        /// </summary>
+        public byte[] Block(byte[] Payload, byte CheckSum)
+        {
+            lock (this)
+            {
+                string Name = Encoding.ASCII.GetString(Payload, 0, Math.Min(12, Payload.Length)).TrimEnd('\0');
+                OperationLog.Add("LP;" + Name);
+                byte Sum = CheckSum;
+                foreach (byte b in Payload)
+                {
+                    Sum += b;
+                }
+                if (LoadBlock < 0 || Sum != 0 || Payload.Length < 16 || Payload[14] != 0xF0 || Payload[15] != LoadKind)
+                {
+                    ErrorLog.Add("block refused " + Name);
+                    StatusQueue.Enqueue("06");
+                    LoadBlock = -1;
+                    return null;
+                }
+                int Last;
+                if (!Files.ContainsKey(Name) || !LastBlock.TryGetValue(Name, out Last) || Last + 1 != LoadBlock)
+                {
+                    Files[Name] = new List<byte>();
+                    FileBlock[Name] = LoadBlock;
+                }
+                int Length = Payload[12] * 256 + Payload[13];
+                for (int i = 16; i < 16 + Length && i < Payload.Length; i++)
+                {
+                    Files[Name].Add(Payload[i]);
+                }
+                LastBlock[Name] = LoadBlock;
+                LoadBlock = -1;
+                return null;
+            }
+        }
+
+        /// <summary>Keeps a byte that came outside any frame.</summary>
+        public void Outside(byte b)
+        {
+            lock (this)
+            {
+                OutsideFrames.Add(b);
+            }
+        }
+
+        byte[] ZModeOn(string Args)
+        {
+            ZMode = true;
+            return null;
+        }
+
+        byte[] ZModeOff(string Args)
+        {
+            ZMode = false;
+            return null;
+        }
+
+        // The Z-mode system parameters and initial values are the files the parameter blocks stored.
+        byte[] ZModeParameter(string Args)
+        {
+            return Text(Files.ContainsKey("ZEBRAPRM.TXT") ? "ZEBRAPRM.TXT," + FileText("ZEBRAPRM.TXT") : "ZEBRAPRM.TXT NO FILE");
+        }
+
+        byte[] ZModeDefaultParameter(string Args)
+        {
+            return Text(Files.ContainsKey("ZDEFAULT.TXT") ? FileText("ZDEFAULT.TXT") : "ZDEFAULT.TXT NO FILE");
+        }
+
+        string FileText(string Name)
+        {
+            return Encoding.UTF8.GetString(Files[Name].ToArray());
         }
     }
 }

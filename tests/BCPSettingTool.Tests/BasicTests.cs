@@ -278,5 +278,74 @@ namespace BCPSettingTool.Tests
                 form.Close();
             });
         }
+    
+        /// <summary>The data of a file as the encoder gives it (the blocks' data joined).</summary>
+        public static byte[] Encoded(string path, bool program, byte type = 3)
+        {
+            byte[] buffer;
+            int used;
+            BASICEncode encoder = new BASICEncode(4, BasicEncodeType.BEX);
+            Assert.True(program ? encoder.EncodeProgram(path, 0, true, out buffer, out used) : encoder.EncodeData(path, 0, out buffer, out used, type));
+            return Frames(buffer, 4).SelectMany(f => f.Data).ToArray();
+        }
+
+        [Fact]
+        public void AProgramAndADataFileAreDownloadedAfterTheMemoryAllocation()
+        {
+            string program = Source("main.bas", "10 PRINT 1\r\n20 GOTO 10\r\n");
+            string data = Path.Combine(Folder, "table.dat");
+            byte[] content = Enumerable.Range(0, 5000).Select(i => (byte)(i % 251)).ToArray();
+            File.WriteAllBytes(data, content);
+            Ui.Run(() =>
+            {
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    ViewData view = form.AppConfig.GetViewDataByName("DownloadBASIC");
+                    ZModeTests.ShowView(form, "DownloadBASIC");
+                    DataGridView grid = (DataGridView)view.GetItemDataByTitle("BasicFileList").ItemControl;
+                    Ui.WithDialogs(() => ClickCell(grid, 4, 0), ZModeTests.FileDialog(program));
+                    grid[1, 2].Value = "8";
+                    Ui.WithDialogs(() => ClickCell(grid, 4, 2), ZModeTests.FileDialog(data));
+                    ((CheckBox)view.GetItemDataByTitle("BasicAllocateCheck").ItemControl).Checked = true;
+                    ((ComboBox)view.GetItemDataByTitle("BasicBasicArea").ItemControl).SelectedIndex = 2;
+
+                    List<string> lines = Job.Run(form, "StartBASICDownload");
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "BasicDownloadTitle") }, lines);
+                    Assert.Equal(new[] { 0, 0, 2, 0, 0 }, printer.Printer.Allocation);
+                    Assert.Equal(new[] { "MA;0,0,2,0,0", "LDB;00,00", "LP;MAIN.BAS", "LDB;08,02", "LP;TABLE.DAT", "LDB;09,02", "LP;TABLE.DAT" },
+                        printer.Printer.OperationLog);
+                    Assert.Equal(Encoded(program, true), printer.Printer.Files["MAIN.BAS"]);
+                    Assert.Equal(content, printer.Printer.Files["TABLE.DAT"]);
+                    Assert.Equal(8, printer.Printer.FileBlock["TABLE.DAT"]);
+                    form.Close();
+                }
+            });
+        }
+
+        [Fact]
+        public void ABlockThePrinterRefusesEndsTheDownloadWithItsStatus()
+        {
+            string program = Source("main.bas", "10 PRINT 1\r\n");
+            Ui.Run(() =>
+            {
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    ViewData view = form.AppConfig.GetViewDataByName("DownloadBASIC");
+                    DataGridView grid = (DataGridView)view.GetItemDataByTitle("BasicFileList").ItemControl;
+                    ZModeTests.ShowView(form, "DownloadBASIC");
+                    Ui.WithDialogs(() => ClickCell(grid, 4, 0), ZModeTests.FileDialog(program));
+                    Ui.WithDialogs(() => ClickCell(grid, 4, 1), ZModeTests.FileDialog(program));
+                    // The printer reports a write error after the first block.
+                    printer.Printer.StatusQueue.Enqueue("06");
+                    List<string> lines = Job.Run(form, "StartBASICDownload");
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + form.AppConfig.GetConnectionMessage("BasicDownloadTitle", " : ",
+                        string.Format(form.AppConfig.GetDispMessage("PrinterErrorMessage"), "06")) }, lines);
+                    Assert.Equal(new[] { "LDB;00,00", "LP;MAIN.BAS" }, printer.Printer.OperationLog);
+                    form.Close();
+                }
+            });
+        }
     }
 }
