@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using BCP_Setting_Tool;
 using Tests.Shared;
@@ -212,6 +213,168 @@ namespace BCPSettingTool.Tests
                 ShowView(form, "ZModeInitialValue");
                 Ui.WithDialogs(() => Click(form, "ZModeDefaultInitial"), f => Ui.Click(f, "Yes"));
                 Assert.Equal(10m, ((NumericUpDown)Item(form, "BARCODEHeight")).Value);
+                form.Close();
+            });
+        }
+    
+        /// <summary>Whether a row of the font table has this name (the text form pads names to 22).</summary>
+        static bool HasFont(Form1 form, string name)
+        {
+            return FontRows(form).Any(x => x.Substring(x.IndexOf(':') + 1).Trim() == name);
+        }
+
+        /// <summary>Adds a font row with this name to the font table.</summary>
+        static void AddFont(Form1 form, string name)
+        {
+            ShowView(form, "ZModeFontTable");
+            Click(form, "ZModeFontAdd");
+            Item(form, "ZFontName").Text = name;
+            Click(form, "ZModeFontRegist");
+        }
+
+        [Fact]
+        public void ZModeDownloadSendsItsRowsWithTheModeSwitchedOffThenOn()
+        {
+            string program = Temp("zmain.bas");
+            File.WriteAllText(program, "10 PRINT 1\r\n20 GOTO 10\r\n");
+            string system = Temp("zsystem.txt");
+            File.WriteAllText(system, "0,104.0,76.2,0");
+            string initial = Temp("zinitial.txt");
+            File.WriteAllText(initial, "^ZD,10\r\n");
+            string plain = Temp("plain.prn");
+            File.WriteAllText(plain, "PLAIN DATA");
+            Ui.Run(() =>
+            {
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    ViewData view = form.AppConfig.GetViewDataByName("DownloadZMode");
+                    ShowView(form, "DownloadZMode");
+                    DataGridView grid = (DataGridView)view.GetItemDataByTitle("ZModeBasicFileList").ItemControl;
+                    // Rows: 0-1 programs, 2 system parameters, 3 initial values, 4 D mode, 5 Z on/off, 6 send file.
+                    Ui.WithDialogs(() => BasicTests.ClickCell(grid, 4, 0), FileDialog(program));
+                    Assert.Equal("1", grid[2, 0].Value.ToString());
+                    grid[1, 2].Value = "5";
+                    Ui.WithDialogs(() => BasicTests.ClickCell(grid, 4, 2), FileDialog(system));
+                    grid[1, 3].Value = "6";
+                    Ui.WithDialogs(() => BasicTests.ClickCell(grid, 4, 3), FileDialog(initial));
+                    grid[3, 5].Value = form.AppConfig.GetDispMessage("ZModeOnSetting");
+                    Ui.WithDialogs(() => BasicTests.ClickCell(grid, 4, 6), FileDialog(plain));
+                    Assert.Equal(8, grid.Rows.Count);
+
+                    List<string> lines = new List<string>();
+                    Ui.WithDialogs(() => ClickButton(view, "StartBASICDownload"), Job.Yes(), Job.Finished(lines));
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "ZModeDownloadTitle") }, lines);
+                    Assert.Equal(new[] { "ZOF", "LDB;00,00", "LP;ZMAIN.BAS", "LDB;05,02", "LP;ZEBRAPRM.TXT", "LDB;06,02", "LP;ZDEFAULT.TXT", "ZON" },
+                        printer.Printer.OperationLog);
+                    Assert.True(printer.Printer.ZMode);
+                    Assert.Equal(BasicTests.Encoded(program, true), printer.Printer.Files["ZMAIN.BAS"]);
+                    Assert.Equal(File.ReadAllBytes(system), printer.Printer.Files["ZEBRAPRM.TXT"]);
+                    Assert.Equal(File.ReadAllBytes(initial), printer.Printer.Files["ZDEFAULT.TXT"]);
+                    Assert.Equal(File.ReadAllBytes(plain), printer.Printer.OutsideFrames);
+                    form.Close();
+                }
+            });
+        }
+
+        static void ClickButton(ViewData view, string title)
+        {
+            Button button = (Button)view.GetItemDataByTitle(title).ItemControl;
+            typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>The start-block dialog of a parameter download: block, Z-mode start, Download.</summary>
+        static Func<Form, Action> StartBlock(int block, bool startZMode)
+        {
+            return f =>
+            {
+                if (!(f is BCP_Setting_Tool.ZMode.ZModeParamDownloadDlg)) return null;
+                return () =>
+                {
+                    Ui.All(f).OfType<NumericUpDown>().Single().Value = block;
+                    Ui.All(f).OfType<CheckBox>().Single().Checked = startZMode;
+                    Ui.Click(f, f.AcceptButton != null ? ((Button)f.AcceptButton).Text : "Download")();
+                };
+            };
+        }
+
+        [Fact]
+        public void InitialValuesAreDownloadedToTheChosenBlockAndReadBack()
+        {
+            Ui.Run(() =>
+            {
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    AddFont(form, "SENT FONT");
+                    ShowView(form, "ZModeInitialValue");
+                    List<string> lines = new List<string>();
+                    Ui.WithDialogs(() => Job.Click(form, "ZModeDefaultDownload"), StartBlock(9, false), Job.Finished(lines));
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "ZModeSetDefaultParamTitle") }, lines);
+                    Assert.Equal(new[] { "ZOF", "LDB;09,02", "LP;ZDEFAULT.TXT" }, printer.Printer.OperationLog);
+                    Assert.False(printer.Printer.ZMode);
+                    Assert.Equal(9, printer.Printer.FileBlock["ZDEFAULT.TXT"]);
+                    string stored = Encoding.UTF8.GetString(printer.Printer.Files["ZDEFAULT.TXT"].ToArray());
+                    Assert.Contains("Font Convert Table\r\n", stored);
+                    Assert.Contains("SENT FONT", stored);
+
+                    // Reset, then read the printer's copy back.
+                    ShowView(form, "ZModeFontTable");
+                    Ui.WithDialogs(() => Click(form, "ZModeFontInitial"), f => Ui.Click(f, "Yes"));
+                    Assert.False(HasFont(form, "SENT FONT"));
+                    ShowView(form, "ZModeInitialValue");
+                    lines.Clear();
+                    Ui.WithDialogs(() => Job.Click(form, "ZModeDefaultParameterGet"), Job.Finished(lines));
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "ZModeGetDefaultParamTitle") }, lines);
+                    Assert.True(HasFont(form, "SENT FONT"));
+                    form.Close();
+                }
+            });
+        }
+
+        [Fact]
+        public void ReadingInitialValuesFromAPrinterWithoutThemWarns()
+        {
+            Ui.Run(() =>
+            {
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    ShowView(form, "ZModeInitialValue");
+                    List<string> lines = new List<string>();
+                    List<string> texts = new List<string>();
+                    // The warning comes from the worker, before the dialog offers OK.
+                    Ui.WithDialogs(() => Job.Click(form, "ZModeDefaultParameterGet"), BasicTests.MessageBox("OK", texts), Job.Finished(lines));
+                    Assert.Equal(new[] { "ZDEFAULT.TXT NO FILE" }, texts);
+                    Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", "C:FONT C" }, FontRows(form));
+                    form.Close();
+                }
+            });
+        }
+
+        [Fact]
+        public void InitialValuesSurviveATextExportAndImport()
+        {
+            string path = Temp("initial-export.txt");
+            File.Delete(path);
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                AddFont(form, "ROUND TRIP");
+                ShowView(form, "ZModeInitialValue");
+                Ui.WithDialogs(() => Click(form, "ZModeDefaultExport"), FileDialog(path));
+                string text = File.ReadAllText(path);
+                Assert.Contains("Font Convert Table\r\n", text);
+                Assert.Contains("Font Change Table\r\n", text);
+                Assert.Equal(path, form.AppConfig.GetViewDataByName("ZModeFontTable").GetItemDataByTitle("Filename").ItemControl.Text);
+
+                ShowView(form, "ZModeFontTable");
+                Ui.WithDialogs(() => Click(form, "ZModeFontInitial"), f => Ui.Click(f, "Yes"));
+                Assert.False(HasFont(form, "ROUND TRIP"));
+                ShowView(form, "ZModeInitialValue");
+                Ui.WithDialogs(() => Click(form, "ZModeDefaultImport"), FileDialog(path));
+                Assert.True(HasFont(form, "ROUND TRIP"));
                 form.Close();
             });
         }
