@@ -242,6 +242,7 @@ namespace XMLEditor.Tests
                 File.Delete(output);
 
                 Form1 form = null;
+                MergrFile dialog = null;
                 Ui.WithDialogs(() => form = new Form1(SettingToolInfo.LoadSettingToolParam(), null, "MERGE"),
                     f =>
                     {
@@ -251,7 +252,9 @@ namespace XMLEditor.Tests
                         return Ui.Click(f, "Merge");
                     },
                     f => f is MergrFile ? null : Ui.Click(f, "OK"),
-                    f => f is MergrFile ? Ui.Click(f, "Close") : null);
+                    f => { dialog = f as MergrFile; return dialog == null ? null : Ui.Click(f, "Close"); });
+                // A dialog shown with ShowDialog is not disposed by its close.
+                dialog.Dispose();
 
                 PrinterInfo merged = Read(output);
                 Assert.Equal("Localised file", merged.Menu.FileTop);
