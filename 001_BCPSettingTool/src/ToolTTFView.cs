@@ -36,14 +36,32 @@ namespace BCP_Setting_Tool
             // TODO(P8)
         }
 
+        private const string TTF_LOADER_FILE = "TTFLoader.exe";         // TTFローダー（ツールと同じフォルダの別プログラム）
+        public string SendFileName = "";                                // 送信するファイル（SelectSendFileで選択）
+        private byte[] SendFileData;                                    // 送信するファイルの内容
+
         /// <summary>
         /// 送信ファイルの選択（FILE_SENDの前に呼ぶ）
         /// </summary>
         /// <returns>true:送信する</returns>
         public bool SelectSendFile()
         {
-            // TODO(P9)
-            return false;
+            OpenFileDialog Dialog = new OpenFileDialog();
+            Dialog.Filter = MainForm.AppConfig.GetFileFilter("SendFileFilter");
+            if (Dialog.ShowDialog() != DialogResult.OK)
+            {
+                return false;
+            }
+            byte[] Data = XML_Editor.Utility.GetFileBinaryData(Dialog.FileName);
+            if (Data == null)
+            {
+                MessageBox.Show(MainForm.AppConfig.GetDispMessage("FileOpenErrorMessage"), MainForm.AppConfig.AppInfo.AppTitle,
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            SendFileName = Dialog.FileName;
+            SendFileData = Data;
+            return true;
         }
 
         /// <summary>
@@ -52,7 +70,33 @@ namespace BCP_Setting_Tool
         /// <param name="Data">インターフェイス（InterfaceData）</param>
         public void FileSendThread(object Data)
         {
-            // TODO(P9)
+            MainForm.WaitCommDlgActive();
+
+            CommAddMessage pMessage = new CommAddMessage(MainForm.CommDlg.SetMessage);
+            InterfaceData CommInterface = (InterfaceData)Data;
+            byte[] SendData = SendFileData;
+
+            //  通信クラス
+            CommunicationPrinter CommPrinter = new CommunicationPrinter(MainForm, "SendFileTitle");
+
+            if (CommPrinter.OpenProcess(CommInterface) == false)
+            {
+                return;
+            }
+
+            string Message = MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, "SendFileMessage");
+            MainForm.CommDlg.Invoke(pMessage, new object[] { CommInterface.Name, CommInterface.DeviceName, Message });
+
+            //  ファイルの内容をそのまま送信する
+            if (CommPrinter.Send(SendData) == false)
+            {
+                CommPrinter.ErrorCancelPostProcese();
+                return;
+            }
+
+            CommPrinter.UpProgressPercent(90);
+
+            CommPrinter.CloseProcess(false, false, false, true, 10, false, "EndMessage");
         }
 
         /// <summary>
@@ -60,7 +104,19 @@ namespace BCP_Setting_Tool
         /// </summary>
         public void StartTTFLoader()
         {
-            // TODO(P9)
+            string Loader = System.IO.Path.Combine(MainForm.AppConfig.ApplicationRootPath, TTF_LOADER_FILE);
+            try
+            {
+                System.Diagnostics.ProcessStartInfo Info = new System.Diagnostics.ProcessStartInfo(Loader);
+                Info.WorkingDirectory = MainForm.AppConfig.ApplicationRootPath;
+                Info.UseShellExecute = false;
+                System.Diagnostics.Process.Start(Info);
+            }
+            catch (Exception)
+            {
+                MessageBox.Show(MainForm.AppConfig.GetDispMessage("TTFLoaderStartErrorMessage"), MainForm.AppConfig.AppInfo.AppTitle,
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
     }
 }
