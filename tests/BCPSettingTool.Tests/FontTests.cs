@@ -118,5 +118,24 @@ namespace BCPSettingTool.Tests
                 Tool.Fresh();
             });
         }
+            [Fact]
+        public void DecliningTheLicenceDownloadsNothing()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                CheckInterface(form, "FILE", true);
+                TestPrintTests.ShowView(form, "DownloadOTF");
+                AddFontFile(form, WriteFile("Gamma.otf", new byte[] { 7, 8, 9 }));
+                string text = null;
+                Ui.WithDialogs(() => ((Button)ItemControl(form, "DownloadOTF", "StartOTFDownload")).PerformClick(),
+                    f => f is LicenseMessageBox ? () => { text = Ui.All(f).OfType<TextBox>().Single().Text; Ui.Click(f, "Cancel")(); } : (Action)null);
+                Assert.Equal(form.AppConfig.GetDispMessage("LicenseMessage"), text);
+                Assert.Null(form.CommDlg);
+                form.Close();
+                Tool.Fresh();
+            });
+        }
     }
 }
