@@ -60,7 +60,6 @@ namespace BCP_Setting_Tool
             if (!fListEvent)
             {
                 List.CheckBoxes = true;
-                List.ItemCheck += new ItemCheckEventHandler(List_ItemCheck);
                 List.ItemChecked += new ItemCheckedEventHandler(List_ItemChecked);
                 ContextMenuStrip Menu = new ContextMenuStrip();
                 Menu.Items.Add(MainForm.AppConfig.GetDispMessage("OTFAddFileMenu"), null, new EventHandler(AddFile_Click));
@@ -295,23 +294,23 @@ namespace BCP_Setting_Tool
         }
 
         /// <summary>
-        /// 固定されたチェックは変えない
+        /// チェックの変更（固定されたチェックは元に戻す）
         /// </summary>
-        private void List_ItemCheck(object sender, ItemCheckEventArgs e)
-        {
-            if (!fDispList && e.Index < FileList.Count && FileList[e.Index].EnableLock)
-            {
-                e.NewValue = e.CurrentValue;
-            }
-        }
-
         private void List_ItemChecked(object sender, ItemCheckedEventArgs e)
         {
             if (fDispList || e.Item.Index >= FileList.Count)
             {
                 return;
             }
-            FileList[e.Item.Index].Enable = e.Item.Checked;
+            OTFFileData File = FileList[e.Item.Index];
+            if (File.EnableLock)
+            {
+                fDispList = true;
+                e.Item.Checked = File.Enable;
+                fDispList = false;
+                return;
+            }
+            File.Enable = e.Item.Checked;
             CheckDownloadButtonEnable();
         }
 

@@ -10,8 +10,10 @@ namespace PrinterStandIn
     /// <summary>
     /// Accepts TCP connections and cuts each byte stream into command frames:
     /// ControlCode[0] + command text + ControlCode[1] + ControlCode[2]. Bytes outside a frame
-    /// (such as the lone LF NUL that ends a half-sent command) are dropped. Each frame goes to
-    /// Printer.Handle, and its answer (if any) is written back on the same connection.
+    /// (a file sent as it is) are kept as the connection's received data, except the lone LF NUL
+    /// that ends a half-sent command. The data bytes a command announces (a font download) go to
+    /// Printer.TakeData. Each frame goes to Printer.Handle, and its answer (if any) is written back
+    /// on the same connection.
     /// Tests start it in-process on port 0 and read the port it got from Port.
     /// </summary>
     public class Listener
@@ -80,6 +82,7 @@ namespace PrinterStandIn
             Socket Client = (Socket)Data;
             Log("connection from " + Client.RemoteEndPoint);
             List<byte> Frame = null;
+            List<byte> Raw = new List<byte>();
             byte[] Buffer = new byte[4096];
             try
             {
@@ -92,12 +95,21 @@ namespace PrinterStandIn
                     }
                     for (int i = 0; i < Count; i++)
                     {
+                        if (Frame == null && Printer.DataPending)
+                        {
+                            i += Printer.TakeData(Buffer, i, Count - i) - 1;
+                            continue;
+                        }
                         byte b = Buffer[i];
                         if (Frame == null)
                         {
                             if (b == ControlCode[0])
                             {
                                 Frame = new List<byte>();
+                            }
+                            else
+                            {
+                                Raw.Add(b);
                             }
                             continue;
                         }
@@ -119,6 +131,11 @@ namespace PrinterStandIn
             }
             catch (Exception)
             {
+            }
+            if (Raw.Count > 0 && !(Raw.Count == 2 && Raw[0] == ControlCode[1] && Raw[1] == ControlCode[2]))
+            {
+                Printer.StoreReceivedData(Raw.ToArray());
+                Log("received " + Raw.Count + " bytes of data");
             }
             lock (Clients)
             {

@@ -7,7 +7,8 @@ namespace PrinterStandIn
 {
     /// <summary>
     /// The printer's state and its answers. Handle looks up the command name (the frame text up
-    /// to ';') in Commands and calls that command's handler with the rest of the text; a handler
+    /// to ';') in Commands and calls that command's handler with the rest of the text (the label
+    /// size and drawing commands, whose numbers follow the name, are matched by ImageCommand); a handler
     /// returns the bytes to send back, or null when the command has no answer. Answers are
     /// ACK (0x06), NAK (0x15, unknown command or bad arguments) or STX text ETX; the log is sent
     /// as raw bytes with its total length as 8 digits at offset 27.
@@ -33,6 +34,28 @@ namespace PrinterStandIn
         public int FormatPolls = 3;             // status requests that see a format running
         public readonly List<string> OperationLog = new List<string>();
         public readonly List<string> ErrorLog = new List<string>();
+
+        // Test print, file send and OpenType fonts.
+        public string LabelSize = "";           // label size of the last D command (length,width in 0.1 mm)
+        public readonly List<string> ImageBuffer = new List<string>();     // drawing commands since the last C
+        public readonly List<PrintedLabel> PrintedLabels = new List<PrintedLabel>();
+        public readonly List<byte[]> ReceivedData = new List<byte[]>();    // bytes outside frames, one entry per connection
+        public readonly SortedDictionary<string, byte[]> Fonts = new SortedDictionary<string, byte[]>
+        {
+            { "SampleSans.otf", new byte[2048] },   // a font the printer comes with
+        };
+        private string PendingFont = null;      // a font download whose data is still coming
+        private List<byte> PendingData = null;
+        private int PendingSize = 0;
+
+        /// <summary>One issue (XS): the label size, the drawing commands and the issue parameters.</summary>
+        public class PrintedLabel
+        {
+            public string Size;
+            public List<string> Image;
+            public int Count;
+            public string[] Issue;              // cut interval, sensor, issue mode, speed, issue type, rotation, sub sensor, status response
+        }
 
         // Status answers still to come (one per status request), then "00".
         public readonly Queue<string> StatusQueue = new Queue<string>();
@@ -60,6 +83,10 @@ namespace PrinterStandIn
                 { "FR", FactoryReset },
                 { "GL0", GetLogData },
                 { "GL1", GetErrorLog },
+                { "C", ClearImage },
+                { "XS", Issue },
+                { "OI", GetFontInfo },
+                { "OD", FontDownload },
             };
         }
 
@@ -72,7 +99,7 @@ namespace PrinterStandIn
                 string Name = (Semi < 0) ? Text : Text.Substring(0, Semi);
                 string Args = (Semi < 0) ? "" : Text.Substring(Semi + 1);
                 Func<string, byte[]> Handler;
-                if (!Commands.TryGetValue(Name, out Handler))
+                if (!Commands.TryGetValue(Name, out Handler) && !ImageCommand(Text, out Handler))
                 {
                     ErrorLog.Add("unknown command " + Text);
                     return new byte[] { NAK };
@@ -90,6 +117,59 @@ namespace PrinterStandIn
                     ErrorLog.Add("bad arguments " + Text);
                     return new byte[] { NAK };
                 }
+            }
+        }
+
+        /// <summary>
+        /// The label size "D" followed by its numbers, and the drawing commands (lines LC, texts
+        /// PC/RC, bar codes XB/RB; the field number follows the name), which go to the image buffer.
+        /// </summary>
+        bool ImageCommand(string Text, out Func<string, byte[]> Handler)
+        {
+            Handler = null;
+            if (Text.Length > 1 && Text[0] == 'D' && char.IsDigit(Text[1]))
+            {
+                Handler = delegate(string a) { LabelSize = Text.Substring(1); return null; };
+            }
+            else if (Text.Length > 2 && Array.IndexOf(new[] { "LC", "PC", "RC", "XB", "RB" }, Text.Substring(0, 2)) >= 0)
+            {
+                Handler = delegate(string a) { ImageBuffer.Add(Text); return null; };
+            }
+            return Handler != null;
+        }
+
+        /// <summary>True while a command (a font download) waits for its data bytes.</summary>
+        public bool DataPending
+        {
+            get { lock (this) { return PendingFont != null; } }
+        }
+
+        /// <summary>Takes the announced data bytes from Buffer; returns how many it took.</summary>
+        public int TakeData(byte[] Buffer, int Offset, int Count)
+        {
+            lock (this)
+            {
+                int Take = Math.Min(Count, PendingSize - PendingData.Count);
+                for (int i = 0; i < Take; i++)
+                {
+                    PendingData.Add(Buffer[Offset + i]);
+                }
+                if (PendingData.Count == PendingSize)
+                {
+                    Fonts[PendingFont] = PendingData.ToArray();
+                    PendingFont = null;
+                    PendingData = null;
+                }
+                return Take;
+            }
+        }
+
+        /// <summary>Keeps the bytes a connection sent outside command frames (a file sent as it is).</summary>
+        public void StoreReceivedData(byte[] Data)
+        {
+            lock (this)
+            {
+                ReceivedData.Add(Data);
             }
         }
 
@@ -262,6 +342,61 @@ namespace PrinterStandIn
             // restarts, then reports that it is ready again
             Thread.Sleep(RestartMilliseconds);
             return Ack();
+        }
+
+        // --- test print ---
+        byte[] ClearImage(string Args)
+        {
+            ImageBuffer.Clear();
+            return null;
+        }
+
+        byte[] Issue(string Args)
+        {
+            // I,count,cut interval,sensor,issue mode,speed,issue type,rotation,sub sensor,status response
+            string[] Field = Args.Split(',');
+            if (Field.Length != 10 || Field[0] != "I")
+            {
+                throw new FormatException();
+            }
+            PrintedLabel Label = new PrintedLabel();
+            Label.Size = LabelSize;
+            Label.Image = new List<string>(ImageBuffer);
+            Label.Count = int.Parse(Field[1]);
+            Label.Issue = new string[8];
+            Array.Copy(Field, 2, Label.Issue, 0, 8);
+            PrintedLabels.Add(Label);
+            return null;
+        }
+
+        // --- OpenType fonts ---
+        byte[] GetFontInfo(string Args)
+        {
+            StringBuilder Info = new StringBuilder();
+            foreach (KeyValuePair<string, byte[]> Font in Fonts)
+            {
+                Info.AppendFormat("{0},{1}\r\n", Font.Key, Font.Value.Length);
+            }
+            return Text(Info.ToString());
+        }
+
+        byte[] FontDownload(string Args)
+        {
+            // name,size; the size bytes of font data follow the frame
+            int Comma = Args.LastIndexOf(',');
+            int Size = int.Parse(Args.Substring(Comma + 1));
+            if (Comma <= 0 || Size < 0)
+            {
+                throw new FormatException();
+            }
+            PendingFont = Args.Substring(0, Comma);
+            PendingData = new List<byte>();
+            PendingSize = Size;
+            if (Size == 0)
+            {
+                TakeData(new byte[0], 0, 0);
+            }
+            return null;
         }
 
         // --- logs ---

@@ -119,23 +119,87 @@ namespace BCPSettingTool.Tests
             });
         }
             [Fact]
+        public void AFileIsSentAsItIs()
+        {
+            Ui.Run(() =>
+            {
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    byte[] data = System.Text.Encoding.ASCII.GetBytes("label data\r\nline two\r\n");
+                    string file = WriteFile("send.txt", data);
+                    List<string> lines = new List<string>();
+                    Ui.WithDialogs(() => Job.Click(form, "SendFile"), ChooseFile(file), Job.Finished(lines));
+                    Assert.Contains("LAN|127.0.0.1|" + Job.End(form, "SendFileTitle"), lines);
+                    for (int i = 0; i < 50 && printer.Printer.ReceivedData.Count == 0; i++) Thread.Sleep(100);
+                    Assert.Equal(data, printer.Printer.ReceivedData.Single());
+                    form.Close();
+                    Tool.Fresh();
+                }
+            });
+        }
+
+        [Fact]
+        public void FontInformationIsReadAndAcceptedFontsAreDownloaded()
+        {
+            Ui.Run(() =>
+            {
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    ListView list = (ListView)ItemControl(form, "DownloadOTF", "OTFFileList");
+                    Assert.Contains("LAN|127.0.0.1|" + Job.End(form, "GetOTFInfoTitle"), Job.Run(form, "StartOTFGet", false));
+                    Assert.Equal(new[] { "SampleSans.otf|2,048|" + form.AppConfig.GetDispMessage("OTFPreInstalledFont") }, Rows(list));
+
+                    // A font of the printer keeps its check; a file of the PC can be left out.
+                    list.Items[0].Checked = false;
+                    Assert.True(list.Items[0].Checked);
+                    byte[] font = { 0x4F, 0x54, 0x54, 0x4F, 1, 2, 3, 0x1B, 0x0A, 0x00, 4 };
+                    AddFontFile(form, WriteFile("Alpha.otf", font));
+                    AddFontFile(form, WriteFile("Beta.otf", new byte[] { 9 }));
+                    list.Items[2].Checked = false;
+
+                    List<string> lines = new List<string>();
+                    Ui.WithDialogs(() => Job.Click(form, "StartOTFDownload"), f => f is LicenseMessageBox ? Ui.Click(f, "OK") : null, Job.Finished(lines));
+                    Assert.Contains("LAN|127.0.0.1|" + Job.End(form, "OTFDownloadTitle"), lines);
+                    Assert.Equal(font, printer.Printer.Fonts["Alpha.otf"]);
+                    Assert.False(printer.Printer.Fonts.ContainsKey("Beta.otf"));
+
+                    // Read again, the printer lists the new font; the files of the PC stay.
+                    Job.Run(form, "StartOTFGet", false);
+                    Assert.Equal(new[] { "Alpha.otf|11|" + form.AppConfig.GetDispMessage("OTFPrinterFont"), "SampleSans.otf|2,048|" + form.AppConfig.GetDispMessage("OTFPreInstalledFont"),
+                                         "Alpha.otf|11|" + Work, "Beta.otf|1|" + Work }, Rows(list));
+                    form.Close();
+                    Tool.Fresh();
+                }
+            });
+        }
+
+        [Fact]
         public void DecliningTheLicenceDownloadsNothing()
         {
             Ui.Run(() =>
             {
-                Tool.Fresh();
-                Form1 form = Tool.Start();
-                CheckInterface(form, "FILE", true);
-                TestPrintTests.ShowView(form, "DownloadOTF");
-                AddFontFile(form, WriteFile("Gamma.otf", new byte[] { 7, 8, 9 }));
-                string text = null;
-                Ui.WithDialogs(() => ((Button)ItemControl(form, "DownloadOTF", "StartOTFDownload")).PerformClick(),
-                    f => f is LicenseMessageBox ? () => { text = Ui.All(f).OfType<TextBox>().Single().Text; Ui.Click(f, "Cancel")(); } : (Action)null);
-                Assert.Equal(form.AppConfig.GetDispMessage("LicenseMessage"), text);
-                Assert.Null(form.CommDlg);
-                form.Close();
-                Tool.Fresh();
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    AddFontFile(form, WriteFile("Gamma.otf", new byte[] { 7, 8, 9 }));
+                    string text = null;
+                    Ui.WithDialogs(() => Job.Click(form, "StartOTFDownload"),
+                        f => f is LicenseMessageBox ? () => { text = Ui.All(f).OfType<TextBox>().Single().Text; Ui.Click(f, "Cancel")(); } : (Action)null);
+                    Assert.Equal(form.AppConfig.GetDispMessage("LicenseMessage"), text);
+                    Assert.Null(form.CommDlg);
+                    Assert.Empty(printer.Printer.OperationLog);
+                    Assert.Equal(new[] { "SampleSans.otf" }, printer.Printer.Fonts.Keys);
+                    form.Close();
+                    Tool.Fresh();
+                }
             });
+        }
+
+        static string[] Rows(ListView list)
+        {
+            return list.Items.Cast<ListViewItem>().Select(r => string.Join("|", r.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text))).ToArray();
         }
     }
 }

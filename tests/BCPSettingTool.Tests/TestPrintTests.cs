@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using BCP_Setting_Tool;
+using PrinterStandIn;
 using Tests.Shared;
 using Xunit;
 
@@ -62,6 +63,36 @@ namespace BCPSettingTool.Tests
         static string[] PatternLines(string file)
         {
             return File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestPrint", file)).Where(l => l.Trim() != "").ToArray();
+        }
+
+        [Fact]
+        public void TestPrintsOfTwoResolutionsAndIssueModesReachThePrinter()
+        {
+            Ui.Run(() =>
+            {
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    Assert.Contains("LAN|127.0.0.1|" + Job.End(form, "TestPrintTitle"), Job.Run(form, "StartTestPrint", false));
+
+                    Choose(form, "PrintResolution", "300 dpi");
+                    Choose(form, "IssueMode", "Direct thermal");
+                    Set(form, "IssueCount", 3);
+                    Assert.Contains("LAN|127.0.0.1|" + Job.End(form, "TestPrintTitle"), Job.Run(form, "StartTestPrint", false));
+
+                    List<Printer.PrintedLabel> labels = printer.Printer.PrintedLabels;
+                    Assert.Equal(2, labels.Count);
+                    Assert.Equal("0762,1040", labels[0].Size);
+                    Assert.Equal(PatternLines("Slant203.txt"), labels[0].Image);
+                    Assert.Equal(1, labels[0].Count);
+                    Assert.Equal(new[] { "000", "0", "12", "3", "0", "0", "0", "1" }, labels[0].Issue);
+                    Assert.Equal(PatternLines("Slant300.txt"), labels[1].Image);
+                    Assert.Equal(3, labels[1].Count);
+                    Assert.Equal(new[] { "000", "0", "13", "3", "0", "0", "0", "1" }, labels[1].Issue);
+                    form.Close();
+                    Tool.Fresh();
+                }
+            });
         }
 
         [Fact]
