@@ -173,8 +173,7 @@ namespace BCP_Setting_Tool
                 byte[] FontData = Utility.GetFileBinaryData(File.FilePath);
                 if (FontData == null)
                 {
-                    CommPrinter.ErrorMessage = MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, " , ",
-                        MainForm.AppConfig.GetDispMessage("FileOpenErrorMessage") + " " + File.FileName);
+                    CommPrinter.ErrorMessage = MainForm.AppConfig.GetDispMessage("FileOpenErrorMessage") + " " + File.FileName;
                     CommPrinter.ErrorCancelPostProcese();
                     return;
                 }
