@@ -10,8 +10,9 @@ namespace PrinterStandIn
     /// <summary>
     /// Accepts TCP connections and cuts each byte stream into command frames:
     /// ControlCode[0] + command text + ControlCode[1] + ControlCode[2]. Bytes outside a frame
-    /// (such as the lone LF NUL that ends a half-sent command, or a plain file) go to
-    /// Printer.Outside. Each frame goes to Printer.Handle, and its answer (if any) is written back
+    /// (a file sent as it is) are kept as the connection's received data, except the lone LF NUL
+    /// that ends a half-sent command. The data bytes a command announces (a font download) go to
+    /// Printer.TakeData. Each frame goes to Printer.Handle, and its answer (if any) is written back
     /// on the same connection. A block frame "LP;" carries binary data: its length comes from the
     /// block header, then the 0xFF fill, ControlCode[1], ControlCode[2] and a checksum byte follow;
     /// it goes to Printer.Block.
@@ -85,6 +86,7 @@ namespace PrinterStandIn
             List<byte> Frame = null;
             List<byte> Block = null;        // LP block: name .. fill
             int BlockTail = 0;              // 1: ControlCode[1] seen, 2: ControlCode[2] seen
+            List<byte> Raw = new List<byte>();
             byte[] Buffer = new byte[4096];
             try
             {
@@ -97,6 +99,11 @@ namespace PrinterStandIn
                     }
                     for (int i = 0; i < Count; i++)
                     {
+                        if (Frame == null && Printer.DataPending)
+                        {
+                            i += Printer.TakeData(Buffer, i, Count - i) - 1;
+                            continue;
+                        }
                         byte b = Buffer[i];
                         if (Block != null)
                         {
@@ -128,7 +135,7 @@ namespace PrinterStandIn
                             }
                             else
                             {
-                                Printer.Outside(b);
+                                Raw.Add(b);
                             }
                             continue;
                         }
@@ -157,6 +164,11 @@ namespace PrinterStandIn
             }
             catch (Exception)
             {
+            }
+            if (Raw.Count > 0 && !(Raw.Count == 2 && Raw[0] == ControlCode[1] && Raw[1] == ControlCode[2]))
+            {
+                Printer.StoreReceivedData(Raw.ToArray());
+                Log("received " + Raw.Count + " bytes of data");
             }
             lock (Clients)
             {

@@ -271,7 +271,9 @@ namespace BCPSettingTool.Tests
                     Assert.Equal(BasicTests.Encoded(program, true), printer.Printer.Files["ZMAIN.BAS"]);
                     Assert.Equal(File.ReadAllBytes(system), printer.Printer.Files["ZEBRAPRM.TXT"]);
                     Assert.Equal(File.ReadAllBytes(initial), printer.Printer.Files["ZDEFAULT.TXT"]);
-                    Assert.Equal(File.ReadAllBytes(plain), printer.Printer.OutsideFrames);
+                    // The stand-in keeps a connection's data once the tool has closed it.
+                    for (int i = 0; i < 50 && printer.Printer.ReceivedData.Count == 0; i++) System.Threading.Thread.Sleep(100);
+                    Assert.Equal(File.ReadAllBytes(plain), printer.Printer.ReceivedData.Single());
                     form.Close();
                 }
             });
