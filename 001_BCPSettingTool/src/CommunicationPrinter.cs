@@ -349,6 +349,15 @@ namespace BCP_Setting_Tool
         }
 
         /// <summary>
+        /// パラメータの取得（取得コマンドを送り、応答の文字列を返す。失敗はnull）
+        /// </summary>
+        public string GetParameterData(byte[] Command)
+        {
+            // TODO(P6): after P4 lands (send Command, return the reply text).
+            return null;
+        }
+
+        /// <summary>
         /// 受信パラメータの分解
         /// </summary>
         public string[] GetReceiveParameter(string Data)

@@ -117,7 +117,11 @@ namespace BCP_Setting_Tool
                 return;
             }
             CreateMainView();
-            // TODO(P6): read the parameters at start-up when AppConfig.Option.fGetParamStartup is set.
+            // The start-up read runs once the window is up (the communication dialog is modal on it).
+            if (AppConfig.Option.fGetParamStartup && AppConfig.EnableInterfaceCount() > 0)
+            {
+                BeginInvoke(new MethodInvoker(delegate { StartCommControlThread(ProccessNumber.GET_PARAMETER, null); }));
+            }
         }
 
         /// <summary>
@@ -640,14 +644,64 @@ namespace BCP_Setting_Tool
         #endregion
 
         #region メニュー処理
+        /// <summary>
+        /// インポート：パラメータファイル、または旧バージョンのエクスポートファイル（変換して読む）
+        /// </summary>
         private void FileImport_Click(object sender, EventArgs e)
         {
-            // TODO(P6): import a parameter file (and old-version export files).
+            OpenFileDialog fd = new OpenFileDialog();
+            fd.CheckFileExists = true;
+            fd.CheckPathExists = true;
+            fd.Multiselect = false;
+            fd.Filter = AppConfig.GetFileFilter("ParameterFile") + "|" + AppConfig.GetFileFilter("ImportFile");
+            if (fd.ShowDialog(this) != DialogResult.OK)
+            {
+                return;
+            }
+            ImportParameterFile(fd.FileName);
         }
 
+        /// <summary>
+        /// パラメータファイルの読み込み（拡張子が.xml以外は旧バージョンのエクスポートファイル）
+        /// An old-version file is converted with the convert table (xml\ConvertTable.xm_) into a
+        /// temporary parameter file first; the BASIC encode type of the model tells which of the
+        /// two old formats it is.
+        /// </summary>
+        public bool ImportParameterFile(string FileName)
+        {
+            if (Path.GetExtension(FileName).ToLower() == ".xml")
+            {
+                return ParameterView.ImportParameterFile(FileName);
+            }
+            ConvertParameterFile Convert = new ConvertParameterFile(AppConfig.SelectPrinter);
+            string TempFile = Convert.ConvertOldExportFile(Path.Combine(AppConfig.ApplicationRootPath, "xml", "ConvertTable.xm_"), FileName,
+                AppConfig.BASICData.encodeType == BasicEncodeType.BEP, AppConfig.WLANAuthList);
+            if (TempFile == "")
+            {
+                MessageBox.Show(AppConfig.GetDispMessage("ParameterFileErrorMessage"), AppConfig.AppInfo.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            bool fResult = ParameterView.ImportParameterFile(TempFile);
+            File.Delete(TempFile);
+            return fResult;
+        }
+
+        /// <summary>
+        /// エクスポート：全パラメータビューをパラメータファイルに書き出す
+        /// </summary>
         private void FileExport_Click(object sender, EventArgs e)
         {
-            // TODO(P6): export the parameter views to a parameter file.
+            SaveFileDialog fd = new SaveFileDialog();
+            fd.CheckPathExists = true;
+            fd.Filter = AppConfig.GetFileFilter("ParameterFile");
+            if (fd.ShowDialog(this) != DialogResult.OK)
+            {
+                return;
+            }
+            if (!ParameterView.ExportParameterFile(fd.FileName))
+            {
+                MessageBox.Show(AppConfig.GetDispMessage("FileWriteErrorMessage"), AppConfig.AppInfo.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         private void FileExit_Click(object sender, EventArgs e)
