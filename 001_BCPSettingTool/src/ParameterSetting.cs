@@ -518,7 +518,7 @@ namespace BCP_Setting_Tool
             {
                 return -1;
             }
-            SelectItem Select = FindSelectItem(Item, ((ComboBox)Item.ItemControl).Text);
+            SelectItem Select = FindSelectItem(Item, GetSelectName((ComboBox)Item.ItemControl));
             return (Select != null) ? Select.iCode : -1;
         }
 
@@ -958,7 +958,7 @@ namespace BCP_Setting_Tool
             {
                 case "ComboBox":
                     {
-                        SelectItem Select = FindSelectItem(Item, ((ComboBox)Item.ItemControl).Text);
+                        SelectItem Select = FindSelectItem(Item, GetSelectName((ComboBox)Item.ItemControl));
                         return (Select != null) ? Select.iCode.ToString() : "-1";
                     }
                 case "CheckedListBox":
@@ -1059,6 +1059,14 @@ namespace BCP_Setting_Tool
         private static bool IsHexNumeric(ItemData Item)
         {
             return Item.Type == "NumericUpDown" && Item.DataFormat.Split(',')[0] == "1";
+        }
+
+        /// <summary>
+        /// 選択中の表示名（未選択は""）
+        /// </summary>
+        private static string GetSelectName(ComboBox Combo)
+        {
+            return (Combo.SelectedIndex >= 0) ? Combo.Items[Combo.SelectedIndex].ToString() : "";
         }
 
         /// <summary>

@@ -1977,7 +1977,8 @@ namespace BCP_Setting_Tool
 			{
 				if (DateTime.TryParse(sItem[0], out Data) && DateTime.TryParse(sItem[1], out Data)) 
 				{	// 時刻の設定
-					((DateTimePicker)Item.ItemControl).Text = sItem[0];
+					// Value, not Text: Mono's DateTimePicker parses Text only in its display format.
+					((DateTimePicker)Item.ItemControl).Value = DateTime.Parse(sItem[0]);
 				
 					if (sItem.Length >= 3) 
 					{	// 12/24の設定
