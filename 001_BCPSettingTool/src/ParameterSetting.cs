@@ -813,7 +813,7 @@ namespace BCP_Setting_Tool
         /// </summary>
         /// <param name="CommandData">コマンド定義</param>
         /// <param name="Command">作成したコマンド</param>
-        /// <returns>false:定義が無いか、項目が画面に無い</returns>
+        /// <returns>false:定義が無い</returns>
         protected bool CreateSetCommand(SetCommandEntry.ZModeCommandData CommandData, out string Command)
         {
             Command = "";
@@ -829,12 +829,9 @@ namespace BCP_Setting_Tool
                     Values[i] = "";
                     continue;
                 }
+                // An item the model's screens do not have gives an empty value.
                 ItemData Item = MainForm.AppConfig.GetItemDataByTitle(CommandData.ParameterList[i]);
-                if (Item == null || (Item.ItemControl == null && Item.Type != "Label"))
-                {
-                    return false;
-                }
-                Values[i] = ToCommandValue(Item, GetItemValue(Item));
+                Values[i] = (Item == null || Item.ItemControl == null) ? "" : ToCommandValue(Item, GetItemValue(Item));
             }
             Command = string.Format(CommandData.Command, Values);
             return true;

@@ -76,6 +76,78 @@ namespace BCPSettingTool.Tests
     public class ParameterTests
     {
         [Fact]
+        public void ReadsTheStandInParametersIntoTheViews()
+        {
+            using (StandIn printer = new StandIn())
+            {
+                printer.Printer.Parameters["PrintSpeed"] = "6";
+                printer.Printer.Parameters["IPAddress"] = "10.4.5.6";
+                printer.Printer.Parameters["TrapEnable3"] = "1";
+                printer.Printer.Parameters["TrapIPAddress3"] = "10.4.5.7";
+                printer.Printer.Parameters["PrinterID"] = "1F";
+                Ui.Run(() =>
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    // With no group checked every group is read.
+                    List<string> lines = Job.Run(form, "ParameterGet", false);
+                    Assert.Contains(lines, l => l.EndsWith(Job.End(form, "GetParameterTitle")));
+                    Assert.Equal("6 ips", Param.Combo(form, "PrintSpeed").Text);
+                    Assert.Equal("10.4.5.6", Param.Control(form, "IPAddress").Text);
+                    Assert.Equal("Enable", Param.Combo(form, "TrapEnable3").Text);
+                    Assert.Equal("10.4.5.7", Param.Control(form, "TrapIPAddress3").Text);
+                    Assert.Equal(31m, ((NumericUpDown)Param.Control(form, "PrinterID")).Value);
+                    // Items the printer does not hold keep their values.
+                    Assert.Equal("255.255.255.0", Param.Control(form, "SubnetMask").Text);
+                    form.Close();
+                });
+            }
+        }
+
+        [Fact]
+        public void WritesChangedItemsOfTwoGroupsAndReadsThemBack()
+        {
+            using (StandIn printer = new StandIn())
+            {
+                Ui.Run(() =>
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    Param.Group(form, "PrinterGroup").Checked = true;
+                    form.ViewPanelCtrl.GroupItemEnable(Param.Item(form, "PrinterGroup"), true);
+                    Param.Group(form, "WLANGroup").Checked = true;
+                    form.ViewPanelCtrl.GroupItemEnable(Param.Item(form, "WLANGroup"), true);
+                    form.ViewPanelCtrl.ParameterSetButtonEnable(form.ViewPanelCtrl.ParameterCheckON());
+                    Param.Combo(form, "PrintSpeed").SelectedItem = "2 ips";
+                    Param.Combo(form, "ControlCode").SelectedItem = "Manual";
+                    Param.Control(form, "ControlCode1").Text = "5B";
+                    Param.Combo(form, "WEPKeySize2").SelectedItem = "128 bit";
+                    Param.Control(form, "WEPKey2").Text = "0123456789ABCDEF0123456789";
+                    Param.Combo(form, "Authentication-1").SelectedItem = "WPA";
+                    Param.Combo(form, "Authentication-2").SelectedItem = "AES";
+                    Param.Control(form, "IPAddress").Text = "10.7.7.7";      // its group is not checked
+                    List<string> lines = Job.Run(form, "ParameterSet", false);
+                    Assert.Contains(lines, l => l.EndsWith(Job.End(form, "SetParameterTitle")));
+                    Assert.Equal("0123456789ABCDEF0123456789", printer.Printer.Parameters["WEPKey2"]);
+                    Assert.False(printer.Printer.Parameters.ContainsKey("IPAddress"));
+
+                    Param.Menu(form, "ViewAllClear");
+                    Assert.Equal("3 ips", Param.Combo(form, "PrintSpeed").Text);
+                    Job.Run(form, "ParameterGet", false);
+                    Assert.Equal("2 ips", Param.Combo(form, "PrintSpeed").Text);
+                    Assert.Equal("Manual", Param.Combo(form, "ControlCode").Text);
+                    Assert.Equal("5B", Param.Control(form, "ControlCode1").Text);
+                    Assert.True(Param.Control(form, "ControlCode1").Enabled);
+                    Assert.Equal("128 bit", Param.Combo(form, "WEPKeySize2").Text);
+                    Assert.Equal("0123456789ABCDEF0123456789", Param.Control(form, "WEPKey2").Text);
+                    Assert.Equal('●', ((TextBox)Param.Control(form, "WEPKey2")).PasswordChar);
+                    Assert.Equal("WPA", Param.Combo(form, "Authentication-1").Text);
+                    Assert.Equal("AES", Param.Combo(form, "Authentication-2").Text);
+                    Assert.Equal("192.168.10.20", Param.Control(form, "IPAddress").Text);
+                    form.Close();
+                });
+            }
+        }
+
+        [Fact]
         public void ExportsTheViewsClearsThemAndImportsTheFile()
         {
             Ui.Run(() =>
@@ -248,7 +320,7 @@ namespace BCPSettingTool.Tests
                 string printer = probe.Build("SetPrinter");
                 Assert.StartsWith("PS;PrintSpeed=4;PrintDarkness=0;PrinterFeedAdjust=-2.5;", printer);
                 Assert.Contains(";PrinterID=2A;CodePage=1A;SensorType=4;PrinterClock=2025/03/04 05:06:07;", printer);
-                Assert.EndsWith(";NewPassword=0042;", printer);
+                Assert.Contains(";NewPassword=0042;", printer);
 
                 Param.Control(form, "IPAddress").Text = "10.20.30.40";
                 Assert.StartsWith("PS;IPAddress=10.20.30.40;", probe.Build("SetTCPIP"));

@@ -229,7 +229,9 @@ namespace BCPSettingTool.Tests
                 string left = string.Join(";", form.AppConfig.IFList.Select(x => x.Name + "," + x.PortName + "," + x.fCheck));
                 form.Close();
 
-                Form1 again = Tool.Start();
+                // The start-up read (P6) runs on the checked interface; its dialog is closed when it ends.
+                Form1 again = null;
+                Ui.WithDialogs(() => again = Tool.Start(), Job.Finished(new List<string>()));
                 option = again.AppConfig.Option;
                 Assert.Equal(new object[] { false, 3, true, "printer-a", 2, true },
                     new object[] { option.fMultiCommunication, option.NumConCurrent, option.fGetParamStartup, option.DefaultDnsName, option.ControlCodeType, option.fChangeModel });
