@@ -537,6 +537,19 @@ namespace BCP_Setting_Tool
         }
 
         /// <summary>
+        /// パラメータの取得（取得コマンドを送り、応答の文字列を返す。失敗はnull）
+        /// </summary>
+        public string GetParameterData(byte[] Command)
+        {
+            if (Send(Command) == false)
+            {
+                return null;
+            }
+            string Reply = ReceiveReply(DEFAULT_TIMEOUT);
+            return IsAcknowledge(Reply) ? Reply : null;
+        }
+
+        /// <summary>
         /// 受信パラメータの分解
         /// </summary>
         public string[] GetReceiveParameter(string Data)

@@ -64,6 +64,8 @@ namespace PrinterStandIn
             public int Count;
             public string[] Issue;              // cut interval, sensor, issue mode, speed, issue type, rotation, sub sensor, status response
         }
+        // Printer parameters by name (the tool's item titles), as the last "PS" wrote them.
+        public readonly Dictionary<string, string> Parameters = new Dictionary<string, string>();
 
         // Status answers still to come (one per status request), then "00".
         public readonly Queue<string> StatusQueue = new Queue<string>();
@@ -100,6 +102,8 @@ namespace PrinterStandIn
                 { "XS", Issue },
                 { "OI", GetFontInfo },
                 { "OD", FontDownload },
+                { "PS", SetParameter },
+                { "PG", GetParameter },
             };
         }
 
@@ -351,6 +355,7 @@ namespace PrinterStandIn
             PrintLength = Initial.PrintLength;
             Destination = Initial.Destination;
             JmOsi = Initial.JmOsi;
+            Parameters.Clear();
             StatusQueue.Clear();
             // restarts, then reports that it is ready again
             Thread.Sleep(RestartMilliseconds);
@@ -410,6 +415,37 @@ namespace PrinterStandIn
                 TakeData(new byte[0], 0, 0);
             }
             return null;
+        }
+
+        // --- printer parameters ---
+        // PS;Name=Value;Name=Value;...  stores each pair.
+        byte[] SetParameter(string Args)
+        {
+            foreach (string Pair in Args.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int Equal = Pair.IndexOf('=');
+                if (Equal <= 0)
+                {
+                    throw new FormatException();
+                }
+                Parameters[Pair.Substring(0, Equal)] = Pair.Substring(Equal + 1);
+            }
+            return Ack();
+        }
+
+        // PG;Name;Name;...  answers "PG;" Name=Value; for the names it holds.
+        byte[] GetParameter(string Args)
+        {
+            StringBuilder Answer = new StringBuilder("PG;");
+            foreach (string Name in Args.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string Value;
+                if (Parameters.TryGetValue(Name, out Value))
+                {
+                    Answer.Append(Name).Append('=').Append(Value).Append(';');
+                }
+            }
+            return Text(Answer.ToString());
         }
 
         // --- logs ---
