@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Runtime.Serialization.Json;
+using System.Text;
 
 namespace BCP_Setting_Tool
 {
@@ -15,8 +18,19 @@ namespace BCP_Setting_Tool
         /// <returns>作成したオブジェクト（読み込めない場合はnull）</returns>
         public static object GetDefineFromJson(string FileName, Type DefineType)
         {
-            // TODO(P5): read FileName and deserialize it into DefineType (DataContract json).
-            return null;
+            try
+            {
+                string json = File.ReadAllText(FileName, Encoding.UTF8);
+                DataContractJsonSerializer serializer = new DataContractJsonSerializer(DefineType);
+                using (MemoryStream stream = new MemoryStream(Encoding.Unicode.GetBytes(json)))
+                {
+                    return serializer.ReadObject(stream);
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
     }
 }

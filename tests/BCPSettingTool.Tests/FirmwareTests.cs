@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BCP_Setting_Tool;
+using Tests.Shared;
+using Xunit;
+
+namespace BCPSettingTool.Tests
+{
+    /// <summary>
+    /// Firmware files made the way FirmwareRomInfo lays them out: the 288-byte header (with the LD
+    /// command), the data, and the 256 KB block that ends with the footer.
+    /// </summary>
+    static class Rom
+    {
+        public static readonly string Folder = Path.Combine(Path.GetTempPath(), "bcp-firmware-tests");
+
+        /// <summary>Writes a ROM file of KB kilobytes of data and returns its path.</summary>
+        public static string Make(string name, string model, string section, string version = "1.00", string board = "P1", int kb = 4)
+        {
+            Directory.CreateDirectory(Folder);
+            byte[] data = new byte[kb * 1024];
+            for (int i = 0; i < data.Length; i++) data[i] = (byte)(i * 7);
+            FirmwareRomInfo.Header header = new FirmwareRomInfo.Header { Model = model, ProductCode = "", Version = version, Section = section, Address = "00100000", Comment = "", AddressB = 0x100000, SizeB = (uint)(kb + 256) };
+            FirmwareRomInfo.Footer footer = new FirmwareRomInfo.Footer { Size = (uint)(kb + 256), Address = 0x100000, Date = "26-12-01", Model = model, Version = version, Section = section, PCInfo = board, ModelInfo = "" };
+            string path = Path.Combine(Folder, name);
+            File.WriteAllBytes(path, FirmwareRomInfo.CreateROM(data, header, footer));
+            return path;
+        }
+    }
+
+    public class FirmwareTests
+    {
+        /// <summary>Picks a file in the open-file dialog (Mono's own form: a name box and an Open button).</summary>
+        static Func<Form, Action> Pick(string path)
+        {
+            return f =>
+            {
+                ComboBox name = Ui.All(f).OfType<ComboBox>().FirstOrDefault(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown);
+                Action open = Ui.Click(f, "Open");
+                if (name == null || open == null) return null;
+                return () => { name.Text = path; open(); };
+            };
+        }
+
+        /// <summary>Answers a message box with the given text by the given button (Mono's message box paints its text).</summary>
+        static Func<Form, Action> Answer(string message, string button)
+        {
+            return f =>
+            {
+                System.Reflection.FieldInfo text = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                return text != null && (string)text.GetValue(f) == message ? Ui.Click(f, button) : null;
+            };
+        }
+
+        /// <summary>Shows the view the way the side bar and its tab do.</summary>
+        static void ShowView(Form1 form, string name)
+        {
+            for (int i = 0; i < form.TabList.Count; i++)
+            {
+                TabPage page = form.TabList[i].TabPages.Cast<TabPage>().FirstOrDefault(p => ((ViewData)p.Tag).Name == name);
+                if (page == null) continue;
+                Ui.All(form).OfType<Button>().First(b => b.Tag is int && (int)b.Tag == i).PerformClick();
+                form.TabList[i].SelectedTab = page;
+                Ui.Pump();
+                return;
+            }
+        }
+
+        static ListView FileList(Form1 form)
+        {
+            return (ListView)form.AppConfig.GetItemDataByTitle("FirmwareFileList").ItemControl;
+        }
+
+        static void Click(Form1 form, string title)
+        {
+            ((Button)form.AppConfig.GetItemDataByTitle(title).ItemControl).PerformClick();
+        }
+
+        static string[] Row(ListViewItem item)
+        {
+            return item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray();
+        }
+
+        [Fact]
+        public void AddsTwoFilesListsThemDeletesOneAndAddsItBack()
+        {
+            string main = Rom.Make("sp1-main.rom", "SP1", "MAIN", "2.10");
+            string cg = Rom.Make("sp1-cg.rom", "SP1", "CG", "1.05");
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "DownloadFirmware");
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(cg));
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(main));
+                ListView list = FileList(form);
+                // Sorted by the definition's section order: MAIN before CG.
+                Assert.Equal(new[] { main, "MAIN", "2.10", "SP1", "00100000", "00000104", "26-12-01" }, Row(list.Items[0]));
+                Assert.Equal(new[] { cg, "CG", "1.05", "SP1", "00100000", "00000104", "26-12-01" }, Row(list.Items[1]));
+                Button delete = (Button)form.AppConfig.GetItemDataByTitle("FirmwareDelete").ItemControl;
+                Assert.True(((Button)form.AppConfig.GetItemDataByTitle("StartFirmwareDownload").ItemControl).Enabled
+                    == (form.AppConfig.GetCheckInterface() > 0));
+
+                list.Items[0].Selected = true;
+                Ui.Pump();
+                Assert.True(delete.Enabled);
+                delete.PerformClick();
+                Assert.Equal(new[] { cg }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                Assert.False(delete.Enabled);
+
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(main));
+                Assert.Equal(new[] { main, cg }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void RefusesAFileForAnotherModel()
+        {
+            string other = Rom.Make("sp2-main.rom", "SP2", "MAIN");
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "DownloadFirmware");
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(other), Answer(form.AppConfig.GetDispMessage("DownloadPrinterMismatch"), "OK"));
+                Assert.Empty(FileList(form).Items);
+                form.Close();
+            });
+        }
+    }
+}
