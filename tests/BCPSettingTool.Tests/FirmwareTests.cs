@@ -131,5 +131,90 @@ namespace BCPSettingTool.Tests
                 form.Close();
             });
         }
+        [Fact]
+        public void FooterTableGivesFirmwareRomInfoLayoutAndShortFilesAreRefused()
+        {
+            string shortFile = Path.Combine(Rom.Folder, "short.rom");
+            Directory.CreateDirectory(Rom.Folder);
+            File.WriteAllBytes(shortFile, new byte[200]);
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "DownloadFirmware");
+                FirmDownloadView view = form.FirmDLView;
+                Assert.Equal(FirmwareRomInfo.Footer.FOOTER_SIZE, view.FooterSize());
+                // Offset and length of each field the list reads, as FirmwareRomInfo.Footer writes them.
+                var fields = new Dictionary<string, int[]> {
+                    { "Date", new[] { 32, 9 } }, { "ModelName", new[] { 48, 12 } }, { "Version", new[] { 64, 5 } },
+                    { "SectionType", new[] { 80, 16 } }, { "PCBoardInformation", new[] { 96, 4 } },
+                    { "TypeInformation", new[] { 100, 8 } }, { "FixedData", new[] { 240, 13 } } };
+                foreach (var field in fields)
+                    Assert.Equal(field.Value, new[] { view.GetFooterDetails(field.Key), view.FooterOffset(field.Key) });
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(shortFile), Answer(form.AppConfig.GetDispMessage("DownloadFileError"), "OK"));
+                Assert.Empty(FileList(form).Items);
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void SectionChecksFollowTheDefinition()
+        {
+            string main = Rom.Make("sp1-main.rom", "SP1", "MAIN", "2.10");
+            string newer = Rom.Make("sp1-main-new.rom", "SP1", "MAIN", "2.20");
+            string otherBoard = Rom.Make("sp1-main-p9.rom", "SP1", "MAIN", "2.10", "P9");
+            string font = Rom.Make("font.rom", "ANY", "FONT");
+            string html = Rom.Make("html.rom", "", "HTML");
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "DownloadFirmware");
+                string replace = form.AppConfig.GetDispMessage("FirmDLReplaceMessage");
+                ListView list = FileList(form);
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(main));
+                // A board the section does not name is refused like another model.
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(otherBoard), Answer(form.AppConfig.GetDispMessage("DownloadPrinterMismatch"), "OK"));
+                // A second file of the same section asks first: No keeps the listed one, Yes replaces it.
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(newer), Answer(replace, "No"));
+                Assert.Equal(new[] { main }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(newer), Answer(replace, "Yes"));
+                Assert.Equal(new[] { newer }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                // A free section matches on its fixed data whatever the model; a section without a
+                // model (the HTML ROM) takes any model. Free sections sort after the listed ones.
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(font));
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(html));
+                Assert.Equal(new[] { "MAIN", "HTML", "FONT" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void ReadingTheFilesSplitsLargeSectionsIntoFourMegabytePieces()
+        {
+            // 8 MB less the 256 KB footer block: with the block the section holds two 4 MB pieces.
+            string otf = Rom.Make("otf.rom", "", "OTF-REG", "1.00", "P1", 8 * 1024 - 256);
+            string cg = Rom.Make("sp1-cg.rom", "SP1", "CG", "1.05");
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "DownloadFirmware");
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(otf));
+                Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(cg));
+                Assert.True(form.FirmDLView.ReadDownloadFiles());
+                List<DownloadData> pieces = (List<DownloadData>)typeof(FirmDownloadView)
+                    .GetField("DLDataList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form.FirmDLView);
+                Assert.Equal(new[] { "CG", "OTF-REG 1/2", "OTF-REG 2/2" }, pieces.Select(p => p.DlFileInfo.Section));
+                foreach (DownloadData piece in pieces.Skip(1))
+                {
+                    // Each piece is a ROM of its own: 4 MB of data, its LD command giving 4096 + 256 KB.
+                    Assert.Equal(288 + 4 * 1024 * 1024 + 262144, piece.BinaryData.Length);
+                    Assert.Equal(4096 + 256, piece.BinaryData[280] * 256 + piece.BinaryData[281]);
+                }
+                Assert.Equal(0x100000 + 0x400000, (pieces[2].BinaryData[275] << 24) | (pieces[2].BinaryData[276] << 16) | (pieces[2].BinaryData[277] << 8) | pieces[2].BinaryData[278]);
+                form.Close();
+            });
+        }
     }
 }
