@@ -40,6 +40,7 @@ namespace BCP_Setting_Tool
         private const byte ETX = 0x03;                             // 応答データの終了
         private const byte ACK = 0x06;                             // 肯定応答
         private const byte NAK = 0x15;                             // 否定応答
+        private const int DOWNLOAD_BLOCK_SIZE = 1024;              // ファームウェア本体の送信ブロック（バイト）
 
         private Form1 MainForm;
         private DeviceType Device = DeviceType.DEVICE_TYPE_LAN;   // オープン中のデバイス
@@ -386,7 +387,24 @@ namespace BCP_Setting_Tool
         /// </summary>
         public bool IsPrinterIdolSerialRecovery()
         {
-            // TODO(P5)
+            string Status;
+            if (IsPrinterIdol(out Status) == false && Status == "" && Device == DeviceType.DEVICE_TYPE_SERIAL)
+            {
+                // シリアル：応答が無ければ回線を開き直して（受信途中のデータを捨てて）もう一度確認する
+                ClosePort();
+                if (OpenPort() == true)
+                {
+                    IsPrinterIdol(out Status);
+                }
+            }
+            if (Status == "00")
+            {
+                return true;
+            }
+            if (Status != "")
+            {
+                ErrorMessage = string.Format(MainForm.AppConfig.GetDispMessage("PrinterErrorMessage"), Status);
+            }
             return false;
         }
 
@@ -437,20 +455,57 @@ namespace BCP_Setting_Tool
         /// </summary>
         public bool CheckPrinterVersion(out string Model, out string Version, out string Type)
         {
-            // TODO(P5)
+            // 応答は「機種,バージョン,タイプ」（タイプの先頭が"N"のプリンタは基板"0080"用のファイルだけを受け付ける）
             Model = "";
             Version = "";
             Type = "";
-            return false;
+            string Reply = Request("VersionRequest", DEFAULT_TIMEOUT);
+            if (Reply == null)
+            {
+                return false;
+            }
+            string[] Items = Reply.Split(',');
+            if (Items.Length < 3 || Items[2].Trim() == "")
+            {
+                return false;
+            }
+            Model = Items[0].Trim();
+            Version = Items[1].Trim();
+            Type = Items[2].Trim();
+            return true;
         }
 
         /// <summary>
         /// 指定応答コードの待ち受け
         /// </summary>
+        /// <param name="Code">待つ応答コード（52:LDコマンド受付 53:分割ブロック受信 56:ROM書き込み完了）</param>
+        /// <param name="Timeout">待ち時間（ms）</param>
+        /// <param name="fDownloadMode">ダウンロードモードのプリンタ（応答は同じコードで返る）</param>
+        /// <returns>false:タイムアウト・切断（エラー表示とクローズは済み）</returns>
         public bool WaitResponseData(int Code, int Timeout, bool fDownloadMode)
         {
-            // TODO(P5)
-            return false;
+            // FILE：プリンタが無いので応答を待たない
+            if (Device == DeviceType.DEVICE_TYPE_FILE)
+            {
+                return fOpen;
+            }
+            // 応答コードは２桁の数字（STX "52" ETX）。待っているコード以外の応答（前の段階の応答など）は読み捨てる
+            string Expected = Code.ToString("D2");
+            DateTime Limit = DateTime.Now.AddMilliseconds(Timeout);
+            while (true)
+            {
+                int Rest = (int)(Limit - DateTime.Now).TotalMilliseconds;
+                string Reply = (Rest > 0) ? ReceiveReply(Rest) : null;
+                if (Reply == null)
+                {
+                    ErrorCancelPostProcese(false);
+                    return false;
+                }
+                if (Reply.Trim() == Expected)
+                {
+                    return true;
+                }
+            }
         }
 
         #endregion
@@ -462,8 +517,7 @@ namespace BCP_Setting_Tool
         /// </summary>
         public bool ChangeTPCLMode()
         {
-            // TODO(P5)
-            return false;
+            return RequestAcknowledge("ChangeTPCLMode", DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -471,8 +525,7 @@ namespace BCP_Setting_Tool
         /// </summary>
         public bool ChangeDownloadModeProc()
         {
-            // TODO(P5)
-            return false;
+            return RequestAcknowledge("ChangeDownloadMode", DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -555,10 +608,34 @@ namespace BCP_Setting_Tool
         /// <summary>
         /// ファームウェア本体の送信
         /// </summary>
+        /// <param name="Data">ファイルのデータ</param>
+        /// <param name="Offset">送信を始める位置（LDコマンドの後の ESC LP;）</param>
+        /// <param name="PerWidth">このファイルの進捗の幅（％）</param>
+        /// <param name="prePercent">加算済みの進捗（％）</param>
+        /// <param name="Timeout">ブロック１つの送信タイムアウト（ms）</param>
+        /// <param name="fWaitFinish">送信の完了を待つ（ここの送信は全て完了まで待つ）</param>
+        /// <returns>false:失敗・キャンセル（エラー表示とクローズは済み）</returns>
         public bool DownloadProcSub(byte[] Data, int Offset, int PerWidth, ref int prePercent, int Timeout, bool fWaitFinish = false)
         {
-            // TODO(P5)
-            return false;
+            // 1024バイトずつ送信し、送った割合で進捗を進める
+            for (int Index = Offset; Index < Data.Length; )
+            {
+                if (CheckCancel() == false)
+                {
+                    return false;
+                }
+                int Size = Math.Min(DOWNLOAD_BLOCK_SIZE, Data.Length - Index);
+                if (Send(Data, Index, Size, Timeout) == false)
+                {
+                    ErrorCancelPostProcese(false);
+                    return false;
+                }
+                Index += Size;
+                int curPercent = (int)((double)PerWidth * ((double)(Index - Offset) / (double)(Data.Length - Offset)));
+                UpProgressPercent(curPercent - prePercent);
+                prePercent = curPercent;
+            }
+            return true;
         }
 
         /// <summary>
@@ -566,7 +643,10 @@ namespace BCP_Setting_Tool
         /// </summary>
         public void FirmwareDLSendWait(int Wait, DeviceType Type)
         {
-            // TODO(P5): sleep Wait ms when the open device is Type.
+            if (Device == Type)
+            {
+                Thread.Sleep(Wait);
+            }
         }
 
         #endregion

@@ -90,8 +90,21 @@ namespace PrinterStandIn
                     {
                         break;
                     }
-                    for (int i = 0; i < Count; i++)
+                    bool fRestart = false;
+                    for (int i = 0; i < Count && !fRestart; i++)
                     {
+                        // the body of a firmware LD command is raw bytes of a known length
+                        if (Printer.LoadingBody)
+                        {
+                            byte[] Reply;
+                            i += Printer.LoadBody(Buffer, i, Count - i, out Reply, out fRestart) - 1;
+                            if (Reply != null)
+                            {
+                                Log("firmware body -> " + Encoding.ASCII.GetString(Reply, 1, Reply.Length - 2));
+                                Client.Send(Reply);
+                            }
+                            continue;
+                        }
                         byte b = Buffer[i];
                         if (Frame == null)
                         {
@@ -103,6 +116,17 @@ namespace PrinterStandIn
                         }
                         Frame.Add(b);
                         int n = Frame.Count;
+                        // the firmware LD command carries a binary address and size: it has a fixed length
+                        if (n >= 3 && Frame[0] == 'L' && Frame[1] == 'D' && Frame[2] == ';')
+                        {
+                            if (n == Printer.LD_FRAME_LENGTH)
+                            {
+                                Log("<- LD  -> 52");
+                                Client.Send(Printer.LoadCommand(Frame.ToArray()));
+                                Frame = null;
+                            }
+                            continue;
+                        }
                         if (n >= 2 && Frame[n - 2] == ControlCode[1] && Frame[n - 1] == ControlCode[2])
                         {
                             string Text = Encoding.UTF8.GetString(Frame.ToArray(), 0, n - 2);
@@ -115,11 +139,18 @@ namespace PrinterStandIn
                             }
                         }
                     }
+                    if (fRestart)
+                    {
+                        // the printer restarts after writing a ROM: it drops the connection
+                        Log("restarting");
+                        break;
+                    }
                 }
             }
             catch (Exception)
             {
             }
+            Printer.DropLoad();
             lock (Clients)
             {
                 Clients.Remove(Client);

@@ -216,5 +216,157 @@ namespace BCPSettingTool.Tests
                 form.Close();
             });
         }
+
+        /// <summary>Adds one file through the Add button and its file dialog.</summary>
+        static void Add(Form1 form, string path)
+        {
+            Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(path));
+        }
+
+        /// <summary>
+        /// Starts the download as a user does (Start, Yes) and returns the communication dialog's
+        /// lines and its progress bar once every worker has ended.
+        /// </summary>
+        static List<string> Download(Form1 form, out int progress)
+        {
+            List<string> lines = new List<string>();
+            int bar = -1;
+            Ui.WithDialogs(() => Click(form, "StartFirmwareDownload"), Job.Yes(), f =>
+            {
+                Func<Form, Action> finished = Job.Finished(lines);
+                Action ok = finished(f);
+                if (ok != null) bar = Ui.All(f).OfType<ProgressBar>().First().Value;
+                return ok;
+            });
+            progress = bar;
+            return lines;
+        }
+
+        [Fact]
+        public void DownloadsTwoFilesWithTheSampleModelsProcedure()
+        {
+            string main = Rom.Make("sp1-main.rom", "SP1", "MAIN", "2.10");
+            string cg = Rom.Make("sp1-cg.rom", "SP1", "CG", "1.05");
+            using (StandIn printer = new StandIn())
+            {
+                Ui.Run(() =>
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    Assert.Equal("DownloadProcBEX", form.AppConfig.Option.CommProc.DownloadProc);
+                    ShowView(form, "DownloadFirmware");
+                    Add(form, main);
+                    Add(form, cg);
+                    Assert.True(form.AppConfig.GetItemDataByTitle("StartFirmwareDownload").ItemControl.Enabled);
+                    int progress;
+                    List<string> lines = Download(form, out progress);
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "FirmDownloadTitle") }, lines);
+                    Assert.Equal(100, progress);
+                    // Each ROM went as LD, 52, body, 56; the printer restarted after each and now
+                    // reports the MAIN version.
+                    Assert.Equal(new[] { "MAIN 2.10 00100000 260", "CG 1.05 00100000 260" }, printer.Printer.Written);
+                    Assert.Equal("2.10", printer.Printer.FirmwareVersion);
+                    form.Close();
+                });
+            }
+        }
+
+        [Fact]
+        public void DownloadsWithTheSecondModelsProcedure()
+        {
+            string main = Rom.Make("sp2-main.rom", "SP2", "MAIN", "3.00");
+            string cg = Rom.Make("sp2-cg.rom", "SP2", "CG", "3.01");
+            using (StandIn printer = new StandIn())
+            {
+                printer.Printer.Model = "SP2";
+                printer.Printer.Mode = "ESCPOS";
+                Ui.Run(() =>
+                {
+                    Tool.Fresh();
+                    Form1 form = Tool.Start();
+                    ((ComboBox)form.AppConfig.GetItemDataByTitle("PrinterList").ItemControl).SelectedIndex = 1;
+                    Ui.Pump();
+                    Job.Use(form, printer.Port, Job.Lan());
+                    Assert.Equal("DownloadProcBV400", form.AppConfig.Option.CommProc.DownloadProc);
+                    ShowView(form, "DownloadFirmware");
+                    Add(form, main);
+                    Add(form, cg);
+                    int progress;
+                    List<string> lines = Download(form, out progress);
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "FirmDownloadTitle") }, lines);
+                    Assert.Equal(100, progress);
+                    // This procedure first stops the emulation.
+                    Assert.Equal("TPCL", printer.Printer.Mode);
+                    Assert.Equal(new[] { "MAIN 3.00 00100000 260", "CG 3.01 00100000 260" }, printer.Printer.Written);
+                    form.Close();
+                });
+            }
+        }
+
+        [Fact]
+        public void PacketProcedureWaitsFor53AfterEachGroupAnd56AtTheEnd()
+        {
+            string main = Rom.Make("sp1-main.rom", "SP1", "MAIN", "2.10");
+            using (StandIn printer = new StandIn())
+            {
+                printer.Printer.DividedSize = 4;
+                Ui.Run(() =>
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    form.AppConfig.Option.CommProc.DownloadProc = "DownloadProcBLP";
+                    form.AppConfig.FirmData.divideSend = true;
+                    form.AppConfig.FirmData.dividedSize = 4;
+                    ShowView(form, "DownloadFirmware");
+                    Add(form, main);
+                    int progress;
+                    List<string> lines = Download(form, out progress);
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "FirmDownloadTitle") }, lines);
+                    Assert.Equal(100, progress);
+                    // The whole file went in packets, with the header before the LD command; the
+                    // printer was switched to download mode first and left it after writing.
+                    Assert.Equal(new[] { "MAIN 2.10 00100000 260" }, printer.Printer.Written);
+                    Assert.Contains("DM", printer.Printer.OperationLog);
+                    Assert.False(printer.Printer.InDownloadMode);
+
+                    // A printer that does not take groups never answers 53: the wait ends with the error.
+                    printer.Printer.DividedSize = 0;
+                    lines = Download(form, out progress);
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + form.AppConfig.GetConnectionMessage("FirmDownloadTitle", "CommErrorMessage") }, lines);
+                    Assert.Single(printer.Printer.Written);
+                    form.Close();
+                });
+            }
+        }
+
+        [Fact]
+        public void ChecksTheGenerationAndBoardOfTheConnectedPrinter()
+        {
+            string main = Rom.Make("sp1-main.rom", "SP1", "MAIN", "2.10");
+            string cg = Rom.Make("sp1-cg.rom", "SP1", "CG", "1.05");
+            using (StandIn printer = new StandIn())
+            {
+                Ui.Run(() =>
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    ShowView(form, "DownloadFirmware");
+                    Add(form, main);
+                    Add(form, cg);
+                    // The files are of the first generation; the printer answers yes to the
+                    // new-generation query.
+                    printer.Printer.Generation2 = true;
+                    int progress;
+                    List<string> lines = Download(form, out progress);
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + form.AppConfig.GetConnectionMessage("FirmDownloadTitle", " : ", form.AppConfig.GetDispMessage("PrinterGenerationMismatch")) }, lines);
+                    Assert.Empty(printer.Printer.Written);
+                    // A printer whose type starts with "N" takes only board "0080": MAIN (board P1)
+                    // is skipped, CG goes.
+                    printer.Printer.Generation2 = false;
+                    printer.Printer.BoardType = "N1";
+                    lines = Download(form, out progress);
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "FirmDownloadTitle") }, lines);
+                    Assert.Equal(new[] { "CG 1.05 00100000 260" }, printer.Printer.Written);
+                    form.Close();
+                });
+            }
+        }
     }
 }
