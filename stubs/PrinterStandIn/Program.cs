@@ -2,8 +2,9 @@
 // 127.0.0.1 (or another loopback address) at the port given on its command line, reads the command
 // frames the setting tool sends (control codes ESC ... LF NUL) and answers them from its own
 // state: current mode, setting mode, status, counters, stored parameters, memory allocation, head
-// condition and logs. Nothing is canned: a value read back is the last one written or the
-// initial value.
+// condition, logs and firmware: a ROM's LD command and body are answered with 52 and 56 (53 after
+// each packet group of a divided send), then it restarts, dropping the connection. Nothing is
+// canned: a value read back is the last one written or the initial value.
 //
 //   mono PrinterStandIn.exe [port] [--address 127.0.0.2] [--mode TPCL|LABEL|RECEIPT|ESCPOS|SYSTEM]
 //                           [--head-error] [--memory UNITS]
