@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.Serialization.Json;
+using System.Text;
 
 namespace BCP_Setting_Tool
 {
@@ -19,9 +20,11 @@ namespace BCP_Setting_Tool
         {
             try
             {
-                using (FileStream fs = new FileStream(FileName, FileMode.Open, FileAccess.Read))
+                string json = File.ReadAllText(FileName, Encoding.UTF8);
+                DataContractJsonSerializer serializer = new DataContractJsonSerializer(DefineType);
+                using (MemoryStream stream = new MemoryStream(Encoding.Unicode.GetBytes(json)))
                 {
-                    return new DataContractJsonSerializer(DefineType).ReadObject(fs);
+                    return serializer.ReadObject(stream);
                 }
             }
             catch (Exception)

@@ -97,8 +97,21 @@ namespace PrinterStandIn
                     {
                         break;
                     }
-                    for (int i = 0; i < Count; i++)
+                    bool fRestart = false;
+                    for (int i = 0; i < Count && !fRestart; i++)
                     {
+                        // the body of a firmware LD command is raw bytes of a known length
+                        if (Printer.LoadingBody)
+                        {
+                            byte[] Reply;
+                            i += Printer.LoadBody(Buffer, i, Count - i, out Reply, out fRestart) - 1;
+                            if (Reply != null)
+                            {
+                                Log("firmware body -> " + Encoding.ASCII.GetString(Reply, 1, Reply.Length - 2));
+                                Client.Send(Reply);
+                            }
+                            continue;
+                        }
                         if (Frame == null && Printer.DataPending)
                         {
                             i += Printer.TakeData(Buffer, i, Count - i) - 1;
@@ -148,6 +161,17 @@ namespace PrinterStandIn
                             BlockTail = 0;
                             continue;
                         }
+                        // the firmware LD command carries a binary address and size: it has a fixed length
+                        if (n >= 3 && Frame[0] == 'L' && Frame[1] == 'D' && Frame[2] == ';')
+                        {
+                            if (n == Printer.LD_FRAME_LENGTH)
+                            {
+                                Log("<- LD  -> 52");
+                                Client.Send(Printer.LoadCommand(Frame.ToArray()));
+                                Frame = null;
+                            }
+                            continue;
+                        }
                         if (n >= 2 && Frame[n - 2] == ControlCode[1] && Frame[n - 1] == ControlCode[2])
                         {
                             string Text = Encoding.UTF8.GetString(Frame.ToArray(), 0, n - 2);
@@ -160,6 +184,12 @@ namespace PrinterStandIn
                             }
                         }
                     }
+                    if (fRestart)
+                    {
+                        // the printer restarts after writing a ROM: it drops the connection
+                        Log("restarting");
+                        break;
+                    }
                 }
             }
             catch (Exception)
@@ -170,6 +200,7 @@ namespace PrinterStandIn
                 Printer.StoreReceivedData(Raw.ToArray());
                 Log("received " + Raw.Count + " bytes of data");
             }
+            Printer.DropLoad();
             lock (Clients)
             {
                 Clients.Remove(Client);

@@ -3,8 +3,10 @@
 // frames the setting tool sends (control codes ESC ... LF NUL) and answers them from its own
 // state: current mode, setting mode, status, counters, stored parameters, memory allocation, head
 // condition, logs, files written to the BASIC area in blocks and the Z mode, printed labels (test
-// print), data received outside commands (a sent file) and OpenType fonts (font information, font
-// downloads). Nothing is canned: a value read back is the last one written or the initial value.
+// print), data received outside commands (a sent file), OpenType fonts (font information, font
+// downloads), printer parameters and firmware: a ROM's LD command and body are answered with 52
+// and 56 (53 after each packet group of a divided send), then it restarts, dropping the
+// connection. Nothing is canned: a value read back is the last one written or the initial value.
 //
 //   mono PrinterStandIn.exe [port] [--address 127.0.0.2] [--mode TPCL|LABEL|RECEIPT|ESCPOS|SYSTEM]
 //                           [--head-error] [--memory UNITS]
