@@ -365,8 +365,11 @@ namespace BCPSettingTool.Tests
                 Form1 form = Tool.Start();
                 AddFont(form, "ROUND TRIP");
                 ShowView(form, "ZModeInitialValue");
+                NumericUpDown height = (NumericUpDown)Item(form, "BARCODEHeight");
+                height.Value = 25;
                 Ui.WithDialogs(() => Click(form, "ZModeDefaultExport"), FileDialog(path));
                 string text = File.ReadAllText(path);
+                Assert.StartsWith("^ZD,25,", text);
                 Assert.Contains("Font Convert Table\r\n", text);
                 Assert.Contains("Font Change Table\r\n", text);
                 Assert.Equal(path, form.AppConfig.GetViewDataByName("ZModeFontTable").GetItemDataByTitle("Filename").ItemControl.Text);
@@ -375,9 +378,102 @@ namespace BCPSettingTool.Tests
                 Ui.WithDialogs(() => Click(form, "ZModeFontInitial"), f => Ui.Click(f, "Yes"));
                 Assert.False(HasFont(form, "ROUND TRIP"));
                 ShowView(form, "ZModeInitialValue");
-                Ui.WithDialogs(() => Click(form, "ZModeDefaultImport"), FileDialog(path));
+                height.Value = 30;
+                // The changed value is offered for saving first; "No" goes on to the import.
+                Ui.WithDialogs(() => Click(form, "ZModeDefaultImport"), f => f is Form1 ? null : Ui.Click(f, "No"), FileDialog(path));
                 Assert.True(HasFont(form, "ROUND TRIP"));
+                Assert.Equal(25m, height.Value);
                 form.Close();
+            });
+        }
+
+        static void SetSystemParameters(Form1 form, decimal width, decimal length, int media)
+        {
+            ((NumericUpDown)Item(form, "ZPrintWidth")).Value = width;
+            ((NumericUpDown)Item(form, "ZLabelLength")).Value = length;
+            ((ComboBox)Item(form, "ZMediaType")).SelectedIndex = media;
+        }
+
+        static string SystemParameters(Form1 form)
+        {
+            return Item(form, "ZPrintWidth").Text + "," + Item(form, "ZLabelLength").Text + "," + Item(form, "ZMediaType").Text;
+        }
+
+        [Fact]
+        public void SystemParametersSurviveATextExportResetAndImport()
+        {
+            string path = Temp("system-export.txt");
+            File.Delete(path);
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "ZModeSystemParameter");
+                SetSystemParameters(form, 80.5m, 50.0m, 2);
+                Ui.WithDialogs(() => Click(form, "ZModeParamExport"), FileDialog(path));
+                Assert.Equal("0,80.5,50.0,2", File.ReadAllText(path));
+                Assert.Equal(path, form.AppConfig.GetViewDataByName("ZModeSystemParameter").GetItemDataByTitle("Filename").ItemControl.Text);
+
+                Ui.WithDialogs(() => Click(form, "ZModeParamInitial"), f => Ui.Click(f, "Yes"));
+                Assert.Equal("104.0,76.2,Gap", SystemParameters(form));
+                Assert.Equal("", form.AppConfig.GetViewDataByName("ZModeSystemParameter").GetItemDataByTitle("Filename").ItemControl.Text);
+                Ui.WithDialogs(() => Click(form, "ZModeParamImport"), FileDialog(path));
+                Assert.Equal("80.5,50.0,Mark", SystemParameters(form));
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void SystemParametersAreImportedFromAnXmlFile()
+        {
+            // The items are taken in the order of the command's parameters; names become codes.
+            string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><Z-Mode_SystemParameter><header><title>Z</title></header>"
+                + "<item name=\"UnitType\">mm</item><item name=\"ZPrintWidth\">90.5</item>"
+                + "<item name=\"ZLabelLength\">40.0</item><item name=\"ZMediaType\">Continuous</item></Z-Mode_SystemParameter>";
+            string path = Temp("system.xml");
+            File.WriteAllText(path, xml);
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "ZModeSystemParameter");
+                Ui.WithDialogs(() => Click(form, "ZModeParamImport"), FileDialog(path));
+                Assert.Equal("90.5,40.0,Continuous", SystemParameters(form));
+                Assert.Equal(path, form.AppConfig.GetViewDataByName("ZModeSystemParameter").GetItemDataByTitle("Filename").ItemControl.Text);
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void SystemParametersAreDownloadedToTheChosenBlockAndReadBack()
+        {
+            Ui.Run(() =>
+            {
+                using (StandIn printer = new StandIn())
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    ShowView(form, "ZModeSystemParameter");
+                    SetSystemParameters(form, 60.0m, 30.5m, 1);
+                    // A width typed in inch is sent in mm.
+                    ((ComboBox)Item(form, "UnitType")).SelectedIndex = 1;
+                    ((NumericUpDown)form.AppConfig.GetItemDataByTitle("ZPrintWidth").UnitControl.InchControl).Value = 2.5m;
+                    List<string> lines = new List<string>();
+                    Ui.WithDialogs(() => Job.Click(form, "ZModeParamDownload"), StartBlock(5, true), Job.Finished(lines));
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "ZModeSetSystemParamTitle") }, lines);
+                    Assert.Equal(new[] { "ZOF", "LDB;05,02", "LP;ZEBRAPRM.TXT", "ZON" }, printer.Printer.OperationLog);
+                    Assert.Equal(5, printer.Printer.FileBlock["ZEBRAPRM.TXT"]);
+                    Assert.Equal("1,63.5,30.5,1", Encoding.UTF8.GetString(printer.Printer.Files["ZEBRAPRM.TXT"].ToArray()));
+
+                    Ui.WithDialogs(() => Click(form, "ZModeParamInitial"), f => Ui.Click(f, "Yes"));
+                    Assert.Equal("104.0,76.2,Gap", SystemParameters(form));
+                    lines.Clear();
+                    Ui.WithDialogs(() => Job.Click(form, "ZModeParameterGet"), Job.Finished(lines));
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "ZModeGetSystemParamTitle") }, lines);
+                    Assert.Equal("inch", Item(form, "UnitType").Text);
+                    Assert.Equal(2.5m, ((NumericUpDown)form.AppConfig.GetItemDataByTitle("ZPrintWidth").UnitControl.InchControl).Value);
+                    Assert.Equal("63.5,30.5,Continuous", SystemParameters(form));
+                    form.Close();
+                }
             });
         }
     }

@@ -793,7 +793,7 @@ namespace BCP_Setting_Tool.ZMode
             {
                 FileName = "ZEBRAPRM.TXT";
                 //システムパラメーターのコマンドを作成
-                CreateSetCommand(GetZModeCommandData("ZModeSystemParameter"), out sendData);
+                CreateSetCommand(GetZModeCommandData(JudgeSystemParam(true)), out sendData);
             }
             else
             {
@@ -911,6 +911,9 @@ namespace BCP_Setting_Tool.ZMode
                 if (SysParamData.ParameterList.Length <= nCheck)
                     break;
             }
+
+            //単位をビューに反映
+            UnitConversion.ChangeUnitGetData(MainForm.AppConfig.GetViewDataByName("ZModeSystemParameter"));
 
             //コマンドを作成して保持
             string CommandData;
