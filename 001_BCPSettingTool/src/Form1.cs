@@ -156,7 +156,11 @@ namespace BCP_Setting_Tool
                 e.Cancel = true;
                 return;
             }
-            // TODO(P8): the same prompt for the D-mode view (DModeParamView.SaveConfigrationDefault).
+            if (AppConfig.IsValidView("DModeInitialValue") && !DModeParamView.SaveConfigrationDefault())
+            {
+                e.Cancel = true;
+                return;
+            }
             SaveUserData();
         }
 
@@ -285,6 +289,10 @@ namespace BCP_Setting_Tool
                 ZModeParamView.SetKeepDefaultData();
             }
             SModeParamView.CreateDefaultSetting();
+            if (AppConfig.IsValidView("DModeInitialValue"))
+            {
+                DModeParamView.CreateDModeFileData(true);
+            }
             if (AppConfig.IsValidView("EModeInitialValue"))
             {
                 EModeParamView.CreateEModeFileData(true);
@@ -923,8 +931,9 @@ namespace BCP_Setting_Tool
 
                 // エミュレーション開始／終了（ToolTTFView.NewEmulation／EmulationModeで指定）
                 case ProccessNumber.EMULATION_ON:
+                    return new ParameterizedThreadStart(ToolTTFView.EmulationOnThread);
                 case ProccessNumber.EMULATION_OFF:
-                    return new ParameterizedThreadStart(ToolTTFView.EmulationThread);
+                    return new ParameterizedThreadStart(ToolTTFView.EmulationOffThread);
 
                 // テスト印字・ファイル送信・OTF
                 case ProccessNumber.TEST_PRINT:

@@ -186,42 +186,60 @@ namespace BCP_Setting_Tool
         #region エミュレーションコマンド
 
         /// <summary>
+        /// エミュレーションパラメータのファイル名（ProcessTypeの順）
+        /// 0:Z-System 1:Z-Default 2:D 3:S 4:E 5:I. The Z and D names are those of the old-style
+        /// blocks (ZModeParameterSetting.CreateZModeDownloadDataCommand).
+        /// </summary>
+        private static readonly string[] EmulationFileName = { "ZEBRAPRM.TXT", "ZDEFAULT.TXT", "DPARAM.TXT", "SPARAM.TXT", "EPARAM.TXT", "IPARAM.TXT" };
+
+        /// <summary>
+        /// 処理種別のファイル名（範囲外は""）
+        /// </summary>
+        public static string GetEmulationFileName(int ProcessType)
+        {
+            return (ProcessType >= 0 && ProcessType < EmulationFileName.Length) ? EmulationFileName[ProcessType] : "";
+        }
+
+        /// <summary>
         /// 自動判別エミュレーション設定コマンド
+        /// "EA;" and the modes to switch between, comma separated; an empty list leaves the
+        /// printer's own choice.
         /// </summary>
         public byte[] CreateAutoEmulationCommand(List<string> Emulations)
         {
-            // TODO(P8)
-            return null;
+            return XML_Editor.Utility.SetCommandData("EA;" + string.Join(",", Emulations.ToArray()), MainForm.AppConfig.Option.ControlCode);
         }
 
         /// <summary>
         /// エミュレーション切替（PDL設定）コマンド
+        /// "EM;" and the select code of the mode (0 Z, 2 S, 3 D, 4 E, 5 I, 8 auto 1, 9 auto 2):
+        /// both spellings of an auto mode (AUTO_1/Auto1, AUTO_2/Auto2) have the same code.
         /// </summary>
         public byte[] CreatePDLSettingCommand(NewEmulationMode Mode)
         {
-            // TODO(P8)
-            return null;
+            return XML_Editor.Utility.SetCommandData("EM;" + ((int)Mode).ToString(), MainForm.AppConfig.Option.ControlCode);
         }
 
         /// <summary>
         /// エミュレーションパラメータダウンロードコマンド（データの前に付ける部分）
+        /// "EW;" file name "," data length (characters) ","; the data follows, and the caller frames
+        /// the whole with the control codes.
         /// </summary>
         /// <param name="ProcessType">0:Z-System 1:Z-Default 2:D 3:S 4:E 5:I</param>
         /// <param name="DataLength">データ長</param>
         public string CreateEmulationDLCommand(int ProcessType, int DataLength)
         {
-            // TODO(P8)
-            return "";
+            return "EW;" + GetEmulationFileName(ProcessType) + "," + DataLength.ToString() + ",";
         }
 
         /// <summary>
         /// エミュレーションパラメータ取得コマンド
+        /// "ER;" file name, framed with the control codes.
         /// </summary>
         /// <param name="ProcessType">0:Z-System 1:Z-Default 2:D 3:S 4:E 5:I</param>
         public byte[] CreateEmulationGetCommand(int ProcessType)
         {
-            // TODO(P8)
-            return null;
+            return XML_Editor.Utility.SetCommandData("ER;" + GetEmulationFileName(ProcessType), MainForm.AppConfig.Option.ControlCode);
         }
 
         #endregion

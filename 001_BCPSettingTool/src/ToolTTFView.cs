@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace BCP_Setting_Tool
@@ -21,19 +22,87 @@ namespace BCP_Setting_Tool
 
         /// <summary>
         /// 自動判別エミュレーション種別の変更
+        /// The list of the modes to switch between ("EmuAutoSelect") is used only when an auto
+        /// type is chosen (code 0 is "Off").
         /// </summary>
         public void CheckEmulationAuto(ItemData Item)
         {
-            // TODO(P8)
+            ItemData AutoSelect = MainForm.AppConfig.GetItemDataByTitle("EmuAutoSelect");
+            ComboBox Combo = Item.ItemControl as ComboBox;
+            if (AutoSelect == null || AutoSelect.ItemControl == null || Combo == null || Combo.SelectedIndex < 0)
+            {
+                return;
+            }
+            AutoSelect.ItemControl.Enabled = (Item.selectItem[Combo.SelectedIndex].iCode != 0);
         }
 
         /// <summary>
-        /// エミュレーション開始／終了スレッド（ProccessNumber.EMULATION_ON / EMULATION_OFF）
+        /// エミュレーション開始スレッド（ProccessNumber.EMULATION_ON）
+        /// With NewEmulation the printer is switched to EmulationMode in setting mode, as after an
+        /// emulation parameter transfer (an auto mode first gets the auto-switch command);
+        /// otherwise the EmurationOnCommand command is sent.
         /// </summary>
         /// <param name="Data">インターフェイス（InterfaceData）</param>
-        public void EmulationThread(object Data)
+        public void EmulationOnThread(object Data)
         {
-            // TODO(P8)
+            MainForm.WaitCommDlgActive();
+            InterfaceData IFData = (InterfaceData)Data;
+            CommunicationPrinter CommPrinter = new CommunicationPrinter(MainForm, "EmulationOnTitle");
+            if (!CommPrinter.OpenProcess(IFData, false, false, 10))
+            {
+                return;
+            }
+            bool fResult;
+            if (NewEmulation)
+            {
+                CommunicationPrinter.ZSSResponseData Response = null;
+                fResult = CommPrinter.SetSettingMode(ref Response);
+                CommPrinter.UpProgressPercent(20);
+                if (fResult && (EmulationMode == NewEmulationMode.AUTO_1 || EmulationMode == NewEmulationMode.AUTO_2))
+                {
+                    fResult = CommPrinter.SendAndReceiveResponse(MainForm.ParameterView.CreateAutoEmulationCommand(new List<string>()), 1000, 1000, false);
+                }
+                if (fResult)
+                {
+                    fResult = CommPrinter.SendAndReceiveResponse(MainForm.ParameterView.CreatePDLSettingCommand(EmulationMode), 1000, 1000, false);
+                }
+            }
+            else
+            {
+                CommPrinter.UpProgressPercent(20);
+                fResult = CommPrinter.Send(MainForm.AppConfig.GetCommandCode(EmurationOnCommand), 500);
+            }
+            if (!fResult)
+            {
+                CommPrinter.ErrorCancelPostProcese(NewEmulation);
+                return;
+            }
+            CommPrinter.UpProgressPercent(60);
+            CommPrinter.CloseProcess(NewEmulation, false, false, true, 10, false, "EndMessage");
+        }
+
+        /// <summary>
+        /// エミュレーション終了スレッド（ProccessNumber.EMULATION_OFF）
+        /// The printer goes back to TPCL, as before an emulation parameter transfer.
+        /// </summary>
+        /// <param name="Data">インターフェイス（InterfaceData）</param>
+        public void EmulationOffThread(object Data)
+        {
+            MainForm.WaitCommDlgActive();
+            InterfaceData IFData = (InterfaceData)Data;
+            CommunicationPrinter CommPrinter = new CommunicationPrinter(MainForm, "EmulationOffTitle");
+            if (!CommPrinter.OpenProcess(IFData, false, false, 10))
+            {
+                return;
+            }
+            CommPrinter.UpProgressPercent(20);
+            if (!CommPrinter.ChangeTPCLMode())
+            {
+                CommPrinter.ErrorCancelPostProcese(false);
+                return;
+            }
+            CommPrinter.UpProgressPercent(60);
+            CommPrinter.CloseProcess(false, false, false, true, 10, false, "EndMessage");
         }
 
         /// <summary>

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using BCP_Setting_Tool;
+using Tests.Shared;
+using Xunit;
+
+namespace BCPSettingTool.Tests
+{
+    /// <summary>
+    /// Emulation parameters (S, D, E, I modes): their files, the transfers to the printer stand-in
+    /// and emulation on/off.
+    /// </summary>
+    public class EmulationTests
+    {
+        static readonly string Work = Path.Combine(Path.GetTempPath(), "emulation-tests");
+
+        static string TempFile(string name, params string[] lines)
+        {
+            Directory.CreateDirectory(Work);
+            string path = Path.Combine(Work, name);
+            File.Delete(path);
+            if (lines.Length > 0) File.WriteAllText(path, string.Join("\r\n", lines) + "\r\n");
+            return path;
+        }
+
+        /// <summary>Shows the page of that view (side bar or context menu entry), like a user.</summary>
+        static void ShowView(Form1 form, string viewName)
+        {
+            for (int i = 0; i < form.TabList.Count; i++)
+            {
+                TabPage page = form.TabList[i].TabPages.Cast<TabPage>().FirstOrDefault(p => ((ViewData)p.Tag).Name == viewName);
+                if (page == null) continue;
+                Button side = Ui.All(form).OfType<Button>().FirstOrDefault(b => b.Tag is int && (int)b.Tag == i);
+                if (side != null) side.PerformClick();
+                else form.AppConfig.ContextMenu.SubMenu.Items.Cast<ToolStripItem>().First(x => (int)x.Tag == i).PerformClick();
+                form.TabList[i].SelectedTab = page;
+                Ui.Pump();
+                return;
+            }
+            throw new Exception("no view " + viewName);
+        }
+
+        static Control C(Form1 form, string title) { return form.AppConfig.GetItemDataByTitle(title).ItemControl; }
+        static void Press(Form1 form, string title) { ((Button)C(form, title)).PerformClick(); }
+
+        /// <summary>Answers a file dialog with that path.</summary>
+        static Func<Form, Action> FileDialog(string path)
+        {
+            return f =>
+            {
+                ComboBox name = Ui.All(f).OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+                Action ok = Ui.Click(f, "Open") ?? Ui.Click(f, "Save");
+                if (name == null || ok == null) return null;
+                return () => { name.Text = path; ok(); };
+            };
+        }
+
+        static Func<Form, Action> Answer(string button) { return f => Ui.Click(f, button); }
+
+        static string SFrame(string ca, string sb)
+        {
+            string body = "CA," + ca.Length + "," + ca + ",SB," + sb.Length + "," + sb;
+            return (char)0x12 + "PA," + body.Length + "," + body;
+        }
+
+        // ---- jobs: files of each mode ------------------------------------------------------
+
+        [Fact]
+        public void EModeFileIsImportedChangedExportedAndReset()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "EModeInitialValue");
+                string input = TempFile("e-in.txt", "E_SPEED", "H", "E_DARKNESS", "20", "E_LENGTH", "1000", "E_NAME", "SHOP", "E_VERSION", "1.0");
+                Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(input));
+                Assert.Equal("High", C(form, "EModeSpeed").Text);
+                Assert.Equal(20m, ((NumericUpDown)C(form, "EModeDarkness")).Value);
+                Assert.Equal(100.0m, ((NumericUpDown)C(form, "EModeLabelLength")).Value);
+                Assert.Equal("SHOP", C(form, "EModeName").Text);
+                Assert.Equal(input, C(form, "EModeFilename1").Text);
+
+                ((NumericUpDown)C(form, "EModeDarkness")).Value = 25;
+                string output = TempFile("e-out.txt");
+                Ui.WithDialogs(() => Press(form, "EModeExport"), FileDialog(output));
+                Assert.Equal(new[] { "E_SPEED", "H", "E_DARKNESS", "25", "E_LENGTH", "1000", "E_NAME", "SHOP", "E_VERSION", "1.0" }, File.ReadAllLines(output));
+                Assert.Equal(output, C(form, "EModeFilename1").Text);
+
+                Ui.WithDialogs(() => Press(form, "EModeInitial"), Answer("Yes"));
+                Assert.Equal("Low", C(form, "EModeSpeed").Text);
+                Assert.Equal(10m, ((NumericUpDown)C(form, "EModeDarkness")).Value);
+                Assert.Equal(76.2m, ((NumericUpDown)C(form, "EModeLabelLength")).Value);
+                Assert.Equal("", C(form, "EModeFilename1").Text);
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void IModeFileIsImportedChangedExportedAndReset()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "IModeInitialValue");
+                string input = TempFile("i-in.txt", "I_SPEED", "M", "I_DARKNESS", "5", "I_HOST", "host-a");
+                Ui.WithDialogs(() => Press(form, "IModeImport"), FileDialog(input));
+                Assert.Equal("Middle", C(form, "IModeSpeed").Text);
+                Assert.Equal(5m, ((NumericUpDown)C(form, "IModeDarkness")).Value);
+                Assert.Equal("host-a", C(form, "IModeHost").Text);
+
+                C(form, "IModeHost").Text = "host-b";
+                string output = TempFile("i-out.txt");
+                Ui.WithDialogs(() => Press(form, "IModeExport"), FileDialog(output));
+                Assert.Equal(new[] { "I_SPEED", "M", "I_DARKNESS", "5", "I_HOST", "host-b" }, File.ReadAllLines(output));
+
+                Ui.WithDialogs(() => Press(form, "IModeInitial"), Answer("Yes"));
+                Assert.Equal("Low", C(form, "IModeSpeed").Text);
+                Assert.Equal("", C(form, "IModeHost").Text);
+                Assert.Equal("", C(form, "IModeFilename1").Text);
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void DModeFileIsImportedChangedExportedAndReset()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "DModeInitialValue");
+                string input = TempFile("d-in.txt", "D_SPEED", "M", "D_DARKNESS", "12", "D_OPTION", "1,0");
+                Ui.WithDialogs(() => Press(form, "DModeImport"), FileDialog(input));
+                Assert.Equal("Middle", C(form, "DModeSpeed").Text);
+                Assert.Equal(12m, ((NumericUpDown)C(form, "DModeDarkness")).Value);
+                Assert.Equal("On", C(form, "DModeCutter").Text);
+                Assert.Equal("Off", C(form, "DModePeeler").Text);
+                Assert.Equal(input, C(form, "DModeFilename1").Text);
+
+                ((ComboBox)C(form, "DModePeeler")).SelectedIndex = 1;
+                string output = TempFile("d-out.txt");
+                Ui.WithDialogs(() => Press(form, "DModeExport"), FileDialog(output));
+                Assert.Equal(new[] { "D_SPEED", "M", "D_DARKNESS", "12", "D_OPTION", "1,1" }, File.ReadAllLines(output));
+
+                Ui.WithDialogs(() => Press(form, "DModeInitial"), Answer("Yes"));
+                Assert.Equal("Low", C(form, "DModeSpeed").Text);
+                Assert.Equal("Off", C(form, "DModeCutter").Text);
+                Assert.Equal("", C(form, "DModeFilename1").Text);
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void SModeFileIsImportedChangedExportedAndReset()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "SModeInitialValue");
+                string input = TempFile("s-in.txt");
+                File.WriteAllText(input, SFrame("SP:4\r\nCS:42\r\n", "SL:600\r\nDK:20\r\n"), Encoding.GetEncoding("Shift_JIS"));
+                Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
+                Assert.Equal("4 ips", C(form, "SModeSpeed").Text);
+                Assert.Equal("UK", C(form, "SModeCharSet").Text);     // 0x42 - 10 = 56
+                Assert.Equal(10m, ((NumericUpDown)C(form, "SModeSleep")).Value);
+                Assert.Equal(20m, ((NumericUpDown)C(form, "SModeDarkness")).Value);
+                Assert.Equal(input, C(form, "SModeFilename1").Text);
+
+                ((NumericUpDown)C(form, "SModeDarkness")).Value = 21;
+                string output = TempFile("s-out.txt");
+                Ui.WithDialogs(() => Press(form, "SModeExport"), FileDialog(output));
+                Assert.Equal(SFrame("SP:4\r\nCS:42\r\n", "SL:600\r\nDK:21\r\n"), File.ReadAllText(output, Encoding.GetEncoding("Shift_JIS")));
+
+                Ui.WithDialogs(() => Press(form, "SModeInitial"), Answer("Yes"));
+                Assert.Equal("2 ips", C(form, "SModeSpeed").Text);
+                Assert.Equal(15m, ((NumericUpDown)C(form, "SModeDarkness")).Value);
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void AFileOfAnotherModeIsRefusedAndTheScreenKept()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "EModeInitialValue");
+                ((NumericUpDown)C(form, "EModeDarkness")).Value = 3;
+                string other = TempFile("i-file.txt", "I_SPEED", "H", "I_DARKNESS", "30", "I_HOST", "x");
+                // The changed screen is offered for saving first ("No": go on without saving).
+                Ui.WithDialogs(() => Press(form, "EModeImport"), Answer("No"), FileDialog(other));
+                Assert.Equal(3m, ((NumericUpDown)C(form, "EModeDarkness")).Value);
+                Assert.Equal("Low", C(form, "EModeSpeed").Text);
+                Assert.Equal("", C(form, "EModeFilename1").Text);
+                Ui.WithDialogs(() => form.Close(), Answer("No"));
+            });
+        }
+    }
+}
