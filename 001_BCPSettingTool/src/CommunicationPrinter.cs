@@ -512,8 +512,16 @@ namespace BCP_Setting_Tool
         /// </summary>
         public bool SetSettingMode(ref ZSSResponseData Response)
         {
-            // TODO(P8)
-            return false;
+            // The reply is kept for the caller; CloseProcess(true, ...) leaves the setting mode.
+            string Reply = Request("SettingModeStart", DEFAULT_TIMEOUT);
+            if (IsAcknowledge(Reply) == false)
+            {
+                return false;
+            }
+            fInSettingMode = true;
+            Response = new ZSSResponseData();
+            Response.ResponseData = Reply;
+            return true;
         }
 
         #endregion
@@ -576,8 +584,26 @@ namespace BCP_Setting_Tool
         /// <returns>パラメータ（"NOFILE":ファイルなし null/"":失敗）</returns>
         public string EmulationGetResponseData(int ProcessType, byte[] Command, int SendTimeout, int ReceiveTimeout)
         {
-            // TODO(P8)
-            return null;
+            // The printer answers STX file name "," file text ETX, or STX file name " NO FILE" ETX.
+            if (Send(Command, SendTimeout) == false)
+            {
+                return null;
+            }
+            string Reply = ReceiveReply(ReceiveTimeout);
+            if (Reply == null || Reply == ((char)NAK).ToString())
+            {
+                return null;
+            }
+            string FileName = ParameterSetting.GetEmulationFileName(ProcessType);
+            if (Reply.StartsWith(FileName + ","))
+            {
+                return Reply.Substring(FileName.Length + 1);
+            }
+            if (Reply.IndexOf("NO FILE") >= 0)
+            {
+                return "NOFILE";
+            }
+            return Reply;
         }
 
         #endregion

@@ -13,7 +13,7 @@ namespace PrinterStandIn
     /// as raw bytes with its total length as 8 digits at offset 27.
     /// A later command is added as one more entry in Commands and one handler method.
     /// </summary>
-    public class Printer
+    public partial class Printer
     {
         public const byte STX = 0x02, ETX = 0x03, ACK = 0x06, NAK = 0x15;
 
@@ -75,6 +75,7 @@ namespace PrinterStandIn
                 { "ZP", ZModeParameter },
                 { "ZD", ZModeDefaultParameter },
             };
+            AddEmulationCommands();
         }
 
         /// <summary>Answers one command frame (the text between the control codes).</summary>
