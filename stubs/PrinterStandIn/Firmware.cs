@@ -53,6 +53,9 @@ namespace PrinterStandIn
         byte[] ChangeTPCLMode(string Args)
         {
             Mode = "TPCL";
+            // back to TPCL: the emulation is off
+            Emulation = -1;
+            ZMode = false;
             return Ack();
         }
 

@@ -106,6 +106,7 @@ namespace PrinterStandIn
                 { "PG", GetParameter },
             };
             AddFirmwareCommands();
+            AddEmulationCommands();
         }
 
         /// <summary>Answers one command frame (the text between the control codes).</summary>
