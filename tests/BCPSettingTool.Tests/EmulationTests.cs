@@ -16,8 +16,8 @@ namespace BCPSettingTool.Tests
     /// </summary>
     public class EmulationTests
     {
-        // P8 is still open: these jobs do not pass yet (E mode hangs on close after its file job; the E, I
-        // and Z transfers miss a dialog or a value) and are left to the next P8 work.
+        // P8 is still open: the E-mode file job does not end yet under Mono (the test hangs) and is left
+        // to the next P8 work.
         const string Open = "P8 open";
 
         static readonly string Work = Path.Combine(Path.GetTempPath(), "emulation-tests");
@@ -276,7 +276,7 @@ namespace BCPSettingTool.Tests
             });
         }
 
-        [Fact(Skip = Open)]
+        [Fact]
         public void EModeParametersAreSentInAutoModeAndReadBack()
         {
             Ui.Run(() =>
@@ -295,12 +295,13 @@ namespace BCPSettingTool.Tests
                     Transfer(form, "EModeParameterGetNew", "Start in auto mode 2");
                     Assert.Equal("LINE 2", C(form, "EModeName").Text);
                     Assert.Equal(9, printer.Printer.Emulation);
-                    Ui.WithDialogs(() => form.Close(), Answer("No"));
+                    // What was read back is the kept state: closing asks nothing.
+                    form.Close();
                 }
             });
         }
 
-        [Fact(Skip = Open)]
+        [Fact]
         public void IModeParametersAreReadAsNoFileThenSentAndReadBack()
         {
             Ui.Run(() =>
@@ -320,12 +321,13 @@ namespace BCPSettingTool.Tests
                     C(form, "IModeHost").Text = "";
                     Transfer(form, "IModeParameterGetNew", "Do not start");
                     Assert.Equal("host-1", C(form, "IModeHost").Text);
-                    Ui.WithDialogs(() => form.Close(), Answer("No"));
+                    // What was read back is the kept state: closing asks nothing.
+                    form.Close();
                 }
             });
         }
 
-        [Fact(Skip = Open)]
+        [Fact]
         public void ZModeInitialValuesAreSentAndReadBackInTheNewStyle()
         {
             Ui.Run(() =>
@@ -344,7 +346,8 @@ namespace BCPSettingTool.Tests
                     ((NumericUpDown)C(form, "CharGap")).Value = 0;
                     Transfer(form, "ZModeDefaultParameterGetNew", "No");
                     Assert.Equal(7m, ((NumericUpDown)C(form, "CharGap")).Value);
-                    Ui.WithDialogs(() => form.Close(), Answer("No"));
+                    // What was read back is the kept state: closing asks nothing.
+                    form.Close();
                 }
             });
         }
