@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using BaseFunction;
+using XML_Editor;
 
 namespace BCP_Setting_Tool
 {
@@ -297,19 +298,7 @@ namespace BCP_Setting_Tool
         {
             DataGridViewSetting Setting = MainForm.AppConfig.BasicListSetting;
 
-            Grid.Columns.Clear();
-            if (Setting.FontName != "" && Setting.FontSize > 0)
-            {
-                Grid.Font = new Font(Setting.FontName, Setting.FontSize, Setting.Style);
-            }
-            if (Setting.ColumnHeight > 0)
-            {
-                Grid.ColumnHeadersHeight = Setting.ColumnHeight;
-            }
-            Grid.AllowUserToAddRows = false;
-            Grid.AllowUserToDeleteRows = false;
-            Grid.AllowUserToOrderColumns = false;
-            Grid.RowHeadersVisible = false;
+            Utility.SetGridSetting(Grid, Setting);
             Grid.MultiSelect = false;
 
             for (int i = 0; i < Setting.ColumnList.Count; i++)

@@ -710,19 +710,7 @@ namespace BCP_Setting_Tool
         {
             DataGridViewSetting Setting = MainForm.AppConfig.BondingListSetting;
 
-            Grid.Columns.Clear();
-            if (Setting.FontName != "" && Setting.FontSize > 0)
-            {
-                Grid.Font = new Font(Setting.FontName, Setting.FontSize, Setting.Style);
-            }
-            if (Setting.ColumnHeight > 0)
-            {
-                Grid.ColumnHeadersHeight = Setting.ColumnHeight;
-            }
-            Grid.AllowUserToAddRows = false;
-            Grid.AllowUserToDeleteRows = false;
-            Grid.AllowUserToOrderColumns = false;
-            Grid.RowHeadersVisible = false;
+            Utility.SetGridSetting(Grid, Setting);
             for (int i = 0; i < Setting.ColumnList.Count; i++)
             {
                 DataGridViewTextBoxColumn Column = new DataGridViewTextBoxColumn();

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 using BCP_Setting_Tool;
 
@@ -27,6 +28,29 @@ namespace XML_Editor
             ((TextBox)Item.ItemControl).PasswordChar = '\0';
             Item.fDispPasswordChar = false;
             Item.TempSaveData = "";
+        }
+
+        /// <summary>
+        /// SetGridSetting      一覧グリッドに定義の表示設定（フォント・見出しの高さ）を当て、列を空にする。
+        /// The grid's rows are fixed by the tool, so adding, deleting and reordering are turned off.
+        /// </summary>
+        /// <param name="Grid">対象のグリッド</param>
+        /// <param name="Setting">定義ファイルの一覧設定（BasicList、BondingList）</param>
+        public static void SetGridSetting(DataGridView Grid, DataGridViewSetting Setting)
+        {
+            Grid.Columns.Clear();
+            if (Setting.FontName != "" && Setting.FontSize > 0)
+            {
+                Grid.Font = new Font(Setting.FontName, Setting.FontSize, Setting.Style);
+            }
+            if (Setting.ColumnHeight > 0)
+            {
+                Grid.ColumnHeadersHeight = Setting.ColumnHeight;
+            }
+            Grid.AllowUserToAddRows = false;
+            Grid.AllowUserToDeleteRows = false;
+            Grid.AllowUserToOrderColumns = false;
+            Grid.RowHeadersVisible = false;
         }
     }
 }
