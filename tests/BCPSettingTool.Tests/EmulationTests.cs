@@ -16,10 +16,6 @@ namespace BCPSettingTool.Tests
     /// </summary>
     public class EmulationTests
     {
-        // P8 is still open: the E-mode file job does not end yet under Mono (the test hangs) and is left
-        // to the next P8 work.
-        const string Open = "P8 open";
-
         static readonly string Work = Path.Combine(Path.GetTempPath(), "emulation-tests");
 
         static string TempFile(string name, params string[] lines)
@@ -73,7 +69,7 @@ namespace BCPSettingTool.Tests
 
         // ---- jobs: files of each mode ------------------------------------------------------
 
-        [Fact(Skip = Open)]
+        [Fact]
         public void EModeFileIsImportedChangedAndExported()
         {
             Ui.Run(() =>
@@ -95,9 +91,13 @@ namespace BCPSettingTool.Tests
                 Assert.Equal(new[] { "E_SPEED", "H", "E_DARKNESS", "25", "E_LENGTH", "500", "E_NAME", "SHOP", "E_VERSION", "1.0" }, File.ReadAllLines(output));
                 Assert.Equal(output, C(form, "EModeFilename1").Text);
 
-                // The "Default" button of this view is left out: after it, closing the tool ends the
-                // process under Mono (not found why; see the report).
-                form.Close();
+                Ui.WithDialogs(() => Press(form, "EModeInitial"), Answer("Yes"));
+                Assert.Equal("Low", C(form, "EModeSpeed").Text);
+                Assert.Equal("", C(form, "EModeFilename1").Text);
+
+                // E_VERSION ("No Setting") keeps the imported value, which the screen does not hold,
+                // so closing asks whether to save.
+                Ui.WithDialogs(() => form.Close(), Answer("No"));
             });
         }
 
@@ -202,6 +202,73 @@ namespace BCPSettingTool.Tests
                 Assert.Equal("Low", C(form, "EModeSpeed").Text);
                 Assert.Equal("", C(form, "EModeFilename1").Text);
                 Ui.WithDialogs(() => form.Close(), Answer("No"));
+            });
+        }
+
+        // ---- rules of the file formats -------------------------------------------------------
+
+        [Fact]
+        public void NameValueFilesNeedPairsAndIgnoreNamesTheFormatLacks()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "EModeInitialValue");
+                string odd = TempFile("e-odd.txt", "E_SPEED", "H", "E_DARKNESS");
+                Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(odd));
+                Assert.Equal("Low", C(form, "EModeSpeed").Text);
+                Assert.Equal("", C(form, "EModeFilename1").Text);
+
+                string extra = TempFile("e-extra.txt", "E_SPEED", "M", "E_DARKNESS", "7", "E_COLOUR", "red");
+                Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(extra));
+                Assert.Equal("Middle", C(form, "EModeSpeed").Text);
+                Assert.Equal(7m, ((NumericUpDown)C(form, "EModeDarkness")).Value);
+                Assert.Equal(extra, C(form, "EModeFilename1").Text);
+                Ui.WithDialogs(() => form.Close(), Answer("No"));
+            });
+        }
+
+        [Fact]
+        public void LabelLengthIsShownInTheChosenUnitAndKeptInTenthsOfAMillimetre()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "EModeInitialValue");
+                string input = TempFile("e-unit.txt", "E_SPEED", "L", "E_DARKNESS", "10", "E_LENGTH", "500", "E_NAME", "A", "E_VERSION", "2");
+                Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(input));
+                ((ComboBox)C(form, "E-MODE_UnitType")).SelectedIndex = 1;     // inch
+                // The inch value has a control of its own, shown in place of the mm one.
+                Assert.Equal(1.97m, ((NumericUpDown)form.AppConfig.GetItemDataByTitle("EModeLabelLength").UnitControl.InchControl).Value);
+
+                string output = TempFile("e-unit-out.txt");
+                Ui.WithDialogs(() => Press(form, "EModeExport"), FileDialog(output));
+                Assert.Equal(new[] { "E_SPEED", "L", "E_DARKNESS", "10", "E_LENGTH", "500", "E_NAME", "A", "E_VERSION", "2" }, File.ReadAllLines(output));
+                Ui.WithDialogs(() => form.Close(), Answer("No"));
+            });
+        }
+
+        [Fact]
+        public void SModeFramesWithAWrongLengthOrASectionMissingAreRefused()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 form = Tool.Start();
+                ShowView(form, "SModeInitialValue");
+                string input = TempFile("s-bad.txt");
+                File.WriteAllText(input, SFrame("SP:4\r\n", "DK:20\r\n") + "\r\n");
+                Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
+                Assert.Equal("2 ips", C(form, "SModeSpeed").Text);
+
+                string body = "CA,6,SP:4\r\n";
+                File.WriteAllText(input, (char)0x12 + "PA," + body.Length + "," + body);
+                Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
+                Assert.Equal("2 ips", C(form, "SModeSpeed").Text);
+                Assert.Equal("", C(form, "SModeFilename1").Text);
+                form.Close();
             });
         }
 
