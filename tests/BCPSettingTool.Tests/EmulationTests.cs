@@ -63,9 +63,10 @@ namespace BCPSettingTool.Tests
 
         static string SFrame(string ca, string sb)
         {
-            string body = "CA," + ca.Length + "," + ca + ",SB," + sb.Length + "," + sb;
-            return (char)0x12 + "PA," + body.Length + "," + body;
+            return PAFrame("CA," + ca.Length + "," + ca + ",SB," + sb.Length + "," + sb);
         }
+
+        static string PAFrame(string body) { return (char)0x12 + "PA," + body.Length + "," + body; }
 
         // ---- jobs: files of each mode ------------------------------------------------------
 
@@ -263,8 +264,7 @@ namespace BCPSettingTool.Tests
                 Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
                 Assert.Equal("2 ips", C(form, "SModeSpeed").Text);
 
-                string body = "CA,6,SP:4\r\n";
-                File.WriteAllText(input, (char)0x12 + "PA," + body.Length + "," + body);
+                File.WriteAllText(input, PAFrame("CA,6,SP:4\r\n"));
                 Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
                 Assert.Equal("2 ips", C(form, "SModeSpeed").Text);
                 Assert.Equal("", C(form, "SModeFilename1").Text);
