@@ -1057,7 +1057,8 @@ namespace BCP_Setting_Tool
                             }
                             if (Reader.NodeType == XmlNodeType.Element && Reader.Name == "PreInstalledFont")
                             {
-                                OTFData.PreFontNameList.Add(ReadElementText(Reader, "PreInstalledFont"));
+                                // The names, comma separated (the editor keeps one PreInstalledFont).
+                                OTFData.PreFontNameList.AddRange(ReadElementText(Reader, "PreInstalledFont").Split(','));
                             }
                         }
                         break;
@@ -1392,7 +1393,8 @@ namespace BCP_Setting_Tool
                         ReadFontTableElement(Reader, "FontConvertTable", ZModeFont.defaultFontList);
                         break;
                     case "FontChangeTable":
-                        ReadFontTableElement(Reader, "FontChangeTable", ZModeFont.changeFontList);
+                        // Text only, as the editor keeps it: one row a line, in the layout of a font file's rows.
+                        ZModeFont.changeFontList.AddRange(ZModeFontConvert.ReadChangeTable(ReadElementText(Reader, "FontChangeTable")));
                         break;
                     case "TPCLBitmapFontList":
                         ReadFontListElement(Reader, "TPCLBitmapFontList", ZModeFont.TPCLBitmapFontList);

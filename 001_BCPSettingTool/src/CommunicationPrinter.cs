@@ -781,7 +781,7 @@ namespace BCP_Setting_Tool
         #region 内部処理
 
         /// <summary>
-        /// IFDataのインターフェイスを開く（LAN:デバイス名と定義のポート番号、USB:デバイス名、
+        /// IFDataのインターフェイスを開く（LAN:デバイス名とエントリのポート番号、USB:デバイス名、
         /// シリアル:ポート名と定義の回線設定、FILE:デバイス名のファイル）
         /// </summary>
         private bool OpenPort()
@@ -791,7 +791,11 @@ namespace BCP_Setting_Tool
             {
                 case "LAN":
                     Device = DeviceType.DEVICE_TYPE_LAN;
-                    Lan = new LanPort(IFData.DeviceName, MainForm.AppConfig.Option.LANPortNumber);
+                    // The entry's own port (the default LAN row holds the definition's); an entry
+                    // whose port is no number gets port 0, which fails to connect.
+                    int Port;
+                    int.TryParse(IFData.PortName, out Port);
+                    Lan = new LanPort(IFData.DeviceName, Port);
                     fOpen = Lan.Open(CONNECT_TIMEOUT);
                     break;
                 case "USB":

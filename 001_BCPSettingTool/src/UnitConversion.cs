@@ -51,7 +51,6 @@ namespace BCP_Setting_Tool
                 {
                     // mm -> inch
                     SetValue(InchCtrl, MmCtrl.Value / MM_PER_INCH);
-                    InchCtrl.Enabled = MmCtrl.Enabled;
                     MmCtrl.Hide();
                     InchCtrl.Show();
                     if ((UnitItem.ItemUnit != null) && (UnitItem.UnitControl.Unit.Count > 1) && (UnitItem.UnitControl.Unit[1].Name != ""))

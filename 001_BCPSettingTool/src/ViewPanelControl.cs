@@ -434,6 +434,9 @@ namespace BCP_Setting_Tool
 			InchCtrl.Location	= ((NumericUpDown)Item.ItemControl).Location;
 			InchCtrl.Size		= ((NumericUpDown)Item.ItemControl).Size;
 			Item.UnitControl.InchControl = InchCtrl;
+			// The inch control takes the item's own state (EnabledChanged also comes when a parent is enabled again).
+			InchCtrl.Enabled = Item.ItemControl.Enabled;
+			Item.ItemControl.EnabledChanged += delegate { InchCtrl.Enabled = Item.ItemControl.Enabled; };
 			ItemInitializeNumericUpDownInchCtrl(Item);
 			InchCtrl.PadCount = Item.MaxLength;
 			Item.UnitControl.InchControl.Hide();
@@ -2795,6 +2798,15 @@ namespace BCP_Setting_Tool
 					Text = Value.ToString();
 				}
 				base.UpdateEditText();
+			}
+			/// <summary>
+			/// A key in the box is the user's edit. Mono leaves ChangingText set when code sets the
+			/// text it already shows, and would take the edit that follows for its own.
+			/// </summary>
+			protected override void OnTextBoxKeyDown(object source, KeyEventArgs e)
+			{
+				ChangingText = false;
+				base.OnTextBoxKeyDown(source, e);
 			}
 
 		}

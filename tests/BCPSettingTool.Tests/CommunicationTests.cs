@@ -52,13 +52,15 @@ namespace BCPSettingTool.Tests
         {
             form.AppConfig.Option.LANPortNumber = lanPort;
             foreach (InterfaceData data in form.AppConfig.IFList) data.fCheck = false;
+            // A LAN entry without a port gets the definition's, as the default LAN row has it.
+            foreach (InterfaceData data in entries) if (data.Name == "LAN" && data.PortName == "") data.PortName = lanPort.ToString();
             form.AppConfig.IFList.AddRange(entries);
             return form;
         }
 
-        public static InterfaceData Lan(string address = "127.0.0.1")
+        public static InterfaceData Lan(string address = "127.0.0.1", string port = "")
         {
-            return new InterfaceData("LAN", address, "", true, false);
+            return new InterfaceData("LAN", address, port, true, false);
         }
 
         public static void Click(Form1 form, string title)
@@ -283,15 +285,21 @@ namespace BCPSettingTool.Tests
         }
 
         [Fact]
-        public void FactoryResetWaitsForThePrinterToComeBack()
+        public void FactoryResetIsPressedInExpertModeOneAndWaitsForThePrinterToComeBack()
         {
             Ui.Run(() =>
             {
                 using (StandIn printer = new StandIn())
                 {
-                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    Form1 form = Job.Use(CustomAndExpertTests.StartWithPassword("7531"), printer.Port, Job.Lan());
                     printer.Printer.FeedLength = 5;
                     printer.Printer.Mode = "LABEL";
+                    // The button is shown and can be pressed in expert mode 1 only.
+                    TestPrintTests.ShowView(form, "ParameterPrinter");
+                    Control button = form.AppConfig.GetItemDataByTitle("FactoryDefault").ItemControl;
+                    Assert.False(button.Visible);
+                    Ui.WithDialogs(() => CustomAndExpertTests.PressKeys(form, Keys.Control | Keys.Shift | Keys.D1), CustomAndExpertTests.Password("7531"));
+                    Assert.True(button.Visible && button.Enabled);
                     Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "FactoryResetTitle") }, Job.Run(form, "FactoryDefault"));
                     Assert.Equal(12345, printer.Printer.FeedLength);
                     Assert.Equal("TPCL", printer.Printer.Mode);
@@ -317,6 +325,26 @@ namespace BCPSettingTool.Tests
                     Assert.StartsWith("PRINTER STAND-IN OPERATION", log);
                     Assert.Equal(log.Length, int.Parse(log.Substring(27, 8)));
                     Assert.Contains("0001 SS\r\n0002 GL0\r\n", log);
+                    form.Close();
+                }
+            });
+        }
+
+        [Fact]
+        public void AnImportedLanEntryIsReachedAtItsOwnPort()
+        {
+            Ui.Run(() =>
+            {
+                using (StandIn first = new StandIn())
+                using (StandIn second = new StandIn())
+                {
+                    Form1 form = Job.Start(first.Port);
+                    string list = Path.Combine(Path.GetTempPath(), "p12-lan.txt");
+                    File.WriteAllText(list, "[HEADER]\r\nMulti LAN Setting\r\n[LIST]\r\n127.0.0.1," + second.Port + "\r\n");
+                    Ui.WithDialogs(() => Job.Click(form, "ImportInterface"), PrinterViewTests.ChooseFile(list));
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "MaintenanceClearTitle") }, Job.Run(form, "StartCounterClear"));
+                    Assert.Equal(0, second.Printer.FeedLength);
+                    Assert.Equal(12345, first.Printer.FeedLength);
                     form.Close();
                 }
             });
@@ -453,22 +481,22 @@ namespace BCPSettingTool.Tests
                 silent.Start();
                 using (StandIn busy = new StandIn())
                 {
-                    Form1 form = Job.Start(((IPEndPoint)silent.LocalEndpoint).Port);
+                    string silentPort = ((IPEndPoint)silent.LocalEndpoint).Port.ToString();
+                    Form1 form = Job.Start(9);
                     form.CommDlg = new CommDlg(form, 1);
                     form.CommDlg.Show();
 
                     CommunicationPrinter comm = new CommunicationPrinter(form, "HeadCheckTitle");
-                    Assert.True(comm.OpenProcess(Job.Lan()));
+                    Assert.True(comm.OpenProcess(Job.Lan("127.0.0.1", silentPort)));
                     Stopwatch watch = Stopwatch.StartNew();
                     Assert.False(comm.ReceiveResponse(300));
                     Assert.InRange(watch.ElapsedMilliseconds, 280, 2000);
                     comm.CloseProcess();
 
                     // A printer that stays busy is asked until the timeout, and its last status returned.
-                    form.AppConfig.Option.LANPortNumber = busy.Port;
                     for (int i = 0; i < 1000; i++) busy.Printer.StatusQueue.Enqueue("02");
                     comm = new CommunicationPrinter(form, "HeadCheckTitle");
-                    Assert.True(comm.OpenProcess(Job.Lan()));
+                    Assert.True(comm.OpenProcess(Job.Lan("127.0.0.1", busy.Port.ToString())));
                     watch.Restart();
                     Assert.Equal("02", comm.GetPrinterStatus(500, true));
                     Assert.InRange(watch.ElapsedMilliseconds, 480, 3000);

@@ -1,3 +1,4 @@
+extern alias editor;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -25,7 +26,7 @@ namespace BCPSettingTool.Tests
                 .OfType<ToolStripMenuItem>().First(i => i.Name == name);
         }
 
-        static void PressKeys(Form1 form, Keys keys)
+        internal static void PressKeys(Form1 form, Keys keys)
         {
             MethodInfo m = typeof(Form1).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance);
             m.Invoke(form, new object[] { new Message(), keys });
@@ -39,7 +40,7 @@ namespace BCPSettingTool.Tests
             Assert.True(box.Checked);
         }
 
-        static Func<Form, Action> Password(string text)
+        internal static Func<Form, Action> Password(string text)
         {
             return f => f is PasswordDlg ? (Action)(() =>
             {
@@ -117,6 +118,47 @@ namespace BCPSettingTool.Tests
             });
         }
 
+        /// <summary>What the tool read of the pre-installed fonts and shows of the Z-mode font table.</summary>
+        static List<string> FontLists(Form1 form)
+        {
+            ListView table = (ListView)form.AppConfig.GetItemDataByTitle("ZModeFontList").ItemControl;
+            return form.AppConfig.OTFData.PreFontNameList.Concat(table.Items.Cast<ListViewItem>()
+                .Select(x => string.Join("|", x.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text)))).ToList();
+        }
+
+        [Fact]
+        public void ADefinitionSavedByTheEditorKeepsTheFontListsTheToolReads()
+        {
+            Ui.Run(() =>
+            {
+                Tool.Fresh();
+                Form1 factory = Tool.Start();
+                List<string> lists = FontLists(factory);
+                factory.Close();
+                Assert.Equal(new[] { "SampleSans", "SampleSerif" }, lists.Take(2));
+                Assert.Equal(6, lists.Count);       // and three convert rows and one change row
+
+                // The editor's Save: its reader and writer on the customised copy, one text changed.
+                string file = Path.Combine(CustomFolder, "SP100.xm_");
+                Directory.CreateDirectory(CustomFolder);
+                File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Form1).Assembly.Location), "xml", "eng", "SP100.xm_"), file, true);
+                try
+                {
+                    editor::XML_Editor.PrinterInfo info = new editor::XML_Editor.PrinterConfiguration().ReadPrinterCustomConfiguration(file);
+                    info.Menu.FileTop = "Edited file";
+                    Assert.True(new editor::XML_Editor.SavePrinterInfo().SavePrinter(file, info));
+                    Form1 form = Tool.Start();
+                    Assert.Equal("Edited file", Ui.All(form).OfType<MenuStrip>().First().Items[0].Text);
+                    Assert.Equal(lists, FontLists(form));
+                    form.Close();
+                }
+                finally
+                {
+                    File.Delete(file);
+                }
+            });
+        }
+
         [Fact]
         public void HelpOpensTheLanguagesHelpFileAndAboutShowsTheVersions()
         {
@@ -162,19 +204,24 @@ namespace BCPSettingTool.Tests
             });
         }
 
+        /// <summary>The tool started on save data that keeps that expert-mode password.</summary>
+        internal static Form1 StartWithPassword(string password)
+        {
+            Tool.Fresh();
+            UserDataXML save = new UserDataXML { Password = (string)typeof(Form1).Assembly.GetType("XML_Editor.Utility").GetMethod("EncryptString").Invoke(null, new object[] { password }) };
+            using (StreamWriter sw = new StreamWriter(Tool.SaveFile(), false, new UTF8Encoding(false)))
+            {
+                new XmlSerializer(typeof(UserDataXML)).Serialize(sw, save);
+            }
+            return Tool.Start();
+        }
+
         [Fact]
         public void EachExpertModeShowsUnlocksOrHidesTheItemsOfItsFlagBehindTheSavedPassword()
         {
             Ui.Run(() =>
             {
-                Tool.Fresh();
-                // Save data that keeps a password.
-                UserDataXML save = new UserDataXML { Password = (string)typeof(Form1).Assembly.GetType("XML_Editor.Utility").GetMethod("EncryptString").Invoke(null, new object[] { "7531" }) };
-                using (StreamWriter sw = new StreamWriter(Tool.SaveFile(), false, new UTF8Encoding(false)))
-                {
-                    new XmlSerializer(typeof(UserDataXML)).Serialize(sw, save);
-                }
-                Form1 form = Tool.Start();
+                Form1 form = StartWithPassword("7531");
                 ApplicationConfiguration config = form.AppConfig;
                 ViewData view = config.GetViewDataByName("ParameterPrinter");
                 int tab = form.TabList.FindIndex(t => t.TabPages.Cast<TabPage>().Any(p => p.Tag == view));

@@ -359,8 +359,11 @@ namespace BCPSettingTool.Tests
                     Assert.Contains("EA;", printer.Printer.OperationLog);
 
                     C(form, "EModeName").Text = "";
+                    ((ComboBox)C(form, "E-MODE_UnitType")).SelectedIndex = 1;     // inch
                     Transfer(form, "EModeParameterGetNew", "Start in auto mode 2");
                     Assert.Equal("LINE 2", C(form, "EModeName").Text);
+                    // The Get refreshes the view while the main form is disabled; the inch box is usable after.
+                    Assert.True(form.AppConfig.GetItemDataByTitle("EModeLabelLength").UnitControl.InchControl.Enabled);
                     Assert.Equal(9, printer.Printer.Emulation);
                     // What was read back is the kept state: closing asks nothing.
                     form.Close();

@@ -148,6 +148,38 @@ namespace BCPSettingTool.Tests
         }
 
         [Fact]
+        public void AutoSwitchModesFromZToISurviveSetGetExportAndImport()
+        {
+            using (StandIn printer = new StandIn())
+            {
+                Ui.Run(() =>
+                {
+                    Form1 form = Job.Start(printer.Port, Job.Lan());
+                    Param.Group(form, "EmulationGroup").Checked = true;
+                    form.ViewPanelCtrl.GroupItemEnable(Param.Item(form, "EmulationGroup"), true);
+                    form.ViewPanelCtrl.ParameterSetButtonEnable(form.ViewPanelCtrl.ParameterCheckON());
+                    Param.Combo(form, "EmuAutoType").SelectedItem = "Auto 1";
+                    CheckedListBox modes = (CheckedListBox)Param.Control(form, "EmuAutoSelect");
+                    modes.SetItemChecked(0, true);                                          // Z mode, code 1: bit 0
+                    modes.SetItemChecked(4, true);                                          // I mode, code 5: bit 4
+                    Job.Run(form, "ParameterSet", false);
+                    Assert.Equal("11", printer.Printer.Parameters["EmuAutoSelect"]);
+
+                    Param.Menu(form, "ViewAllClear");
+                    Assert.Empty(modes.CheckedIndices);
+                    Job.Run(form, "ParameterGet", false);
+                    Assert.Equal(new[] { 0, 4 }, modes.CheckedIndices.Cast<int>());
+                    string file = Param.Temp("auto-switch.xml");
+                    Assert.True(form.ParameterView.ExportParameterFile(file));
+                    Param.Menu(form, "ViewAllClear");
+                    Assert.True(form.ImportParameterFile(file));
+                    Assert.Equal(new[] { 0, 4 }, modes.CheckedIndices.Cast<int>());
+                    form.Close();
+                });
+            }
+        }
+
+        [Fact]
         public void ExportsTheViewsClearsThemAndImportsTheFile()
         {
             Ui.Run(() =>

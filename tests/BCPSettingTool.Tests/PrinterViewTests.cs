@@ -37,7 +37,7 @@ namespace BCPSettingTool.Tests
         }
 
         /// <summary>Answers the (managed, under Mono) file dialog with a path.</summary>
-        static Func<Form, Action> ChooseFile(string path)
+        internal static Func<Form, Action> ChooseFile(string path)
         {
             return f =>
             {

@@ -92,8 +92,8 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                // The sample definition: three convert rows and one change row.
-                Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", "C:FONT C" }, FontRows(form));
+                // The sample definition: three convert rows and one change row (a change row has no ZPL code).
+                Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", ":FONT C" }, FontRows(form));
 
                 ShowView(form, "ZModeFontTable");
                 Click(form, "ZModeFontAdd");
@@ -126,9 +126,9 @@ namespace BCPSettingTool.Tests
                 Click(form, "ZModeFontModify");
                 Item(form, "ZFontName").Text = "CHANGED";
                 Click(form, "ZModeFontRegist");
-                Assert.Equal("C:CHANGED", FontRows(form)[3]);
+                Assert.Equal(":CHANGED", FontRows(form)[3]);
                 Ui.WithDialogs(() => Click(form, "ZModeFontInitial"), f => Ui.Click(f, "Yes"));
-                Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", "C:FONT C" }, FontRows(form));
+                Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", ":FONT C" }, FontRows(form));
                 form.Close();
             });
         }
@@ -348,7 +348,7 @@ namespace BCPSettingTool.Tests
                     // The warning comes from the worker, before the dialog offers OK.
                     Ui.WithDialogs(() => Job.Click(form, "ZModeDefaultParameterGet"), BasicTests.MessageBox("OK", texts), Job.Finished(lines));
                     Assert.Equal(new[] { "ZDEFAULT.TXT NO FILE" }, texts);
-                    Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", "C:FONT C" }, FontRows(form));
+                    Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", ":FONT C" }, FontRows(form));
                     form.Close();
                 }
             });

@@ -7,7 +7,7 @@ namespace BCP_Setting_Tool.Communication
     /// <summary>
     /// LAN（TCP/IP）ポート
     /// The printer is reached at InterfaceData.DeviceName (an IPv4 address or a host name) on
-    /// Option.LANPortNumber.
+    /// the entry's InterfaceData.PortName.
     /// </summary>
     public class LanPort
     {

@@ -194,6 +194,24 @@ namespace BCP_Setting_Tool.ZMode
             Initialize();
         }
 
+        /// <summary>
+        /// The rows of a definition's FontChangeTable text: one row a line, with the fields of a
+        /// font file's "Font Change Table" rows (read as Import reads them).
+        /// </summary>
+        public static List<ZModeFontConvertParam> ReadChangeTable(string Text)
+        {
+            ZModeFontConvert Converter = new ZModeFontConvert(new List<ZModeFontConvertParam>(), new List<ZModeFontConvertParam>(), 0);
+            List<ZModeFontConvertParam> FontList = new List<ZModeFontConvertParam>();
+            foreach (string Line in Text.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (Line.Trim() != string.Empty)
+                {
+                    Converter.AddFontList(string.Empty, Line.Trim(), ref FontList);
+                }
+            }
+            return FontList;
+        }
+
         public void Initialize()
         {
             Import(DefaultListBackup, AdditionalListBackup);
