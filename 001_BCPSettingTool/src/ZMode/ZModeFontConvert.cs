@@ -204,10 +204,8 @@ namespace BCP_Setting_Tool.ZMode
             List<ZModeFontConvertParam> FontList = new List<ZModeFontConvertParam>();
             foreach (string Line in Text.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                if (Line.Trim() != string.Empty)
-                {
-                    Converter.AddFontList(string.Empty, Line.Trim(), ref FontList);
-                }
+                // A blank line has too few fields and is skipped like one of a font file.
+                Converter.AddFontList(string.Empty, Line.Trim(), ref FontList);
             }
             return FontList;
         }
