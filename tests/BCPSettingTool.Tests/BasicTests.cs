@@ -247,7 +247,7 @@ namespace BCPSettingTool.Tests
                 Tool.Fresh();
                 Form1 form = Tool.Start();
                 form.AppConfig.IFList[0].fCheck = true;
-                ZModeTests.ShowView(form, "DownloadBASIC");
+                Tool.ShowView(form, "DownloadBASIC");
                 DataGridView grid = (DataGridView)form.AppConfig.GetItemDataByTitle("BasicFileList").ItemControl;
                 Control start = form.AppConfig.GetItemDataByTitle("StartBASICDownload").ItemControl;
                 Assert.Equal(6, grid.Rows.Count);
@@ -302,7 +302,7 @@ namespace BCPSettingTool.Tests
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
                     ViewData view = form.AppConfig.GetViewDataByName("DownloadBASIC");
-                    ZModeTests.ShowView(form, "DownloadBASIC");
+                    Tool.ShowView(form, "DownloadBASIC");
                     DataGridView grid = (DataGridView)view.GetItemDataByTitle("BasicFileList").ItemControl;
                     Ui.WithDialogs(() => ClickCell(grid, 4, 0), ZModeTests.FileDialog(program));
                     grid[1, 2].Value = "8";
@@ -334,7 +334,7 @@ namespace BCPSettingTool.Tests
                     Form1 form = Job.Start(printer.Port, Job.Lan());
                     ViewData view = form.AppConfig.GetViewDataByName("DownloadBASIC");
                     DataGridView grid = (DataGridView)view.GetItemDataByTitle("BasicFileList").ItemControl;
-                    ZModeTests.ShowView(form, "DownloadBASIC");
+                    Tool.ShowView(form, "DownloadBASIC");
                     Ui.WithDialogs(() => ClickCell(grid, 4, 0), ZModeTests.FileDialog(program));
                     Ui.WithDialogs(() => ClickCell(grid, 4, 1), ZModeTests.FileDialog(program));
                     // The printer reports a write error after the first block.

@@ -295,7 +295,7 @@ namespace BCPSettingTool.Tests
                     printer.Printer.FeedLength = 5;
                     printer.Printer.Mode = "LABEL";
                     // The button is shown and can be pressed in expert mode 1 only.
-                    TestPrintTests.ShowView(form, "ParameterPrinter");
+                    Tool.ShowView(form, "ParameterPrinter");
                     Control button = form.AppConfig.GetItemDataByTitle("FactoryDefault").ItemControl;
                     Assert.False(button.Visible);
                     Ui.WithDialogs(() => CustomAndExpertTests.PressKeys(form, Keys.Control | Keys.Shift | Keys.D1), CustomAndExpertTests.Password("7531"));

@@ -223,11 +223,7 @@ namespace BCPSettingTool.Tests
             {
                 Form1 form = StartWithPassword("7531");
                 ApplicationConfiguration config = form.AppConfig;
-                ViewData view = config.GetViewDataByName("ParameterPrinter");
-                int tab = form.TabList.FindIndex(t => t.TabPages.Cast<TabPage>().Any(p => p.Tag == view));
-                Ui.All(form).OfType<Button>().First(b => b.Tag is int && (int)b.Tag == tab).PerformClick();
-                form.TabList[tab].SelectedTab = form.TabList[tab].TabPages.Cast<TabPage>().First(p => p.Tag == view);
-                Ui.Pump();
+                Tool.ShowView(form, "ParameterPrinter");
                 Control group = config.GetItemDataByTitle("PrinterGroup").ItemControl;
                 Control expert = config.GetItemDataByTitle("HeadUpSensor").ItemControl;       // Flag 4
                 Control advanced = config.GetItemDataByTitle("FeedMotorCurrent").ItemControl; // Flag 64

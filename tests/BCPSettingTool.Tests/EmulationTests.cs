@@ -27,23 +27,6 @@ namespace BCPSettingTool.Tests
             return path;
         }
 
-        /// <summary>Shows the page of that view (side bar or context menu entry), like a user.</summary>
-        static void ShowView(Form1 form, string viewName)
-        {
-            for (int i = 0; i < form.TabList.Count; i++)
-            {
-                TabPage page = form.TabList[i].TabPages.Cast<TabPage>().FirstOrDefault(p => ((ViewData)p.Tag).Name == viewName);
-                if (page == null) continue;
-                Button side = Ui.All(form).OfType<Button>().FirstOrDefault(b => b.Tag is int && (int)b.Tag == i);
-                if (side != null) side.PerformClick();
-                else form.AppConfig.ContextMenu.SubMenu.Items.Cast<ToolStripItem>().First(x => (int)x.Tag == i).PerformClick();
-                form.TabList[i].SelectedTab = page;
-                Ui.Pump();
-                return;
-            }
-            throw new Exception("no view " + viewName);
-        }
-
         static Control C(Form1 form, string title) { return form.AppConfig.GetItemDataByTitle(title).ItemControl; }
         static void Press(Form1 form, string title) { ((Button)C(form, title)).PerformClick(); }
 
@@ -77,7 +60,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "EModeInitialValue");
+                Tool.ShowView(form, "EModeInitialValue");
                 string input = TempFile("e-in.txt", "E_SPEED", "H", "E_DARKNESS", "20", "E_LENGTH", "500", "E_NAME", "SHOP", "E_VERSION", "1.0");
                 Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(input));
                 Assert.Equal("High", C(form, "EModeSpeed").Text);
@@ -109,7 +92,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "IModeInitialValue");
+                Tool.ShowView(form, "IModeInitialValue");
                 string input = TempFile("i-in.txt", "I_SPEED", "M", "I_DARKNESS", "5", "I_HOST", "host-a");
                 Ui.WithDialogs(() => Press(form, "IModeImport"), FileDialog(input));
                 Assert.Equal("Middle", C(form, "IModeSpeed").Text);
@@ -136,7 +119,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "DModeInitialValue");
+                Tool.ShowView(form, "DModeInitialValue");
                 string input = TempFile("d-in.txt", "D_SPEED", "M", "D_DARKNESS", "12", "D_OPTION", "1,0");
                 Ui.WithDialogs(() => Press(form, "DModeImport"), FileDialog(input));
                 Assert.Equal("Middle", C(form, "DModeSpeed").Text);
@@ -165,7 +148,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "SModeInitialValue");
+                Tool.ShowView(form, "SModeInitialValue");
                 string input = TempFile("s-in.txt");
                 File.WriteAllText(input, SFrame("SP:4\r\nCS:42\r\n", "SL:600\r\nDK:20\r\n"), Encoding.GetEncoding("Shift_JIS"));
                 Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
@@ -194,7 +177,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "EModeInitialValue");
+                Tool.ShowView(form, "EModeInitialValue");
                 ((NumericUpDown)C(form, "EModeDarkness")).Value = 3;
                 string other = TempFile("i-file.txt", "I_SPEED", "H", "I_DARKNESS", "30", "I_HOST", "x");
                 // The changed screen is offered for saving first ("No": go on without saving).
@@ -215,7 +198,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "EModeInitialValue");
+                Tool.ShowView(form, "EModeInitialValue");
                 string odd = TempFile("e-odd.txt", "E_SPEED", "H", "E_DARKNESS");
                 Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(odd));
                 Assert.Equal("Low", C(form, "EModeSpeed").Text);
@@ -237,7 +220,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "EModeInitialValue");
+                Tool.ShowView(form, "EModeInitialValue");
                 string input = TempFile("e-unit.txt", "E_SPEED", "L", "E_DARKNESS", "10", "E_LENGTH", "500", "E_NAME", "A", "E_VERSION", "2");
                 Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(input));
                 ((ComboBox)C(form, "E-MODE_UnitType")).SelectedIndex = 1;     // inch
@@ -258,7 +241,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "SModeInitialValue");
+                Tool.ShowView(form, "SModeInitialValue");
                 string input = TempFile("s-bad.txt");
                 File.WriteAllText(input, SFrame("SP:4\r\n", "DK:20\r\n") + "\r\n");
                 Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
@@ -302,7 +285,7 @@ namespace BCPSettingTool.Tests
                 using (StandIn printer = new StandIn())
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
-                    ShowView(form, "SModeInitialValue");
+                    Tool.ShowView(form, "SModeInitialValue");
                     ((NumericUpDown)C(form, "SModeDarkness")).Value = 22;
                     List<string> lines = Transfer(form, "SModeDownload", "Start in S mode");
                     Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "SModeSetParamTitle") }, lines);
@@ -327,7 +310,7 @@ namespace BCPSettingTool.Tests
                 using (StandIn printer = new StandIn())
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
-                    ShowView(form, "DModeInitialValue");
+                    Tool.ShowView(form, "DModeInitialValue");
                     ((ComboBox)C(form, "DModeSpeed")).SelectedIndex = 2;
                     ((ComboBox)C(form, "DModeCutter")).SelectedIndex = 1;
                     Transfer(form, "DModeDownloadNew", "Do not start");
@@ -351,7 +334,7 @@ namespace BCPSettingTool.Tests
                 using (StandIn printer = new StandIn())
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
-                    ShowView(form, "EModeInitialValue");
+                    Tool.ShowView(form, "EModeInitialValue");
                     C(form, "EModeName").Text = "LINE 2";
                     Transfer(form, "EModeDownloadNew", "Start in auto mode 1");
                     Assert.Equal("E_SPEED\r\nL\r\nE_DARKNESS\r\n10\r\nE_LENGTH\r\n762\r\nE_NAME\r\nLINE 2\r\nE_VERSION\r\n\r\n", FileText(printer, "EPARAM.TXT"));
@@ -379,7 +362,7 @@ namespace BCPSettingTool.Tests
                 using (StandIn printer = new StandIn())
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
-                    ShowView(form, "IModeInitialValue");
+                    Tool.ShowView(form, "IModeInitialValue");
                     // Nothing stored yet: the printer says so and the screen stays.
                     List<string> lines = new List<string>();
                     Ui.WithDialogs(() => Job.Click(form, "IModeParameterGetNew"), Start("Do not start"), f => f is CommDlg ? null : Ui.Click(f, "OK"), Job.Finished(lines));
@@ -407,7 +390,7 @@ namespace BCPSettingTool.Tests
                     Form1 form = Job.Start(printer.Port, Job.Lan());
                     // Without auto switching the start is asked with Yes / No / Cancel.
                     form.AppConfig.Option.EmulationAuto = false;
-                    ShowView(form, "ZModeInitialValue");
+                    Tool.ShowView(form, "ZModeInitialValue");
                     ((NumericUpDown)C(form, "CharGap")).Value = 7;
                     Transfer(form, "ZModeDefaultDownloadNew", "Yes");
                     Assert.Contains("ZDEFAULT.TXT", printer.Printer.Files.Keys);
@@ -430,7 +413,7 @@ namespace BCPSettingTool.Tests
                 using (StandIn printer = new StandIn())
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
-                    ShowView(form, "ToolSetting");
+                    Tool.ShowView(form, "ToolSetting");
                     ((ComboBox)C(form, "EmulationType")).SelectedIndex = 3;     // E mode
                     List<string> lines = Job.Run(form, "EmulationON", false);
                     Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "EmulationOnTitle") }, lines);
@@ -456,7 +439,7 @@ namespace BCPSettingTool.Tests
                 {
                     printer.Printer.Emulation = 2;
                     Form1 form = Job.Start(printer.Port, Job.Lan());
-                    ShowView(form, "ToolSetting");
+                    Tool.ShowView(form, "ToolSetting");
                     List<string> lines = Job.Run(form, "EmulationOFF", false);
                     Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "EmulationOffTitle") }, lines);
                     Assert.Equal(-1, printer.Printer.Emulation);

@@ -55,20 +55,6 @@ namespace BCPSettingTool.Tests
             };
         }
 
-        /// <summary>Shows the view the way the side bar and its tab do.</summary>
-        static void ShowView(Form1 form, string name)
-        {
-            for (int i = 0; i < form.TabList.Count; i++)
-            {
-                TabPage page = form.TabList[i].TabPages.Cast<TabPage>().FirstOrDefault(p => ((ViewData)p.Tag).Name == name);
-                if (page == null) continue;
-                Ui.All(form).OfType<Button>().First(b => b.Tag is int && (int)b.Tag == i).PerformClick();
-                form.TabList[i].SelectedTab = page;
-                Ui.Pump();
-                return;
-            }
-        }
-
         static ListView FileList(Form1 form)
         {
             return (ListView)form.AppConfig.GetItemDataByTitle("FirmwareFileList").ItemControl;
@@ -93,7 +79,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "DownloadFirmware");
+                Tool.ShowView(form, "DownloadFirmware");
                 Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(cg));
                 Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(main));
                 ListView list = FileList(form);
@@ -125,7 +111,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "DownloadFirmware");
+                Tool.ShowView(form, "DownloadFirmware");
                 Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(other), Answer(form.AppConfig.GetDispMessage("DownloadPrinterMismatch"), "OK"));
                 Assert.Empty(FileList(form).Items);
                 form.Close();
@@ -141,7 +127,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "DownloadFirmware");
+                Tool.ShowView(form, "DownloadFirmware");
                 FirmDownloadView view = form.FirmDLView;
                 Assert.Equal(FirmwareRomInfo.Footer.FOOTER_SIZE, view.FooterSize());
                 // Offset and length of each field the list reads, as FirmwareRomInfo.Footer writes them.
@@ -169,7 +155,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "DownloadFirmware");
+                Tool.ShowView(form, "DownloadFirmware");
                 string replace = form.AppConfig.GetDispMessage("FirmDLReplaceMessage");
                 ListView list = FileList(form);
                 Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(main));
@@ -199,7 +185,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "DownloadFirmware");
+                Tool.ShowView(form, "DownloadFirmware");
                 Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(otf));
                 Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(cg));
                 Assert.True(form.FirmDLView.ReadDownloadFiles());
@@ -253,7 +239,7 @@ namespace BCPSettingTool.Tests
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
                     Assert.Equal("DownloadProcBEX", form.AppConfig.Option.CommProc.DownloadProc);
-                    ShowView(form, "DownloadFirmware");
+                    Tool.ShowView(form, "DownloadFirmware");
                     Add(form, main);
                     Add(form, cg);
                     Assert.True(form.AppConfig.GetItemDataByTitle("StartFirmwareDownload").ItemControl.Enabled);
@@ -287,7 +273,7 @@ namespace BCPSettingTool.Tests
                     Ui.Pump();
                     Job.Use(form, printer.Port, Job.Lan());
                     Assert.Equal("DownloadProcBV400", form.AppConfig.Option.CommProc.DownloadProc);
-                    ShowView(form, "DownloadFirmware");
+                    Tool.ShowView(form, "DownloadFirmware");
                     Add(form, main);
                     Add(form, cg);
                     int progress;
@@ -315,7 +301,7 @@ namespace BCPSettingTool.Tests
                     form.AppConfig.Option.CommProc.DownloadProc = "DownloadProcBLP";
                     form.AppConfig.FirmData.divideSend = true;
                     form.AppConfig.FirmData.dividedSize = 4;
-                    ShowView(form, "DownloadFirmware");
+                    Tool.ShowView(form, "DownloadFirmware");
                     Add(form, main);
                     int progress;
                     List<string> lines = Download(form, out progress);
@@ -347,7 +333,7 @@ namespace BCPSettingTool.Tests
                 Ui.Run(() =>
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
-                    ShowView(form, "DownloadFirmware");
+                    Tool.ShowView(form, "DownloadFirmware");
                     Add(form, main);
                     Add(form, cg);
                     // The files are of the first generation; the printer answers yes to the

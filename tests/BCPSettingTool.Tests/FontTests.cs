@@ -64,7 +64,7 @@ namespace BCPSettingTool.Tests
                 string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TTFLoader.log");
                 File.Delete(log);
                 Form1 form = Tool.Start();
-                TestPrintTests.ShowView(form, "ToolSetting");
+                Tool.ShowView(form, "ToolSetting");
                 ((Button)ItemControl(form, "ToolSetting", "TTFLoader")).PerformClick();
                 for (int i = 0; i < 100 && !File.Exists(log); i++) Thread.Sleep(100);
                 Assert.Contains("TTFLoader stand-in started", File.ReadAllText(log));

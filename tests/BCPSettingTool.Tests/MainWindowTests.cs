@@ -39,6 +39,32 @@ namespace BCPSettingTool.Tests
             Ui.Pump();
             return form;
         }
+
+        /// <summary>Shows the page of the view as a user does: its side-bar or context-menu entry, then its tab.</summary>
+        public static void ShowView(Form1 form, string viewName)
+        {
+            for (int i = 0; i < form.TabList.Count; i++)
+            {
+                TabPage page = form.TabList[i].TabPages.Cast<TabPage>().FirstOrDefault(x => ((ViewData)x.Tag).Name == viewName);
+                if (page == null)
+                {
+                    continue;
+                }
+                Button side = Ui.All(form).OfType<Button>().FirstOrDefault(b => b.Tag is int && (int)b.Tag == i);
+                if (side != null)
+                {
+                    side.PerformClick();
+                }
+                else
+                {
+                    form.AppConfig.ContextMenu.SubMenu.Items.Cast<ToolStripItem>().First(x => (int)x.Tag == i).PerformClick();
+                }
+                form.TabList[i].SelectedTab = page;
+                Ui.Pump();
+                return;
+            }
+            throw new ArgumentException(viewName);
+        }
     }
 
     public class MainWindowTests

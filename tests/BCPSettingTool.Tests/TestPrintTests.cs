@@ -22,16 +22,6 @@ namespace BCPSettingTool.Tests
             return form.AppConfig.GetViewDataByName("TestPrintSetting").GetItemDataByTitle(title);
         }
 
-        /// <summary>Shows the view through its side-bar entry and page, as the user does.</summary>
-        internal static void ShowView(Form1 form, string name)
-        {
-            int index = form.TabList.FindIndex(t => t.TabPages.Cast<TabPage>().Any(p => ((ViewData)p.Tag).Name == name));
-            Ui.All(form).OfType<Button>().First(b => b.Tag is int && (int)b.Tag == index).PerformClick();
-            TabControl tab = form.TabList[index];
-            tab.SelectedTab = tab.TabPages.Cast<TabPage>().First(p => ((ViewData)p.Tag).Name == name);
-            Ui.Pump();
-        }
-
         static void Choose(Form1 form, string title, string text)
         {
             ComboBox combo = (ComboBox)Item(form, title).ItemControl;
@@ -135,7 +125,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "TestPrintSetting");
+                Tool.ShowView(form, "TestPrintSetting");
                 Control cut = Item(form, "CutInterval").ItemControl;
                 Assert.False(cut.Visible);
 

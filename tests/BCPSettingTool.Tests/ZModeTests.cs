@@ -15,32 +15,6 @@ namespace BCPSettingTool.Tests
     /// </summary>
     public class ZModeTests
     {
-        /// <summary>Shows the page of the view as a user does: its side-bar or context-menu entry, then its tab.</summary>
-        public static void ShowView(Form1 form, string viewName)
-        {
-            for (int i = 0; i < form.TabList.Count; i++)
-            {
-                TabPage page = form.TabList[i].TabPages.Cast<TabPage>().FirstOrDefault(x => ((ViewData)x.Tag).Name == viewName);
-                if (page == null)
-                {
-                    continue;
-                }
-                Button side = Ui.All(form).OfType<Button>().FirstOrDefault(b => b.Tag is int && (int)b.Tag == i);
-                if (side != null)
-                {
-                    side.PerformClick();
-                }
-                else
-                {
-                    form.AppConfig.ContextMenu.SubMenu.Items.Cast<ToolStripItem>().First(x => (int)x.Tag == i).PerformClick();
-                }
-                form.TabList[i].SelectedTab = page;
-                Ui.Pump();
-                return;
-            }
-            throw new ArgumentException(viewName);
-        }
-
         /// <summary>Types the path into Mono's file dialog and presses Open or Save.</summary>
         public static Func<Form, Action> FileDialog(string path)
         {
@@ -95,7 +69,7 @@ namespace BCPSettingTool.Tests
                 // The sample definition: three convert rows and one change row (a change row has no ZPL code).
                 Assert.Equal(new[] { "A:FONT A", "B:FONT B", "0:FONT 0", ":FONT C" }, FontRows(form));
 
-                ShowView(form, "ZModeFontTable");
+                Tool.ShowView(form, "ZModeFontTable");
                 Click(form, "ZModeFontAdd");
                 Item(form, "ZFontName").Text = "MY FONT";
                 Click(form, "ZModeFontRegist");
@@ -165,7 +139,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "ZModeInitialValue");
+                Tool.ShowView(form, "ZModeInitialValue");
                 Ui.WithDialogs(() => Click(form, "ZModeDefaultImport"), FileDialog(path));
 
                 Assert.Equal(20m, ((NumericUpDown)Item(form, "BARCODEHeight")).Value);
@@ -196,7 +170,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "ZModeDriveMapping");
+                Tool.ShowView(form, "ZModeDriveMapping");
                 ComboBox drive = (ComboBox)Item(form, "ZModeDriveB");
                 drive.SelectedIndex = 1;
                 ((ComboBox)Item(form, "ZModeDriveA")).SelectedIndex = 2;
@@ -210,7 +184,7 @@ namespace BCPSettingTool.Tests
                 Assert.Equal("Flash ROM", Item(form, "ZModeDriveA").Text);
                 // Only that view is reset.
                 Assert.Equal(99m, ((NumericUpDown)Item(form, "BARCODEHeight")).Value);
-                ShowView(form, "ZModeInitialValue");
+                Tool.ShowView(form, "ZModeInitialValue");
                 Ui.WithDialogs(() => Click(form, "ZModeDefaultInitial"), f => Ui.Click(f, "Yes"));
                 Assert.Equal(10m, ((NumericUpDown)Item(form, "BARCODEHeight")).Value);
                 form.Close();
@@ -226,7 +200,7 @@ namespace BCPSettingTool.Tests
         /// <summary>Adds a font row with this name to the font table.</summary>
         static void AddFont(Form1 form, string name)
         {
-            ShowView(form, "ZModeFontTable");
+            Tool.ShowView(form, "ZModeFontTable");
             Click(form, "ZModeFontAdd");
             Item(form, "ZFontName").Text = name;
             Click(form, "ZModeFontRegist");
@@ -249,7 +223,7 @@ namespace BCPSettingTool.Tests
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
                     ViewData view = form.AppConfig.GetViewDataByName("DownloadZMode");
-                    ShowView(form, "DownloadZMode");
+                    Tool.ShowView(form, "DownloadZMode");
                     DataGridView grid = (DataGridView)view.GetItemDataByTitle("ZModeBasicFileList").ItemControl;
                     // Rows: 0-1 programs, 2 system parameters, 3 initial values, 4 D mode, 5 Z on/off, 6 send file.
                     Ui.WithDialogs(() => BasicTests.ClickCell(grid, 4, 0), FileDialog(program));
@@ -309,7 +283,7 @@ namespace BCPSettingTool.Tests
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
                     AddFont(form, "SENT FONT");
-                    ShowView(form, "ZModeInitialValue");
+                    Tool.ShowView(form, "ZModeInitialValue");
                     List<string> lines = new List<string>();
                     Ui.WithDialogs(() => Job.Click(form, "ZModeDefaultDownload"), StartBlock(9, false), Job.Finished(lines));
                     Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "ZModeSetDefaultParamTitle") }, lines);
@@ -321,10 +295,10 @@ namespace BCPSettingTool.Tests
                     Assert.Contains("SENT FONT", stored);
 
                     // Reset, then read the printer's copy back.
-                    ShowView(form, "ZModeFontTable");
+                    Tool.ShowView(form, "ZModeFontTable");
                     Ui.WithDialogs(() => Click(form, "ZModeFontInitial"), f => Ui.Click(f, "Yes"));
                     Assert.False(HasFont(form, "SENT FONT"));
-                    ShowView(form, "ZModeInitialValue");
+                    Tool.ShowView(form, "ZModeInitialValue");
                     lines.Clear();
                     Ui.WithDialogs(() => Job.Click(form, "ZModeDefaultParameterGet"), Job.Finished(lines));
                     Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "ZModeGetDefaultParamTitle") }, lines);
@@ -342,7 +316,7 @@ namespace BCPSettingTool.Tests
                 using (StandIn printer = new StandIn())
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
-                    ShowView(form, "ZModeInitialValue");
+                    Tool.ShowView(form, "ZModeInitialValue");
                     List<string> lines = new List<string>();
                     List<string> texts = new List<string>();
                     // The warning comes from the worker, before the dialog offers OK.
@@ -364,7 +338,7 @@ namespace BCPSettingTool.Tests
                 Tool.Fresh();
                 Form1 form = Tool.Start();
                 AddFont(form, "ROUND TRIP");
-                ShowView(form, "ZModeInitialValue");
+                Tool.ShowView(form, "ZModeInitialValue");
                 NumericUpDown height = (NumericUpDown)Item(form, "BARCODEHeight");
                 height.Value = 25;
                 Ui.WithDialogs(() => Click(form, "ZModeDefaultExport"), FileDialog(path));
@@ -374,10 +348,10 @@ namespace BCPSettingTool.Tests
                 Assert.Contains("Font Change Table\r\n", text);
                 Assert.Equal(path, form.AppConfig.GetViewDataByName("ZModeFontTable").GetItemDataByTitle("Filename").ItemControl.Text);
 
-                ShowView(form, "ZModeFontTable");
+                Tool.ShowView(form, "ZModeFontTable");
                 Ui.WithDialogs(() => Click(form, "ZModeFontInitial"), f => Ui.Click(f, "Yes"));
                 Assert.False(HasFont(form, "ROUND TRIP"));
-                ShowView(form, "ZModeInitialValue");
+                Tool.ShowView(form, "ZModeInitialValue");
                 height.Value = 30;
                 // The changed value is offered for saving first; "No" goes on to the import.
                 Ui.WithDialogs(() => Click(form, "ZModeDefaultImport"), f => f is Form1 ? null : Ui.Click(f, "No"), FileDialog(path));
@@ -408,7 +382,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "ZModeSystemParameter");
+                Tool.ShowView(form, "ZModeSystemParameter");
                 SetSystemParameters(form, 80.5m, 50.0m, 2);
                 Ui.WithDialogs(() => Click(form, "ZModeParamExport"), FileDialog(path));
                 Assert.Equal("0,80.5,50.0,2", File.ReadAllText(path));
@@ -436,7 +410,7 @@ namespace BCPSettingTool.Tests
             {
                 Tool.Fresh();
                 Form1 form = Tool.Start();
-                ShowView(form, "ZModeSystemParameter");
+                Tool.ShowView(form, "ZModeSystemParameter");
                 Ui.WithDialogs(() => Click(form, "ZModeParamImport"), FileDialog(path));
                 Assert.Equal("90.5,40.0,Continuous", SystemParameters(form));
                 Assert.Equal(path, form.AppConfig.GetViewDataByName("ZModeSystemParameter").GetItemDataByTitle("Filename").ItemControl.Text);
@@ -452,7 +426,7 @@ namespace BCPSettingTool.Tests
                 using (StandIn printer = new StandIn())
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
-                    ShowView(form, "ZModeSystemParameter");
+                    Tool.ShowView(form, "ZModeSystemParameter");
                     SetSystemParameters(form, 60.0m, 30.5m, 1);
                     // A width typed in inch is sent in mm.
                     ((ComboBox)Item(form, "UnitType")).SelectedIndex = 1;
