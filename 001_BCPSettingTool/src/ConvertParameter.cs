@@ -205,51 +205,51 @@ namespace BCP_Setting_Tool
 
 				Encoding enc = Encoding.GetEncoding("Shift_JIS");
 
-				StreamReader file = new StreamReader(FileName, enc);
+				using (StreamReader file = new StreamReader(FileName, enc)) {
+					while (file.Peek() >= 0) {
 
-				while (file.Peek() >= 0) {
+						string TempLine = file.ReadLine();
 
-					string TempLine = file.ReadLine();
+						// Blank lines are skipped so they neither change the section nor get read as
+						// entries.
+						if (TempLine == "") {
+							continue;
+						}
 
-					// Blank lines are skipped so they neither change the section nor get read as
-					// entries.
-					if (TempLine == "") {
-						continue;
-					}
+						if (TempLine == "[HEADER]" || TempLine == "[B-EP Setting Tool]")
+							Section = 1;
+						else if (TempLine == "[GROUP]" || TempLine == "[CHECK]")
+							Section = 2;
+						else if (TempLine == "[ITEM]" || TempLine == "[GENERAL]" || TempLine == "[OPTION]" ||
+							TempLine == "[INTERFACE]" || TempLine == "[WLAN]" || TempLine == "[WLANSECURITY]" ) {
+							Section = 3;
+						} else {
 
-					if (TempLine == "[HEADER]" || TempLine == "[B-EP Setting Tool]")
-						Section = 1;
-					else if (TempLine == "[GROUP]" || TempLine == "[CHECK]")
-						Section = 2;
-					else if (TempLine == "[ITEM]" || TempLine == "[GENERAL]" || TempLine == "[OPTION]" ||
-						TempLine == "[INTERFACE]" || TempLine == "[WLAN]" || TempLine == "[WLANSECURITY]" ) {
-						Section = 3;
-					} else {
+							IniFileData Temp = new IniFileData();
 
-						IniFileData Temp = new IniFileData();
+							// Lines before any section header have Section 0 and are dropped; a line
+							// starting with '=' or lacking one is ignored. Only the first '=' splits,
+							// so values may contain '='.
+							if ( TempLine.IndexOf("=") > 0 ) {
+								Temp.KeyName = TempLine.Substring(0, TempLine.IndexOf("="));
+								Temp.KeyData = TempLine.Substring(TempLine.IndexOf("=") + 1);
 
-						// Lines before any section header have Section 0 and are dropped; a line
-						// starting with '=' or lacking one is ignored. Only the first '=' splits,
-						// so values may contain '='.
-						if ( TempLine.IndexOf("=") > 0 ) {
-							Temp.KeyName = TempLine.Substring(0, TempLine.IndexOf("="));
-							Temp.KeyData = TempLine.Substring(TempLine.IndexOf("=") + 1);
-
-							switch (Section) {
-								case 1:
-									if ( !fBEP && HeaderList.Count == 0 ) {
-										if ( Temp.KeyName != "TITLE" || Temp.KeyData != TITLE) {
-											return false;
+								switch (Section) {
+									case 1:
+										if ( !fBEP && HeaderList.Count == 0 ) {
+											if ( Temp.KeyName != "TITLE" || Temp.KeyData != TITLE) {
+												return false;
+											}
 										}
-									}
-									HeaderList.Add(Temp);
-									break;
-								case 2:
-									GroupList.Add(Temp);
-									break;
-								case 3:
-									ItemList.Add(Temp);
-									break;
+										HeaderList.Add(Temp);
+										break;
+									case 2:
+										GroupList.Add(Temp);
+										break;
+									case 3:
+										ItemList.Add(Temp);
+										break;
+								}
 							}
 						}
 					}
@@ -309,33 +309,40 @@ namespace BCP_Setting_Tool
 		/// <returns></returns>
 		private string ConvertTSItoXML(bool fBEP)
 		{
+			// The caller owns the returned temp file; on failure "" is returned and the created
+			// temp file is deleted.
+			string ExportFile = "";
 			try {
 
-				// The caller owns the returned temp file; on failure "" is returned and any
-				// created temp file stays behind.
-				string ExportFile = Path.GetTempFileName();
+				ExportFile = Path.GetTempFileName();
 
 				ParameterFile ImportFile = new ParameterFile();
 
 				//ヘッダー、セキュリティーの作成
 				if (!CreateHeaderElement(ImportFile, fBEP)) {
+					File.Delete(ExportFile);
 					return "";
 				}
 
 				//グループ情報の作成
 				if (!CreateGroupElement(ImportFile)) {
+					File.Delete(ExportFile);
 					return "";
 				}
 
 				SettingParameterFile CFile = new SettingParameterFile();
 
 				if (!CFile.ExportSettingParameter(ExportFile, ImportFile)) {
+						File.Delete(ExportFile);
 						return "";
 				}
 
 				return ExportFile;
 
 			} catch (Exception) {
+				if (ExportFile != "") {
+					File.Delete(ExportFile);
+				}
 				return "";
 			}
 		}

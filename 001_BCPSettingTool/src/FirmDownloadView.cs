@@ -832,8 +832,7 @@ namespace BCP_Setting_Tool {
                 }
                 Comm.UpProgressPercent(PerWidth - prePercent);
                 Comm.ReOpen(false, 15000);
-                // This uses DLFileList.Count, while PerWidth uses DLDataList.Count.
-                Comm.UpProgressPercent(100 / DLFileList.Count - PerWidth);
+                Comm.UpProgressPercent(100 / DLDataList.Count - PerWidth);
             }
             Comm.CloseProcess(false, false, false);
         }
@@ -888,7 +887,7 @@ namespace BCP_Setting_Tool {
                 MainForm.CommDlg.Invoke(pMessage, new object[] { IFData.Name, IFData.DeviceName, Message });
                 Comm.UpProgressPercent(PerWidth - prePercent);
                 Comm.ReOpen(false,100000, true);
-                Comm.UpProgressPercent(100 / DLFileList.Count - PerWidth);
+                Comm.UpProgressPercent(100 / DLDataList.Count - PerWidth);
             }
             Comm.CloseProcess(false, false, false);
         }

@@ -25,41 +25,41 @@ namespace BCP_Setting_Tool
 				List<InterfaceData> ListData = new List<InterfaceData>();
 
 
-				System.IO.StreamReader file = new System.IO.StreamReader(MultiLanFileName, Encoding.ASCII);
+				using (System.IO.StreamReader file = new System.IO.StreamReader(MultiLanFileName, Encoding.ASCII)) {
+					while (file.Peek() >= 0)
+					{
+						string TempLine = file.ReadLine();
 
-				while (file.Peek() >= 0)
-				{
-					string TempLine = file.ReadLine();
-
-					if (TempLine == "") {
-						continue;
-					}
-
-					// The line right after [HEADER] must be exactly "Multi LAN Setting"; that line
-					// is consumed here and never reaches the list parsing below.
-					if ( TempLine == "[HEADER]" ) {
-						Section = 1;
-						TempLine = file.ReadLine();
-						if ( TempLine != "Multi LAN Setting" ) {
-							return null;
-						}
-						HeaderSection = true;
-					}
-
-					if (TempLine == "[LIST]") {
-						Section = 4;
-						ListSection = true;
-					} else if (Section == 4) {
-						// Every line after [LIST] must have exactly two comma-separated fields;
-						// any other line, including a later section header, rejects the whole
-						// file.
-						string[] sTemp = TempLine.Split(',');
-
-						if (sTemp.Length != 2) {
-							return null;
+						if (TempLine == "") {
+							continue;
 						}
 
-						ListData.Add(new InterfaceData("LAN", sTemp[0], sTemp[1], true, CheckHostName(sTemp[0])));
+						// The line right after [HEADER] must be exactly "Multi LAN Setting"; that line
+						// is consumed here and never reaches the list parsing below.
+						if ( TempLine == "[HEADER]" ) {
+							Section = 1;
+							TempLine = file.ReadLine();
+							if ( TempLine != "Multi LAN Setting" ) {
+								return null;
+							}
+							HeaderSection = true;
+						}
+
+						if (TempLine == "[LIST]") {
+							Section = 4;
+							ListSection = true;
+						} else if (Section == 4) {
+							// Every line after [LIST] must have exactly two comma-separated fields;
+							// any other line, including a later section header, rejects the whole
+							// file.
+							string[] sTemp = TempLine.Split(',');
+
+							if (sTemp.Length != 2) {
+								return null;
+							}
+
+							ListData.Add(new InterfaceData("LAN", sTemp[0], sTemp[1], true, CheckHostName(sTemp[0])));
+						}
 					}
 				}
 

@@ -1913,7 +1913,7 @@ namespace BCP_Setting_Tool
 			try
 			{
 				string subField = "(0?[0-9]?[0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5])";
-				Regex regEx = new Regex("^(" + subField + ".){3}" + subField + "$");
+				Regex regEx = new Regex("^(" + subField + "\\.){3}" + subField + "$");
 				if (!regEx.IsMatch(Value)) 
 				{
 					return(false);

@@ -46,7 +46,8 @@ namespace BCP_Setting_Tool
                             && extension != ".jso_"
                             || entry.Name.Length > 17 && entry.Name.Substring(0, 17) == "BCP Setting Tool ")
                         {
-                            DeleteFileNames.Add(entry.Name);
+                            // The full name finds an entry in a subfolder again below.
+                            DeleteFileNames.Add(entry.FullName);
                         }
 
                     }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -79,6 +80,10 @@ namespace BCPSettingTool.Tests
                 File.WriteAllText(custom, factory.Replace("HelpAbout=\"About\"", "HelpAbout=\"About (exported)\""));
                 string zip = Path.Combine(Path.GetTempPath(), "p11-custom.zip");
                 File.Delete(zip);
+                // A file in a subfolder is left out of the archive like any other file.
+                string notes = Path.Combine(CustomFolder, "notes");
+                Directory.CreateDirectory(notes);
+                File.WriteAllText(Path.Combine(notes, "notes.txt"), "kept apart");
                 string link;
                 string previous = EnterZipFolder(out link);
                 try
@@ -90,6 +95,10 @@ namespace BCPSettingTool.Tests
                     // reached by Ui.WithDialogs); the menu hands the chosen name to ZipCtrl.
                     Assert.True(new ZipCtrl().ExportCustomFile(zip), "export");
                     Assert.True(File.Exists(zip), "zip");
+                    using (ZipArchive archive = ZipFile.OpenRead(zip))
+                    {
+                        Assert.Equal(new[] { "SP100.xm_" }, archive.Entries.Select(x => x.FullName).ToArray());
+                    }
 
                     // The customised file changes (as the XML editor saves it); the import puts the
                     // exported copy back and the window is rebuilt from it.
@@ -114,6 +123,7 @@ namespace BCPSettingTool.Tests
                     Process.Start(new ProcessStartInfo("rm", "\"" + link + "\"") { UseShellExecute = false }).WaitForExit();
                     File.Delete(custom);
                     File.Delete(zip);
+                    Directory.Delete(notes, true);
                 }
             });
         }

@@ -79,6 +79,11 @@ namespace BCPSettingTool.Tests
                 Assert.Equal("Low", C(form, "EModeSpeed").Text);
                 Assert.Equal("", C(form, "EModeFilename1").Text);
 
+                // A file row whose item no view holds refuses the file.
+                form.AppConfig.EModeFileFormat.FormatData.First(x => x.ItemName == "E_NAME").Title = "NoSuchItem";
+                Ui.WithDialogs(() => Press(form, "EModeImport"), Answer("No"), FileDialog(input));
+                Assert.Equal("", C(form, "EModeFilename1").Text);
+
                 // E_VERSION ("No Setting") keeps the imported value, which the screen does not hold,
                 // so closing asks whether to save.
                 Ui.WithDialogs(() => form.Close(), Answer("No"));
@@ -137,7 +142,12 @@ namespace BCPSettingTool.Tests
                 Assert.Equal("Low", C(form, "DModeSpeed").Text);
                 Assert.Equal("Off", C(form, "DModeCutter").Text);
                 Assert.Equal("", C(form, "DModeFilename1").Text);
-                form.Close();
+
+                // A file row whose item no view holds refuses the file.
+                form.AppConfig.DModeFileFormat.FormatData.First(x => x.ItemName == "D_DARKNESS").Title = "NoSuchItem";
+                Ui.WithDialogs(() => Press(form, "DModeImport"), Answer("No"), FileDialog(input));
+                Assert.Equal("", C(form, "DModeFilename1").Text);
+                Ui.WithDialogs(() => form.Close(), Answer("No"));
             });
         }
 
@@ -235,7 +245,7 @@ namespace BCPSettingTool.Tests
         }
 
         [Fact]
-        public void SModeFramesWithAWrongLengthOrASectionMissingAreRefused()
+        public void SModeFramesWithAWrongLengthAreRefusedAndOneSectionIsEnough()
         {
             Ui.Run(() =>
             {
@@ -246,12 +256,14 @@ namespace BCPSettingTool.Tests
                 File.WriteAllText(input, SFrame("SP:4\r\n", "DK:20\r\n") + "\r\n");
                 Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
                 Assert.Equal("2 ips", C(form, "SModeSpeed").Text);
+                Assert.Equal("", C(form, "SModeFilename1").Text);
 
+                // An export leaves out a section without lines.
                 File.WriteAllText(input, PAFrame("CA,6,SP:4\r\n"));
                 Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
-                Assert.Equal("2 ips", C(form, "SModeSpeed").Text);
-                Assert.Equal("", C(form, "SModeFilename1").Text);
-                form.Close();
+                Assert.Equal("4 ips", C(form, "SModeSpeed").Text);
+                Assert.Equal(input, C(form, "SModeFilename1").Text);
+                Ui.WithDialogs(() => form.Close(), Answer("No"));
             });
         }
 

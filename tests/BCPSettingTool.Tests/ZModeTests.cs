@@ -132,7 +132,10 @@ namespace BCPSettingTool.Tests
                 + "</InitialValues><DriverMapping><map Z-Drive=\"B:\">RAM</map><map Z-Drive=\"E:\">USB memory</map></DriverMapping>"
                 + "<FontConvertTable><line ZPLFontCode=\"0\" " + string.Format(line, "XML ONE") + " /></FontConvertTable>"
                 + "<FontChangeTable><line ZPLFontCode=\" \" " + string.Format(line, "XML TWO") + " /></FontChangeTable>"
-                + "<ResponseCommand><HIString length=\"3\">ABC</HIString></ResponseCommand></Z-Mode_InitialValueAndTable>";
+                + "<ResponseCommand><HIString length=\"3\">ABC</HIString>"
+                + string.Concat("HMString,HSString1,HSString2,HSString3,HQMAString,HQMIString,HQODString,HQPHString,HQESString,HQHAString,HQJTString,HQPPString,HQSNString,HQUIString"
+                    .Split(',').Select(x => "<" + x + " length=\"0\" />"))
+                + "</ResponseCommand></Z-Mode_InitialValueAndTable>";
             string path = Temp("initial.xml");
             File.WriteAllText(path, xml);
             Ui.Run(() =>
@@ -159,7 +162,14 @@ namespace BCPSettingTool.Tests
                 {
                     Assert.Equal(path, form.AppConfig.GetViewDataByName(view).GetItemDataByTitle("Filename").ItemControl.Text);
                 }
-                form.Close();
+
+                // A file that cannot be read as such XML is refused with a message.
+                string bad = Temp("initial-bad.xml");
+                File.WriteAllText(bad, "<Z-Mode_InitialValueAndTable><InitialValues>");
+                Ui.WithDialogs(() => Click(form, "ZModeDefaultImport"), FileDialog(bad), f => Ui.Click(f, "OK"));
+                Assert.Equal("", form.AppConfig.GetViewDataByName("ZModeInitialValue").GetItemDataByTitle("Filename").ItemControl.Text);
+                // What the refused file left on screen is not the kept state: closing asks.
+                Ui.WithDialogs(() => form.Close(), f => Ui.Click(f, "No"));
             });
         }
 
@@ -248,6 +258,12 @@ namespace BCPSettingTool.Tests
                     // The stand-in keeps a connection's data once the tool has closed it.
                     for (int i = 0; i < 50 && printer.Printer.ReceivedData.Count == 0; i++) System.Threading.Thread.Sleep(100);
                     Assert.Equal(File.ReadAllBytes(plain), printer.Printer.ReceivedData.Single());
+
+                    // A program the encoder refuses ends the printer's line with an error.
+                    File.WriteAllText(program, "FOR I=1 TO 3\r\nPRINT I\r\n");
+                    lines.Clear();
+                    Ui.WithDialogs(() => ClickButton(view, "StartBASICDownload"), Job.Yes(), f => f is CommDlg ? null : Ui.Click(f, "OK"), Job.Finished(lines));
+                    Assert.Equal(new[] { "LAN|127.0.0.1|" + form.AppConfig.GetConnectionMessage("ZModeDownloadTitle", "CommErrorMessage") }, lines);
                     form.Close();
                 }
             });
@@ -357,6 +373,23 @@ namespace BCPSettingTool.Tests
                 Ui.WithDialogs(() => Click(form, "ZModeDefaultImport"), f => f is Form1 ? null : Ui.Click(f, "No"), FileDialog(path));
                 Assert.True(HasFont(form, "ROUND TRIP"));
                 Assert.Equal(25m, height.Value);
+
+                // An exported table of more than ten fonts holds placeholder rows after the tenth.
+                // A second export writes them once, so the eleventh font keeps its place.
+                string[] parts = text.Split(new[] { "Font Convert Table\r\n", "Font Change Table\r\n" }, StringSplitOptions.None);
+                string fonts = string.Concat(Enumerable.Range(0, 11).Select(i => (i == 10 ? string.Concat(Enumerable.Repeat(
+                    "                      ,M,00005,00009,ZA,B,00005,00007,00002,0000,0000,000,000,+00000,+00000,0\r\n", 7)) : "")
+                    + "FONT " + i + ",P,00000,00000,A,B,00100,00100,00000,0800,0200,100,100,+00000,+00000,0\r\n"));
+                File.WriteAllText(path, parts[0] + "Font Convert Table\r\n" + fonts + "Font Change Table\r\n" + parts[2]);
+                Ui.WithDialogs(() => Click(form, "ZModeDefaultImport"), FileDialog(path));
+                Assert.Contains("A:FONT 10", FontRows(form));
+                string again = Temp("initial-export-again.txt");
+                File.Delete(again);
+                Ui.WithDialogs(() => Click(form, "ZModeDefaultExport"), FileDialog(again));
+                string[] rows = File.ReadAllText(again).Split(new[] { "Font Convert Table\r\n", "Font Change Table\r\n" }, StringSplitOptions.None)[1]
+                    .Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.Equal(18, rows.Length);
+                Assert.StartsWith("FONT 10 ", rows[17]);
                 form.Close();
             });
         }

@@ -157,11 +157,11 @@ namespace BCP_Setting_Tool.DMode
                 FileFormatEntry.Format Format = GetDModeFormatToName(DModeKey[0], FileFormat);
                 if (Format != null)
                 {
-                    // Item can be null here if no control carries Format.Title. Array entries do
-                    // not use it.
+                    // Item is null if no control carries Format.Title, which refuses the data.
+                    // Array and "No Setting" entries do not use it.
                     ItemData Item   = form.AppConfig.GetItemDataByTitle(Format.Title);
 
-                    if ((Format.Type != "Convert Code Array") && (DModeKey == null))
+                    if ((Format.Type != "Convert Code Array") && (Format.Type != "No Setting") && (Item == null))
                     {
                         return false;
                     }

@@ -151,9 +151,10 @@ namespace BCP_Setting_Tool.EMode
                 FileFormatEntry.Format Format = GetEModeFormatToName(EModeKey[0], FileFormat);
                 if (Format != null)
                 {
-                    // Item can be null here if no control carries Format.Title.
+                    // Item is null if no control carries Format.Title, which refuses the data.
+                    // "No Setting" entries do not use it.
                     ItemData Item = form.AppConfig.GetItemDataByTitle(Format.Title);
-                    if ((Format.Type != "Convert Code Array") && (EModeKey == null))
+                    if ((Format.Type != "Convert Code Array") && (Format.Type != "No Setting") && (Item == null))
                     {
                         return false;
                     }

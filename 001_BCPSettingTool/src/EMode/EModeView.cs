@@ -90,6 +90,7 @@ namespace BCP_Setting_Tool.EMode
                     SetItemImportData(Dialog.FileName);
                 }
             }
+            Dialog.Dispose();
         }
 
         /// <summary>
@@ -165,8 +166,9 @@ namespace BCP_Setting_Tool.EMode
         private void GetEModeParameterCompleted(string sData)
         {
             // The response must start with the EPARAM.TXT tag. The text after the first 11
-            // characters (the tag plus one separator) is split into lines on CRLF.
-            if (sData.Substring(0, 10) != "EPARAM.TXT")
+            // characters (the tag plus one separator) is split into lines on CRLF. A shorter
+            // response is ignored.
+            if (sData.Length < 11 || sData.Substring(0, 10) != "EPARAM.TXT")
             {
                 return;
             }

@@ -150,8 +150,7 @@ namespace BCP_Setting_Tool.Emulation
                 {
                     str = sr.ReadToEnd();
                 }
-                // Any read error or parse exception is swallowed, leaving the current screen and
-                // the baseline unchanged.
+                // A read error or parse exception is shown below, and the baseline stays unchanged.
                 if (str == null)
                 {
                     return;
@@ -166,6 +165,7 @@ namespace BCP_Setting_Tool.Emulation
             }
             catch (Exception)
             {
+                MessageBox.Show(MainForm.AppConfig.GetDispMessage("FileOpenErrorMessage"), MainForm.AppConfig.AppInfo.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

@@ -131,10 +131,9 @@ namespace BCP_Setting_Tool.Emulation
             string[] SplitData = ReceiveData.Split(',');
             int iCAIndex = Array.IndexOf(SplitData, "CA");
             int iSBIndex = Array.IndexOf(SplitData, "SB");
-            // Both CA and SB must be present, even though CreateCommand omits a section that has
-            // no lines. A file with only one section is refused here, but only after the screen
-            // has already been reset to defaults.
-            if (iCAIndex < 0 || iSBIndex < 0)
+            // CreateCommand omits a section that has no lines, so one of CA and SB is enough. Data
+            // with neither is refused here, after the screen has been reset to defaults.
+            if (iCAIndex < 0 && iSBIndex < 0)
             {
                 return false;
             }

@@ -115,6 +115,9 @@ namespace BCP_Setting_Tool.ZMode
             // This leaves one empty send row after the on/off row.
             AddFileSendRow(Grid);
 
+            // Each clear rebuilds the grid here, so the handlers are removed before they are added.
+            Grid.EditingControlShowing -= new DataGridViewEditingControlShowingEventHandler(GridView_EditingControlShowing);
+            Grid.CellEnter -= new DataGridViewCellEventHandler(DataGridView_CellEnter);
             Grid.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(GridView_EditingControlShowing);
             Grid.CellEnter += new DataGridViewCellEventHandler(DataGridView_CellEnter);
         }
@@ -319,7 +322,8 @@ namespace BCP_Setting_Tool.ZMode
         }
         /// <summary>
         /// The steps run in this order: open, switch emulation off, clear serial input, allocate
-        /// memory, then walk the rows top to bottom. Any failed step returns at once.
+        /// memory, then walk the rows top to bottom. Any failed step ends the connection with an
+        /// error and returns at once.
         /// </summary>
         public override void DownloadThread(object Data)
         {
@@ -336,6 +340,7 @@ namespace BCP_Setting_Tool.ZMode
             }
             if (SystemModeBasic(CommPrinter, false) == false)
             {
+                CommPrinter.CloseProcess(false, false, false, false);
                 return;
             }
             CommPrinter.ClearSerialReciveData();
@@ -407,6 +412,7 @@ namespace BCP_Setting_Tool.ZMode
                         // Rows 0 and 1 are BASIC programs, and row 0 is the main one.
                         if (EncodeBasic(FileName, i < 2, i == 0, StartBlock, out UseSize, EncodeType) == false)
                         {
+                            CommPrinter.CloseProcess(false, false, false, false);
                             return;
                         }
                         if (DownloadBasic(CommPrinter,i,iProcCount) == false)
@@ -490,6 +496,11 @@ namespace BCP_Setting_Tool.ZMode
                     }
                 }
 
+            }
+            else if (ZModeStartUpEnabled)
+            {
+                // Without the reconnect emulation is not switched back on.
+                Result = false;
             }
             CommPrinter.CloseProcess(false, false, false, Result, 50, false, "EndMessage");
         }

@@ -295,12 +295,15 @@ namespace BCP_Setting_Tool.ZMode
             string Data = string.Empty;
             int DummyCount = 0;
             Data += "Font Convert Table\r\n";
-            foreach (var param in DefaultList)
+            // Placeholder rows read back from an exported file are left out, as in the view, and
+            // written anew below.
+            List<ZModeFontConvertParam> ExportList = CommandToViewData(DefaultList);
+            foreach (var param in ExportList)
             {
                 Data += ViewDataToCommand(param).ExportString() + "\r\n";
                 DummyCount++;
                 //ZPL(1.48c)は10行目から挿入しないと組み込み時エラーになるのでこの処理を入れている
-                if (DefaultList.Count < 42)
+                if (ExportList.Count < 42)
                 {
                     // Worked example: after the 10th real row DummyCount is 10, so 7 placeholder
                     // rows are written, bringing it to 17. The 11th real row then lands in the

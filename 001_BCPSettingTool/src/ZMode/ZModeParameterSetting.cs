@@ -301,7 +301,11 @@ namespace BCP_Setting_Tool.ZMode
                     // The tabs are reset before an XML import. The text import resets them itself
                     // inside GetZModeDefaultParameterCompleted.
                     MainForm.ZModeParamView.InitialDefaultViewAllTab();
-                    ZModeDefaultParamImportXMLtoString(fd.FileName);
+                    if (ZModeDefaultParamImportXMLtoString(fd.FileName) == false)
+                    {
+                        MessageBox.Show("import error", MainForm.AppConfig.AppInfo.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
+                    }
                 }
                 DisplayFilename(ZModeDefaultParamViewData, fd.FileName);
                 SetKeepDefaultData();
