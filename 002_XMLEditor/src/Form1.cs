@@ -724,10 +724,9 @@ namespace XML_Editor
                         // in the setting tool's root.
                         string SrcFile = Path.Combine(Utility.GetBCPSettingToolRootPath(Application.ExecutablePath), "xml\\eng", Path.GetFileName(XmlFileName));
 
-                        // File.Copy without overwrite throws if the target exists, so the target
-                        // is deleted first. Any exception in this block is swallowed.
-                        File.Delete(XmlFileName);
-                        File.Copy(SrcFile, XmlFileName);
+                        // The copy overwrites the target, so a missing factory copy leaves it as it
+                        // is. Any exception in this block is shown.
+                        File.Copy(SrcFile, XmlFileName, true);
                         StartModify(XmlFileName);
                     }
                     else
@@ -739,13 +738,13 @@ namespace XML_Editor
                         string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "SOLVIMEX TEC\\BCP Setting Tool");
                         string SrcFile = Path.Combine(Utility.GetBCPSettingToolRootPath(Application.ExecutablePath), "json\\eng", "DispMessage.jso_");
                         string Target = Path.Combine(Folder, "DispMessage.jso_");
-                        File.Delete(Target);
-                        File.Copy(SrcFile, Target);
+                        File.Copy(SrcFile, Target, true);
                         StartModify(Target);
                     }
                 }
                 catch (Exception)
                 {
+                    MessageBox.Show("Restoring failed.");
                 }
             }
         }

@@ -209,7 +209,9 @@ namespace XML_Editor
 					}
 				}
 			}
-			if( 0 < this.Item.Column.Count )
+			// As in Load, the grid holds the columns only when the list is not locked and has no
+			// choices.
+			else if( ( 0 < this.Item.Column.Count ) && ( ( null == this.Item.NotEditableList ) || ( this.Item.NotEditableList != "true" ) ) )
 			{ /// テーブルデータにであったら
 				for(int Cnt=0; Cnt<this.Item.Column.Count; ++Cnt)
 				{

@@ -169,7 +169,7 @@ namespace XML_Editor
 				SelectMessage.Rows[i].Cells[0].Value=(i+1).ToString();
 				SelectMessage.Rows[i].Cells[1].Value=GetEditData(i);
 			}
-			SelectMenu.Columns[0].ReadOnly=true;
+			SelectMessage.Columns[0].ReadOnly=true;
 		}
 		private void SetListViewColumn()
 		{
@@ -199,7 +199,7 @@ namespace XML_Editor
 			else if(Column.Count>0) RestoreListViewColumn();
 			else if(SequrityMessage.Count>0) RestoreSequrityData();
 			else if(TestPrint!=null) RestoreSpeedList();
-			else RestoreMessageData();
+			else if(MessageData!=null) RestoreMessageData();
 		}
 		private void RestoreSequrityData()
 		{

@@ -38,17 +38,19 @@ namespace XML_Editor
 
 		/// <summary>
 		/// Decrypts the file to a separate plain-text file, parses only its first element, and
-		/// deletes the plain-text file again on both normal return paths. Any exception from
+		/// deletes the plain-text file again on every return path. Any exception from
 		/// decrypting or parsing, such as a non-numeric DefID or Width, makes the whole read return
 		/// null instead of a partial object.
 		/// </summary>
 		private PrinterInfo XmlReadPrinterInfo(string PrinterFileName)
 		{
+			string PrinterXMLFile = null;
+			XmlTextReader Reader = null;
 			try
 			{
-				string PrinterXMLFile = Utility.DecryptFile(PrinterFileName);
+				PrinterXMLFile = Utility.DecryptFile(PrinterFileName);
 				// The argument is the path that DecryptFile returned, not the encrypted file name.
-				XmlTextReader Reader = new XmlTextReader(PrinterXMLFile);
+				Reader = new XmlTextReader(PrinterXMLFile);
 				// With no resolver, DTDs and other external resources the document points to are
 				// not fetched while parsing.
 				Reader.XmlResolver = null;
@@ -77,6 +79,14 @@ namespace XML_Editor
 			}
 			catch (Exception)
 			{
+				if (Reader != null)
+				{
+					Reader.Close();
+				}
+				if (PrinterXMLFile != null)
+				{
+					Utility.DeleteDecryptFile(PrinterXMLFile);
+				}
 				return null;
 			}
 
@@ -2894,9 +2904,7 @@ namespace XML_Editor
 
 		private PrinterInfo MergeHeaderViewElement(PrinterInfo Base, PrinterInfo Dest)
 		{
-			// This copies without any condition, so when Dest has no such value, Base's title is
-			// overwritten with it too.
-			Base.Header.OptionButtonTitle = Dest.Header.OptionButtonTitle;
+			Base.Header.OptionButtonTitle = Utility.SetExistenceData(Dest.Header.OptionButtonTitle, Base.Header.OptionButtonTitle);
 			return Base;
 		}
 

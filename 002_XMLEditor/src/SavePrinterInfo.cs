@@ -33,6 +33,7 @@ namespace XML_Editor
             /*
                 * Write XML File
                 */
+            bool fWritten = false;
             try
             {
 
@@ -42,6 +43,7 @@ namespace XML_Editor
                 Writer.WriteStartDocument();
                 WriteAllElement(Writer);
                 Writer.WriteEndDocument();
+                fWritten = true;
                 // Returning true here still runs the finally block first, so the file is closed
                 // and encrypted before the caller sees the result.
                 return true;
@@ -50,7 +52,7 @@ namespace XML_Editor
             catch (Exception)
             {
                 // Any exception from the element writers is swallowed and reported only as false.
-                // The half-written document is still closed and encrypted by the finally block.
+                // The half-written document is closed and dropped by the finally block.
                 return false;
             }
             finally
@@ -58,9 +60,16 @@ namespace XML_Editor
                 // Close must come before EncryptFile so that all buffered output is flushed and
                 // the file handle is released before the file is encrypted.
                 Writer.Close();
-                // This runs on both success and failure, so after a failed write the file on disk
-                // holds the encrypted form of whatever partial XML was flushed.
-                Utility.EncryptFile(tmpFileName);
+                // Only a complete document replaces the saved file; after a failed write the saved
+                // file stays as it was.
+                if (fWritten)
+                {
+                    Utility.EncryptFile(tmpFileName);
+                }
+                else
+                {
+                    File.Delete(tmpFileName);
+                }
             }
         }
 
@@ -1068,8 +1077,9 @@ namespace XML_Editor
                     Writer.WriteAttributeString("SourceFile", ppe.SourceFile);
                 }
                 // The PrintPattern item must have at least as many Select entries as there are
-                // patterns, or indexing throws and the save returns false.
-                Writer.WriteString(PP.Select[Cnt++].Text);
+                // patterns, or indexing throws and the save returns false. Without such an item
+                // the pattern keeps its own text.
+                Writer.WriteString(PP != null ? PP.Select[Cnt++].Text : ppe.Text);
                 Writer.WriteEndElement();
             }
         }

@@ -151,12 +151,17 @@ namespace XML_Editor
                     sr.Close();
                     string DecriptionData = EncryptString(Data);
 
-                    File.Delete(RawData);
                     RawData = fileName.Substring(0, fileName.Length - 1) + "_";
 
                     StreamWriter sw = new StreamWriter(RawData, false, System.Text.Encoding.GetEncoding("UTF-8"));
                     sw.Write(DecriptionData);
                     sw.Close();
+                    // The plain file goes only once the encrypted one is written. A name that
+                    // already ends in "_" was written over in place.
+                    if (RawData != fileName)
+                    {
+                        File.Delete(fileName);
+                    }
 
                     return RawData;
                 }

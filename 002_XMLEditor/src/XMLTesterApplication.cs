@@ -237,12 +237,12 @@ namespace XML_Editor
             {
                 string Data = Utility.DecryptFile(DataFile);
                 var serializer = new XmlSerializer(typeof(UserDataXML));
-                var sr = new FileStream(Data, FileMode.Open);
-                SaveData = (UserDataXML)serializer.Deserialize(sr);
-                if (SaveData != null)
-                    SaveData.Password = SaveData.Password == "" ? "" : Utility.DecryptString(SaveData.Password);
-
-                sr.Close();
+                using (var sr = new FileStream(Data, FileMode.Open))
+                {
+                    SaveData = (UserDataXML)serializer.Deserialize(sr);
+                    if (SaveData != null)
+                        SaveData.Password = SaveData.Password == "" ? "" : Utility.DecryptString(SaveData.Password);
+                }
 
                 Utility.DeleteDecryptFile(Data);
                 return SaveData;

@@ -200,6 +200,55 @@ namespace XMLEditor.Tests
                 Ui.WithDialogs(() => Press(form, "button2"), f => Ui.Click(f, "Yes"));
                 Assert.Equal(Read(factory).Menu.FileTop, Read(file).Menu.FileTop);
                 form.Close();
+
+                // A file with no factory copy is kept, and the failure is shown.
+                string other = Path.Combine(CustomFolder, "SP999.xm_");
+                File.Copy(file, other, true);
+                created.Add(other);
+                Form1 second = Open(other);
+                Ui.WithDialogs(() => Press(second, "button2"), f => Ui.Click(f, "Yes"), f => Ui.Click(f, "OK"));
+                Assert.NotNull(Read(other));
+                second.Close();
+            });
+        }
+
+        /// <summary>A customised copy of the factory definition with one text replaced.</summary>
+        string EditedCopy(string from, string to)
+        {
+            string file = CustomCopy(FactoryDefinition());
+            File.WriteAllText(file, File.ReadAllText(file).Replace(from, to));
+            return file;
+        }
+
+        [Fact]
+        public void UnusualDefinitionsAreEditedAndSaved()
+        {
+            Ui.Run(() =>
+            {
+                // A locked table item keeps its columns when its panel closes.
+                string file = EditedCopy("<Item Title=\"OTFFileList\" type=\"ListView\"", "<Item Title=\"OTFFileList\" NotEditableList=\"true\" type=\"ListView\"");
+                Form1 form = Open(file);
+                TreeView tree = Tree(form);
+                tree.SelectedNode = Find(tree, n => n.Tag is ItemData && ((ItemData)n.Tag).Title == "OTFFileList");
+                tree.SelectedNode = Find(tree, n => n.Text == "Menu");
+                Press(form, "button1");
+                form.Close();
+                Assert.Equal("File name", Read(file).View.SelectMany(v => v.Item).First(i => i.Title == "OTFFileList").Column[0].Text);
+
+                // Without an item titled PrintPattern the test-print patterns keep their own texts.
+                file = EditedCopy("Title=\"PrintPattern\"", "Title=\"PatternChoice\"");
+                form = Open(file);
+                Press(form, "button1");
+                form.Close();
+                Assert.Contains(Read(file).TestPrint, t => t.Pattern.Count > 0 && t.Pattern[0].Text == "Slant line");
+
+                // Without security texts the security panel closes without writing any back.
+                file = EditedCopy("String>", "Note>");
+                form = Open(file);
+                tree = Tree(form);
+                tree.SelectedNode = Find(tree, n => n.Text == "Security");
+                tree.SelectedNode = Find(tree, n => n.Text == "Menu");
+                form.Close();
             });
         }
 
