@@ -376,7 +376,8 @@ namespace BCPSettingTool.Tests
 
                 // An exported table of more than ten fonts holds placeholder rows after the tenth.
                 // A second export writes them once, so the eleventh font keeps its place.
-                string[] parts = text.Split(new[] { "Font Convert Table\r\n", "Font Change Table\r\n" }, StringSplitOptions.None);
+                string[] tables = { "Font Convert Table\r\n", "Font Change Table\r\n" };
+                string[] parts = text.Split(tables, StringSplitOptions.None);
                 string fonts = string.Concat(Enumerable.Range(0, 11).Select(i => (i == 10 ? string.Concat(Enumerable.Repeat(
                     "                      ,M,00005,00009,ZA,B,00005,00007,00002,0000,0000,000,000,+00000,+00000,0\r\n", 7)) : "")
                     + "FONT " + i + ",P,00000,00000,A,B,00100,00100,00000,0800,0200,100,100,+00000,+00000,0\r\n"));
@@ -386,7 +387,7 @@ namespace BCPSettingTool.Tests
                 string again = Temp("initial-export-again.txt");
                 File.Delete(again);
                 Ui.WithDialogs(() => Click(form, "ZModeDefaultExport"), FileDialog(again));
-                string[] rows = File.ReadAllText(again).Split(new[] { "Font Convert Table\r\n", "Font Change Table\r\n" }, StringSplitOptions.None)[1]
+                string[] rows = File.ReadAllText(again).Split(tables, StringSplitOptions.None)[1]
                     .Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                 Assert.Equal(18, rows.Length);
                 Assert.StartsWith("FONT 10 ", rows[17]);

@@ -340,7 +340,7 @@ namespace BCP_Setting_Tool.ZMode
             }
             if (SystemModeBasic(CommPrinter, false) == false)
             {
-                CommPrinter.CloseProcess(false, false, false, false);
+                CommPrinter.ErrorCancelPostProcese(false);
                 return;
             }
             CommPrinter.ClearSerialReciveData();
@@ -412,7 +412,7 @@ namespace BCP_Setting_Tool.ZMode
                         // Rows 0 and 1 are BASIC programs, and row 0 is the main one.
                         if (EncodeBasic(FileName, i < 2, i == 0, StartBlock, out UseSize, EncodeType) == false)
                         {
-                            CommPrinter.CloseProcess(false, false, false, false);
+                            CommPrinter.ErrorCancelPostProcese(false);
                             return;
                         }
                         if (DownloadBasic(CommPrinter,i,iProcCount) == false)
