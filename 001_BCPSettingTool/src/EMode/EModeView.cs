@@ -144,8 +144,10 @@ namespace BCP_Setting_Tool.EMode
                 }
 
                 SetEModeFileName(Dialog.FileName);
+                Dialog.Dispose();
                 return true;
             }
+            Dialog.Dispose();
             return false;
         }
 

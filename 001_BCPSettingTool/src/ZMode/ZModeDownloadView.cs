@@ -118,8 +118,10 @@ namespace BCP_Setting_Tool.ZMode
             // Each clear rebuilds the grid here, so the handlers are removed before they are added.
             Grid.EditingControlShowing -= new DataGridViewEditingControlShowingEventHandler(GridView_EditingControlShowing);
             Grid.CellEnter -= new DataGridViewCellEventHandler(DataGridView_CellEnter);
+            Grid.CellEndEdit -= new DataGridViewCellEventHandler(DataGridView1_CellEndEdit);
             Grid.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(GridView_EditingControlShowing);
             Grid.CellEnter += new DataGridViewCellEventHandler(DataGridView_CellEnter);
+            Grid.CellEndEdit += new DataGridViewCellEventHandler(DataGridView1_CellEndEdit);
         }
 
         public override void ClearBasicFileList(DataGridView Grid)
@@ -296,9 +298,9 @@ namespace BCP_Setting_Tool.ZMode
                         }
                     }
                 }
-                else
+                else if (Grid.Rows.Count - 1 == RowIndex)
                 {
-                    // Picking a file for a send row appends a fresh empty send row.
+                    // Picking a file for the last send row appends a fresh empty send row.
                     AddFileSendRow(Grid);
                 }
                 // Column 3 keeps the full path that DownloadThread reads.
