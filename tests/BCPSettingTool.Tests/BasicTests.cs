@@ -15,7 +15,7 @@ namespace BCPSettingTool.Tests
     /// </summary>
     public class BasicTests
     {
-        static readonly string Folder = Path.Combine(Path.GetTempPath(), "p7-basic");
+        static readonly string Folder = Path.Combine(Path.GetTempPath(), "bcp-basic");
 
         static string Source(string name, string text)
         {

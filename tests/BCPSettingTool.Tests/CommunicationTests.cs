@@ -138,7 +138,7 @@ namespace BCPSettingTool.Tests
                     Assert.Contains("Feed length     : 12.345 km", Job.Text(form, "MaintenanceData"));
                     Assert.Equal(new[] { "SS", "DG", "MT", "SE" }, printer.Printer.OperationLog);
 
-                    string path = Path.Combine(Path.GetTempPath(), "p4-maintenance.txt");
+                    string path = Path.Combine(Path.GetTempPath(), "bcp-maintenance.txt");
                     File.Delete(path);
                     Ui.WithDialogs(() => Job.Click(form, "MaintenanceInfoExport"), Job.SaveAs(path));
                     string saved = File.ReadAllText(path);
@@ -316,7 +316,7 @@ namespace BCPSettingTool.Tests
                 using (StandIn printer = new StandIn())
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
-                    string path = Path.Combine(Path.GetTempPath(), "p4-printer.log");
+                    string path = Path.Combine(Path.GetTempPath(), "bcp-printer.log");
                     File.Delete(path);
                     List<string> lines = new List<string>();
                     Ui.WithDialogs(() => Job.Click(form, "GetLog"), Job.SaveAs(path), Job.Finished(lines));
@@ -339,7 +339,7 @@ namespace BCPSettingTool.Tests
                 using (StandIn second = new StandIn())
                 {
                     Form1 form = Job.Start(first.Port);
-                    string list = Path.Combine(Path.GetTempPath(), "p12-lan.txt");
+                    string list = Path.Combine(Path.GetTempPath(), "bcp-lan.txt");
                     File.WriteAllText(list, "[HEADER]\r\nMulti LAN Setting\r\n[LIST]\r\n127.0.0.1," + second.Port + "\r\n");
                     Ui.WithDialogs(() => Job.Click(form, "ImportInterface"), PrinterViewTests.ChooseFile(list));
                     Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "MaintenanceClearTitle") }, Job.Run(form, "StartCounterClear"));
@@ -383,7 +383,7 @@ namespace BCPSettingTool.Tests
         {
             Ui.Run(() =>
             {
-                string path = Path.Combine(Path.GetTempPath(), "p4-file-entry.prn");
+                string path = Path.Combine(Path.GetTempPath(), "bcp-file-entry.prn");
                 File.Delete(path);
                 Form1 form = Job.Start(9, new InterfaceData("FILE", path, "", true, false));
                 bool confirm = button != "MaintenanceInfoGet";

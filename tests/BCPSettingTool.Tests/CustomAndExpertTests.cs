@@ -60,7 +60,7 @@ namespace BCPSettingTool.Tests
         static string EnterZipFolder(out string link)
         {
             string previous = Environment.CurrentDirectory;
-            string root = Path.Combine(Path.GetTempPath(), "p11-zip-" + Guid.NewGuid().ToString("N"));
+            string root = Path.Combine(Path.GetTempPath(), "bcp-zip-" + Guid.NewGuid().ToString("N"));
             link = Path.Combine(root, "SOLVIMEX TEC", "BCP Setting Tool");
             Directory.CreateDirectory(Path.GetDirectoryName(link));
             Process.Start(new ProcessStartInfo("ln", "-s \"" + CustomFolder + "\" \"" + link + "\"") { UseShellExecute = false }).WaitForExit();
@@ -78,7 +78,7 @@ namespace BCPSettingTool.Tests
                 string custom = Path.Combine(CustomFolder, "SP100.xm_");
                 string factory = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "xml", "eng", "SP100.xm_"));
                 File.WriteAllText(custom, factory.Replace("HelpAbout=\"About\"", "HelpAbout=\"About (exported)\""));
-                string zip = Path.Combine(Path.GetTempPath(), "p11-custom.zip");
+                string zip = Path.Combine(Path.GetTempPath(), "bcp-custom.zip");
                 File.Delete(zip);
                 // A file in a subfolder is left out of the archive like any other file.
                 string notes = Path.Combine(CustomFolder, "notes");
@@ -178,7 +178,7 @@ namespace BCPSettingTool.Tests
                 Form1 form = Tool.Start();
 
                 // Mono's Help.ShowHelp starts the program MONO_HELP_VIEWER names with the file.
-                string dir = Path.Combine(Path.GetTempPath(), "p11-help");
+                string dir = Path.Combine(Path.GetTempPath(), "bcp-help");
                 Directory.CreateDirectory(dir);
                 string opened = Path.Combine(dir, "opened");
                 string viewer = Path.Combine(dir, "viewer.sh");
@@ -300,7 +300,7 @@ namespace BCPSettingTool.Tests
                     Assert.Equal(config.GetLogCommandList.Select(c => c.Name), menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
 
                     // The list's second entry reads the error log into the chosen file.
-                    string path = Path.Combine(Path.GetTempPath(), "p11-error.log");
+                    string path = Path.Combine(Path.GetTempPath(), "bcp-error.log");
                     File.Delete(path);
                     List<string> lines = new List<string>();
                     Ui.WithDialogs(() => menu.Items[1].PerformClick(), Job.SaveAs(path), Job.Finished(lines));

@@ -16,7 +16,7 @@ namespace BCPSettingTool.Tests
     /// </summary>
     public class FontTests
     {
-        static readonly string Work = Path.Combine(Path.GetTempPath(), "p9-fonts");
+        static readonly string Work = Path.Combine(Path.GetTempPath(), "bcp-fonts");
 
         static string WriteFile(string name, byte[] data)
         {

@@ -42,7 +42,7 @@ namespace BCPSettingTool.Tests
 
         public static string TempFolder(string name)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "p10-" + name + "-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string dir = Path.Combine(Path.GetTempPath(), "bcp-" + name + "-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(dir);
             return dir;
         }

@@ -69,7 +69,7 @@ namespace BCPSettingTool.Tests
 
         public static string Temp(string name)
         {
-            return Path.Combine(Path.GetTempPath(), "p6-" + name);
+            return Path.Combine(Path.GetTempPath(), "bcp-" + name);
         }
     }
 

@@ -16,7 +16,7 @@ namespace BCPSettingTool.Tests
     /// </summary>
     public class PrinterViewTests
     {
-        static readonly string Work = Path.Combine(Path.GetTempPath(), "p3-printer-view");
+        static readonly string Work = Path.Combine(Path.GetTempPath(), "bcp-printer-view");
 
         static string WriteFile(string name, string text)
         {

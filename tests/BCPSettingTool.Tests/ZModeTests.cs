@@ -29,7 +29,7 @@ namespace BCPSettingTool.Tests
 
         public static string Temp(string name)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "p7-zmode");
+            string dir = Path.Combine(Path.GetTempPath(), "bcp-zmode");
             Directory.CreateDirectory(dir);
             return Path.Combine(dir, name);
         }
