@@ -229,7 +229,7 @@ namespace BCPSettingTool.Tests
                 string left = string.Join(";", form.AppConfig.IFList.Select(x => x.Name + "," + x.PortName + "," + x.fCheck));
                 form.Close();
 
-                // The start-up read (P6) runs on the checked interface; its dialog is closed when it ends.
+                // The start-up read runs on the checked interface; its dialog is closed when it ends.
                 Form1 again = null;
                 Ui.WithDialogs(() => again = Tool.Start(), Job.Finished(new List<string>()));
                 option = again.AppConfig.Option;
