@@ -2917,7 +2917,7 @@ namespace XML_Editor
 			// DownloadBASIC can occur under more than one parent. While this is true the first
 			// Dest match is used. Once one has been taken over, later lookups skip the first match
 			// and use the next one.
-			bool fBondingP = true;
+			bool fDlBas = true;
 
 			foreach (OutLookMenu outLook in Base.OutLookBar.OutLockMenu)
 			{
@@ -2933,13 +2933,13 @@ namespace XML_Editor
 					{
 						// Submenus are looked up only under the Dest entry whose ViewName equals
 						// the parent's, so equal names under different parents do not mix.
-						Text = GetSubMenuText(outLook.ViewName, menu.ViewName, Dest.OutLookBar.OutLockMenu, fBondingP);
+						Text = GetSubMenuText(outLook.ViewName, menu.ViewName, Dest.OutLookBar.OutLockMenu, fDlBas);
 						if (Text != null)
 						{
 							menu.Text = Text;
 							if (menu.ViewName == "DownloadBASIC")
 							{
-								fBondingP = false;
+								fDlBas = false;
 							}
 						}
 					}
@@ -3067,59 +3067,59 @@ namespace XML_Editor
 		{
 			foreach (ViewData data in Base.View)
 			{
-				ViewData view = GetViewData(data.Name, Dest);
-				if (view == null)
+				ViewData DestView = GetViewData(data.Name, Dest);
+				if (DestView == null)
 				{
 					data.Text = GetDestViewText(data, Base);
 				}
 				else
 				{
-					data.Text = view.Text;
+					data.Text = DestView.Text;
 
 					foreach (ItemData item in data.Item)
 					{
 						if ((item.Title != null) && (item.Title != ""))
 						{
-							ItemData Item = GetItemData(item.Title, view);
-							if (Item != null)
+							ItemData DestItem = GetItemData(item.Title, DestView);
+							if (DestItem != null)
 							{
 								// An item whose text is "None" keeps it, so placeholder items are
 								// not given a caption.
 								if (item.Text != "None")
 								{
-									item.Text = Item.Text;
+									item.Text = DestItem.Text;
 								}
 
-								if ((item.Unit != null) && (Item.Unit != null))
+								if ((item.Unit != null) && (DestItem.Unit != null))
 								{
-									item.Unit = Item.Unit;
+									item.Unit = DestItem.Unit;
 								}
 
 								// Choices are paired by position only, and only when both sides
 								// have the same number. Default and ExtendDefault are taken over
 								// together with them.
-								if ((item.Select.Count > 0) && (Item.Select.Count > 0) &&
-									(item.Select.Count == Item.Select.Count))
+								if ((item.Select.Count > 0) && (DestItem.Select.Count > 0) &&
+									(item.Select.Count == DestItem.Select.Count))
 								{
 									for (int nCnt = 0; nCnt < item.Select.Count; nCnt++)
 									{
-										if (Item.Select.Count > nCnt)
+										if (DestItem.Select.Count > nCnt)
 										{
-											item.Select[nCnt].Text = Item.Select[nCnt].Text;
+											item.Select[nCnt].Text = DestItem.Select[nCnt].Text;
 										}
 									}
-									item.Default = Item.Default;
-									item.ExtendDefault = Item.ExtendDefault;
+									item.Default = DestItem.Default;
+									item.ExtendDefault = DestItem.ExtendDefault;
 								}
 								// Columns are paired by position. Extra Base columns keep their
 								// text.
-								if ((item.Column.Count > 0) && (Item.Column.Count > 0))
+								if ((item.Column.Count > 0) && (DestItem.Column.Count > 0))
 								{
 									for (int nCnt = 0; nCnt < item.Column.Count; nCnt++)
 									{
-										if (Item.Column.Count > nCnt)
+										if (DestItem.Column.Count > nCnt)
 										{
-											item.Column[nCnt].Text = Item.Column[nCnt].Text;
+											item.Column[nCnt].Text = DestItem.Column[nCnt].Text;
 										}
 									}
 								}
