@@ -93,7 +93,7 @@ namespace XML_Editor
             StartModify(XmlFileName);
         }
 
-        public void StartModify(string Printer)
+        public void StartModify(string FileName)
         {
             // Side panels are built on nodes and data from the previous load, so they are dropped
             // before the data is replaced.
@@ -103,14 +103,14 @@ namespace XML_Editor
             PrinterConfiguration PC = new PrinterConfiguration();
             this.Printer = null;
             MessageData = null;
-            string extension = System.IO.Path.GetExtension(Printer);
+            string extension = System.IO.Path.GetExtension(FileName);
             // The extension test is an exact, case-sensitive match. Only ".xm_" is read as a
             // printer definition, and anything else is read as a message file. After this, at most
             // one of Printer and MessageData is set, and the tree, panels and save all branch on
             // Printer being non-null.
             if (extension == ".xm_")
             {
-                this.Printer = PC.ReadPrinterCustomConfiguration(Printer);
+                this.Printer = PC.ReadPrinterCustomConfiguration(FileName);
                 if (this.Printer == null)
                 {
                     Application.Exit();
@@ -118,7 +118,7 @@ namespace XML_Editor
             }
             else
             {
-                MessageData = MessageInfo.GetCustomMessageFromJson(Printer);
+                MessageData = MessageInfo.GetCustomMessageFromJson(FileName);
                 if (MessageData == null)
                 {
                     Application.Exit();
@@ -291,8 +291,8 @@ namespace XML_Editor
         /// <summary>
         /// ビューツリー
         /// </summary>
-        /// <param name="RootNode"></param>
-        private void AddTreeViewView(TreeNode RootNode)
+        /// <param name="ViewNode"></param>
+        private void AddTreeViewView(TreeNode ViewNode)
         {
             foreach (OutLookMenu menu in Printer.OutLookBar.OutLockMenu)
             {
@@ -308,15 +308,15 @@ namespace XML_Editor
                     AddViewAllItem(SubNode, menu.Text + " " + submenu.Text);
                     Node.Nodes.Add(SubNode);
                 }
-                RootNode.Nodes.Add(Node);
+                ViewNode.Nodes.Add(Node);
             }
         }
 
         /// <summary>
         /// コンテキストツリー
         /// </summary>
-        /// <param name="RootNode"></param>
-        private void AddTreeViewContextView(TreeNode RootNode)
+        /// <param name="ViewNode"></param>
+        private void AddTreeViewContextView(TreeNode ViewNode)
         {
             if (Printer.OutLookBar.OutLockContext != null)
             {
@@ -334,7 +334,7 @@ namespace XML_Editor
                     }
                     Node.Nodes.Add(Submenu);
                 }
-                RootNode.Nodes.Add(Node);
+                ViewNode.Nodes.Add(Node);
             }
         }
 
@@ -649,10 +649,10 @@ namespace XML_Editor
             // A request for "DownloadBASIC" also accepts views named "DownloadZMode". The view
             // text must be strictly longer than Title and end with it, and the first match in
             // Printer.View order wins.
-            string DownloadBASIC = Name == "DownloadBASIC" ? "DownloadZMode" : Name;
+            string AltName = Name == "DownloadBASIC" ? "DownloadZMode" : Name;
             foreach (ViewData ViewData in Printer.View)
             {
-                if (ViewData.Name == Name || ViewData.Name == DownloadBASIC)
+                if (ViewData.Name == Name || ViewData.Name == AltName)
                 {
                     if(ViewData.Text.Length > Title.Length)
                     {
@@ -682,8 +682,7 @@ namespace XML_Editor
             DeleteSubView();
             if (Printer != null)
             {
-                SavePrinterInfo SPT = new SavePrinterInfo();
-                if (!SPT.SavePrinter(XmlFileName, Printer))
+                if (!new SavePrinterInfo().SavePrinter(XmlFileName, Printer))
                 {
                     MessageBox.Show("Saving failed.");
                     return;

@@ -89,8 +89,8 @@ namespace XML_Editor
 				if(MenuItem!=null) SetMenuItemData();
 				else if(Header!=null) SetHeaderItemData();
 				else if(Column.Count>0) SetListViewColumn();
-				else if(SequrityMessage.Count>0) SequrityMessageData();
-				else if(TestPrint!=null) SpeedData();
+				else if(SequrityMessage.Count>0) SetSequrityMessageData();
+				else if(TestPrint!=null) SetSpeedList();
 			}
 			else
 			{
@@ -141,7 +141,7 @@ namespace XML_Editor
 			SelectMenu.Rows.Add(1);
 			SelectMenu.Rows[0].Cells[0].Value=Header.OptionButtonTitle;
 		}
-		private void SequrityMessageData()
+		private void SetSequrityMessageData()
 		{
 			SelectMenu.Rows.Clear();
 			for(int i=0;i<SequrityMessage.Count;i++)
@@ -150,7 +150,7 @@ namespace XML_Editor
 				SelectMenu.Rows[i].Cells[0].Value=SequrityMessage[i];
 			}
 		}
-		private void SpeedData()
+		private void SetSpeedList()
 		{
 			SelectMenu.Rows.Clear();
 			for(int i=0;i<TestPrint.Select.Count;i++)

@@ -23,14 +23,14 @@ namespace XML_Editor {
             Application.SetCompatibleTextRenderingDefault(false);
             //フォームへ移行
             if (args.Length > 0) {
-                string s = null;
+                string FileName = null;
                 foreach (string arg in args) {
                     // Rejoins arguments the shell split on spaces, so an unquoted path containing
                     // spaces becomes one path again; null plus a string concatenates as empty.
-                    s += arg + " ";
+                    FileName += arg + " ";
                 }
-                s = s.Trim();
-                Application.Run(new Form1(settingToolParam, userDataXML, s));
+                FileName = FileName.Trim();
+                Application.Run(new Form1(settingToolParam, userDataXML, FileName));
             }
         }
     }

@@ -505,16 +505,16 @@ namespace XML_Editor
 
             // The select choices become List children. Code is optional, and the choice text is
             // always written.
-            foreach (SelectListElement style in Item.Select)
+            foreach (SelectListElement st in Item.Select)
             {
                 Writer.WriteStartElement("List");
 
-                if (style.Code != null)
+                if (st.Code != null)
                 {
-                    Writer.WriteAttributeString("Code", style.Code);
+                    Writer.WriteAttributeString("Code", st.Code);
                 }
 
-                Writer.WriteString(style.Text);
+                Writer.WriteString(st.Text);
                 Writer.WriteEndElement();
             }
 
@@ -1112,10 +1112,10 @@ namespace XML_Editor
             {
                 Writer.WriteStartElement("StringList");
                 Writer.WriteStartElement("SecurityInfo");
-                foreach (string list in Printer.StringList)
+                foreach (string str in Printer.StringList)
                 {
                     Writer.WriteStartElement("String");
-                    Writer.WriteString(list);
+                    Writer.WriteString(str);
                     Writer.WriteEndElement();
                 }
                 Writer.WriteEndElement();

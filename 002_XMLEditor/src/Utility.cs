@@ -149,12 +149,12 @@ namespace XML_Editor
                     StreamReader sr = new StreamReader(RawData, System.Text.Encoding.GetEncoding("UTF-8"));
                     string Data = sr.ReadToEnd();
                     sr.Close();
-                    string DecriptionData = EncryptString(Data);
+                    string EncryptionData = EncryptString(Data);
 
                     RawData = fileName.Substring(0, fileName.Length - 1) + "_";
 
                     StreamWriter sw = new StreamWriter(RawData, false, System.Text.Encoding.GetEncoding("UTF-8"));
-                    sw.Write(DecriptionData);
+                    sw.Write(EncryptionData);
                     sw.Close();
                     // The plain file goes only once the encrypted one is written. A name that
                     // already ends in "_" was written over in place.

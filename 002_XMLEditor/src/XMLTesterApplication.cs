@@ -235,16 +235,16 @@ namespace XML_Editor
             DataFile = sFilePath + AppTitle + " Save Data.xml";
             try
             {
-                string Data = Utility.DecryptFile(DataFile);
+                string filePath = Utility.DecryptFile(DataFile);
                 var serializer = new XmlSerializer(typeof(UserDataXML));
-                using (var sr = new FileStream(Data, FileMode.Open))
+                using (var fs = new FileStream(filePath, FileMode.Open))
                 {
-                    SaveData = (UserDataXML)serializer.Deserialize(sr);
+                    SaveData = (UserDataXML)serializer.Deserialize(fs);
                     if (SaveData != null)
                         SaveData.Password = SaveData.Password == "" ? "" : Utility.DecryptString(SaveData.Password);
                 }
 
-                Utility.DeleteDecryptFile(Data);
+                Utility.DeleteDecryptFile(filePath);
                 return SaveData;
             }
             catch (Exception)
