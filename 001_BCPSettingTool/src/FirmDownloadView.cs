@@ -107,13 +107,13 @@ namespace BCP_Setting_Tool {
 
         //ロム世代比較
         private bool CheckROMFileGeneration(DownloadFileInfo DlInfo, bool fReplace) {
-            string ExistingNode, NodeName;
-            ExistingNode = GetRomListGeneration(fReplace ? DlInfo.Section : null, out NodeName);
-            string AddedNode = GetRomGeraration(DlInfo);
+            string ExistingGeneration, ExistingFileName;
+            ExistingGeneration = GetRomListGeneration(fReplace ? DlInfo.Section : null, out ExistingFileName);
+            string AddedGeneration = GetRomGeraration(DlInfo);
             // "None" means the section or board is not in SectionList, so it takes part in no
             // generation check.
-            if (AddedNode != "None" && ExistingNode != "None" && ExistingNode != AddedNode) {
-                string msg = string.Format(MainForm.AppConfig.GetDispMessage("GenerationMismatch"), NodeName, Path.GetFileName(DlInfo.Name));
+            if (AddedGeneration != "None" && ExistingGeneration != "None" && ExistingGeneration != AddedGeneration) {
+                string msg = string.Format(MainForm.AppConfig.GetDispMessage("GenerationMismatch"), ExistingFileName, Path.GetFileName(DlInfo.Name));
                 MessageBox.Show(msg, MainForm.AppConfig.AppInfo.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
@@ -121,13 +121,13 @@ namespace BCP_Setting_Tool {
         }
 
         //既存のダンロードファイルのロム世代を返送（除外可）
-        private string GetRomListGeneration(string Exclusion, out string FileNode) {
-            FileNode = "";
+        private string GetRomListGeneration(string Exclusion, out string FileName) {
+            FileName = "";
             foreach (DownloadFileInfo dlInfo in DLFileList) {
                 if (Exclusion == null || (dlInfo.Section != Exclusion)) {
                     string Generation = GetRomGeraration(dlInfo);
                     if (Generation != "None") {
-                        FileNode = Path.GetFileName(dlInfo.Name);
+                        FileName = Path.GetFileName(dlInfo.Name);
                         return Generation;
                     }
                 }
@@ -202,10 +202,9 @@ namespace BCP_Setting_Tool {
             int ifCount = MainForm.AppConfig.GetCheckInterface();
             ItemData itemButton = MainForm.AppConfig.GetItemDataByTitle("StartFirmwareDownload");
             if (itemButton != null) {
-                Button StartDlButton = (Button)itemButton.ItemControl;
                 // Start stays disabled until at least one file is listed and at least one
                 // interface is checked.
-                StartDlButton.Enabled = DLFileList.Count > 0 && ifCount > 0;
+                itemButton.ItemControl.Enabled = DLFileList.Count > 0 && ifCount > 0;
             }
         }
 
@@ -213,27 +212,27 @@ namespace BCP_Setting_Tool {
         private DownloadFileInfo CreateDLFileInfo(string FileName, byte[] Footer) {
             DownloadFileInfo dlInfo = new DownloadFileInfo();
             dlInfo.Name = FileName;
-            int Temp, Temp2;
-            Temp = Temp2 = 0;
+            int Index, Value;
+            Index = Value = 0;
             // The first four footer bytes are folded into Size and the next four into Address,
             // each shown as eight hex digits.
-            for (; Temp < 4; Temp++)
-                Temp2 = Temp2 * Footer.Length + Footer[Temp]; dlInfo.Size = string.Format("{0,0:X8}", Temp2);
-            Temp = Temp2 = 0;
-            for (; Temp < 4; Temp++)
-                Temp2 = Temp2 * Footer.Length + Footer[Temp + 4]; dlInfo.Address = string.Format("{0,0:X8}", Temp2);
-            dlInfo.Date = CutByteToString(Footer, GetFooterDetails("Date"), FooterOffset("Date")).Trim();
-            dlInfo.ModelName = CutByteToString(Footer, GetFooterDetails("ModelName"), FooterOffset("ModelName")).Trim();
-            dlInfo.Version = CutByteToString(Footer, GetFooterDetails("Version"), FooterOffset("Version")).Trim();
-            dlInfo.Section = CutByteToString(Footer, GetFooterDetails("SectionType"), FooterOffset("SectionType")).Trim();
-            dlInfo.PcBoard = CutByteToString(Footer, GetFooterDetails("PCBoardInformation"), FooterOffset("PCBoardInformation")).Trim();
-            dlInfo.ModelCode = CutByteToString(Footer, GetFooterDetails("TypeInformation"), FooterOffset("TypeInformation")).Trim();
-            dlInfo.FixedData = CutByteToString(Footer, GetFooterDetails("FixedData"), FooterOffset("FixedData")).Trim();
+            for (; Index < 4; Index++)
+                Value = Value * Footer.Length + Footer[Index]; dlInfo.Size = string.Format("{0,0:X8}", Value);
+            Index = Value = 0;
+            for (; Index < 4; Index++)
+                Value = Value * Footer.Length + Footer[Index + 4]; dlInfo.Address = string.Format("{0,0:X8}", Value);
+            dlInfo.Date = CutByteToString(Footer, FooterFieldOffset("Date"), FooterFieldSize("Date")).Trim();
+            dlInfo.ModelName = CutByteToString(Footer, FooterFieldOffset("ModelName"), FooterFieldSize("ModelName")).Trim();
+            dlInfo.Version = CutByteToString(Footer, FooterFieldOffset("Version"), FooterFieldSize("Version")).Trim();
+            dlInfo.Section = CutByteToString(Footer, FooterFieldOffset("SectionType"), FooterFieldSize("SectionType")).Trim();
+            dlInfo.PcBoard = CutByteToString(Footer, FooterFieldOffset("PCBoardInformation"), FooterFieldSize("PCBoardInformation")).Trim();
+            dlInfo.ModelCode = CutByteToString(Footer, FooterFieldOffset("TypeInformation"), FooterFieldSize("TypeInformation")).Trim();
+            dlInfo.FixedData = CutByteToString(Footer, FooterFieldOffset("FixedData"), FooterFieldSize("FixedData")).Trim();
             return dlInfo;
         }
 
         // フッター定義から指定したデータの読み出し位置をバイト数で返送
-        public int GetFooterDetails(String FData) {
+        public int FooterFieldOffset(String FData) {
             int Size = 0;
 
             string JsonString = Utility.DecryptFile(Path.Combine(MainForm.AppConfig.ApplicationRootPath, "json", MainForm.AppConfig.FooterFileName));
@@ -294,9 +293,9 @@ namespace BCP_Setting_Tool {
             return Size;
         }
 
-        // フッター定義から指定したデータのオフセットを取得
-        public int FooterOffset(String FData) {
-            int Offset = 0;
+        // フッター定義から指定したデータのバイト数を取得
+        public int FooterFieldSize(String FData) {
+            int Size = 0;
 
             string JsonString = Utility.DecryptFile(Path.Combine(MainForm.AppConfig.ApplicationRootPath, "json", MainForm.AppConfig.FooterFileName));
             binfooter = (BinFooter)CommandDefinition.GetDefineFromJson(JsonString, typeof(BinFooter));
@@ -318,7 +317,7 @@ namespace BCP_Setting_Tool {
                             return Command.CommandCode;
                         break;
                     case "SectionType":
-                        Offset += Command.CommandCode;
+                        Size += Command.CommandCode;
                         if(Command.CommandName == "SectionType")
                             return Command.CommandCode;
                         break;
@@ -337,7 +336,7 @@ namespace BCP_Setting_Tool {
                     }
                 }
             }
-            return Offset;
+            return Size;
         }
 
         //ダウンロードファイルのフッタ情報チェック
@@ -595,9 +594,9 @@ namespace BCP_Setting_Tool {
             }
             string dummy1 = string.Empty;
             string dummy2 = string.Empty;
-            string dummy3 = string.Empty;
+            string PrinterType = string.Empty;
             bool LANDevice = Comm.IFData.Name == "LAN" ? true : false;
-            if (LANDevice && !Comm.CheckPrinterVersion(out dummy1, out dummy2, out dummy3)) {
+            if (LANDevice && !Comm.CheckPrinterVersion(out dummy1, out dummy2, out PrinterType)) {
                 Comm.ErrorCancelPostProcese(false);
                 return;
             }
@@ -611,12 +610,12 @@ namespace BCP_Setting_Tool {
                 if (!Comm.CheckCancel())
                     return;
                 // On LAN only, MAIN or BOOT files whose board does not fit the printer are
-                // skipped. A version string starting with "N" takes only board "0080"; any other
+                // skipped. A printer type starting with "N" takes only board "0080"; any other
                 // takes only boards other than "0080". The !LANDevice test must stay first,
-                // because dummy3 is only filled by CheckPrinterVersion on LAN.
+                // because PrinterType is only filled by CheckPrinterVersion on LAN.
                 if (!LANDevice || !((DLData.DlFileInfo.Section == "MAIN" || DLData.DlFileInfo.Section == "BOOT")
-                    && ((dummy3.Substring(0, 1) != "N" && DLData.DlFileInfo.PcBoard == "0080")
-                        || (dummy3.Substring(0, 1) == "N" && DLData.DlFileInfo.PcBoard != "0080")))) {
+                    && ((PrinterType.Substring(0, 1) != "N" && DLData.DlFileInfo.PcBoard == "0080")
+                        || (PrinterType.Substring(0, 1) == "N" && DLData.DlFileInfo.PcBoard != "0080")))) {
                     int prePercent = 0;
                     Message = MainForm.AppConfig.GetConnectionMessage("FirmDownloadTitle", "PrinterPreparingMessage");
                     MainForm.CommDlg.Invoke(pMessage, new object[] { IFData.Name, IFData.DeviceName, Message });
@@ -706,8 +705,8 @@ namespace BCP_Setting_Tool {
             // In download mode the generation is not compared with the printer.
             if (MainForm.AppConfig.FirmData.fDownloadMode)
                 return true;
-            string FileNode;
-            string Generation = GetRomListGeneration(null, out FileNode);
+            string FileName;
+            string Generation = GetRomListGeneration(null, out FileName);
             if (Generation == "None")
                 return true;
             // Only "Gen-2" counts as the new generation; any other listed value is compared as the

@@ -136,7 +136,7 @@ namespace BCPSettingTool.Tests
                     { "SectionType", new[] { 80, 16 } }, { "PCBoardInformation", new[] { 96, 4 } },
                     { "TypeInformation", new[] { 100, 8 } }, { "FixedData", new[] { 240, 13 } } };
                 foreach (var field in fields)
-                    Assert.Equal(field.Value, new[] { view.GetFooterDetails(field.Key), view.FooterOffset(field.Key) });
+                    Assert.Equal(field.Value, new[] { view.FooterFieldOffset(field.Key), view.FooterFieldSize(field.Key) });
                 Ui.WithDialogs(() => Click(form, "FirmwareAdd"), Pick(shortFile), Answer(form.AppConfig.GetDispMessage("DownloadFileError"), "OK"));
                 Assert.Empty(FileList(form).Items);
                 form.Close();
