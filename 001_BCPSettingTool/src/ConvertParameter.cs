@@ -225,29 +225,29 @@ namespace BCP_Setting_Tool
 							Section = 3;
 						} else {
 
-							IniFileData Temp = new IniFileData();
+							IniFileData IniData = new IniFileData();
 
 							// Lines before any section header have Section 0 and are dropped; a line
 							// starting with '=' or lacking one is ignored. Only the first '=' splits,
 							// so values may contain '='.
 							if ( TempLine.IndexOf("=") > 0 ) {
-								Temp.KeyName = TempLine.Substring(0, TempLine.IndexOf("="));
-								Temp.KeyData = TempLine.Substring(TempLine.IndexOf("=") + 1);
+								IniData.KeyName = TempLine.Substring(0, TempLine.IndexOf("="));
+								IniData.KeyData = TempLine.Substring(TempLine.IndexOf("=") + 1);
 
 								switch (Section) {
 									case 1:
 										if ( !fBEP && HeaderList.Count == 0 ) {
-											if ( Temp.KeyName != "TITLE" || Temp.KeyData != TITLE) {
+											if ( IniData.KeyName != "TITLE" || IniData.KeyData != TITLE) {
 												return false;
 											}
 										}
-										HeaderList.Add(Temp);
+										HeaderList.Add(IniData);
 										break;
 									case 2:
-										GroupList.Add(Temp);
+										GroupList.Add(IniData);
 										break;
 									case 3:
-										ItemList.Add(Temp);
+										ItemList.Add(IniData);
 										break;
 								}
 							}
@@ -330,9 +330,7 @@ namespace BCP_Setting_Tool
 					return "";
 				}
 
-				SettingParameterFile CFile = new SettingParameterFile();
-
-				if (!CFile.ExportSettingParameter(ExportFile, ImportFile)) {
+				if (!new SettingParameterFile().ExportSettingParameter(ExportFile, ImportFile)) {
 						File.Delete(ExportFile);
 						return "";
 				}
@@ -571,8 +569,8 @@ namespace BCP_Setting_Tool
 					ParameterData ParamData = new ParameterData();
 					ParamData.Name = iItem.NewItemName;
 
-					switch (int.Parse(iItem.ItemType)) {
-						case 1:	//パラメーター定義書プルダウン
+					switch ((ITEM_TYPE)int.Parse(iItem.ItemType)) {
+						case ITEM_TYPE.ITEM_SELECT_INDEX:	//パラメーター定義書プルダウン
 							CurrentData = GetItemSelectIndex(iItem, CurrentData);
 							if (CurrentData == "") {
 								// "-1" marks an old value with no match in the select list.
@@ -580,26 +578,26 @@ namespace BCP_Setting_Tool
 							}
 							break;
 
-						case 2:	//パラメーター定義書プルダウン(プリンター毎)
+						case ITEM_TYPE.ITEM_PRINTER_SELECT_INDEX:	//パラメーター定義書プルダウン(プリンター毎)
 							CurrentData = GetItemPrinterSelectIndex(iItem, CurrentData);
 							if (CurrentData == "") {
 								CurrentData = "-1";
 							}
 							break;
 
-						case 3:	//暗号化
+						case ITEM_TYPE.ITEM_SECURITY:	//暗号化
 							CurrentData = Utility.EncryptString(OldDataDecrypt(CurrentData));
 							break;
 
-						case 4:
+						case ITEM_TYPE.ITEM_STRING:
 							CurrentData = RemoveDoubleQuotes(CurrentData);
 							break;
 
-						case 5:	//16進数
+						case ITEM_TYPE.ITEM_HEX:	//16進数
 							CurrentData = ConvertHexToDecimal(CurrentData);
 							break;
 
-						case 6:	//日付時刻
+						case ITEM_TYPE.ITEM_DATETIME:	//日付時刻
 							{
 								string sDate, sTime;
 
@@ -617,22 +615,22 @@ namespace BCP_Setting_Tool
 							}
 							break;
 
-						case 7:	//ボンディングアドレス
+						case ITEM_TYPE.ITEM_BONDING_TABLE_ADDRESS:	//ボンディングアドレス
 							BondingAddress = BondingAddress + CurrentData + ",";
 							break;
 
-						case 8: //ボンディング暗証番号
+						case ITEM_TYPE.ITEM_BONDING_TABLE_PINCODE: //ボンディング暗証番号
 							BondingAddress = BondingAddress + OldDataDecrypt(CurrentData) + ",";
 							break;
 
-						case 9: //ボンディングテーブル終端
+						case ITEM_TYPE.ITEM_BONDING_TABLE_END: //ボンディングテーブル終端
 							CurrentData = Utility.EncryptString(BondingAddress + OldDataDecrypt(CurrentData));
 							break;
 
-						case 10:	//Authentication1
-						case 11:	//Authentication2
-						case 12:	//Authentication3
-						case 13:	//Authentication4
+						case ITEM_TYPE.ITEM_AUTHENTICATION1:	//Authentication1
+						case ITEM_TYPE.ITEM_AUTHENTICATION2:	//Authentication2
+						case ITEM_TYPE.ITEM_AUTHENTICATION3:	//Authentication3
+						case ITEM_TYPE.ITEM_AUTHENTICATION4:	//Authentication4
 							if (AuthTBL == null) {
 								return false;
 							}
@@ -641,17 +639,17 @@ namespace BCP_Setting_Tool
 								// int.Parse throws on non-numeric data, failing the import; with
 								// no matching table row the raw value is kept.
 								if (wLAN.value == int.Parse(CurrentData)) {
-									switch (int.Parse(iItem.ItemType)) {
-									case 10:
+									switch ((ITEM_TYPE)int.Parse(iItem.ItemType)) {
+									case ITEM_TYPE.ITEM_AUTHENTICATION1:
 										CurrentData = wLAN.auth1.ToString();
 										break;
-									case 11:
+									case ITEM_TYPE.ITEM_AUTHENTICATION2:
 										CurrentData = wLAN.auth2.ToString();
 										break;
-									case 12:
+									case ITEM_TYPE.ITEM_AUTHENTICATION3:
 										CurrentData = wLAN.auth3.ToString();
 										break;
-									case 13:
+									case ITEM_TYPE.ITEM_AUTHENTICATION4:
 										CurrentData = wLAN.auth4.ToString();
 										break;
 									}
@@ -660,7 +658,7 @@ namespace BCP_Setting_Tool
 							}
 							break;
 						
-						case 14:	//10倍データ
+						case ITEM_TYPE.ITEM_10POINT_DATA:	//10倍データ
 							// Divides by ten, e.g. "125" becomes "12.5" (the decimal separator
 							// follows the current culture).
 							CurrentData = (int.Parse(CurrentData) / 10.0).ToString();
@@ -669,7 +667,7 @@ namespace BCP_Setting_Tool
 
 					// Address and PIN items (types 7 and 8) only feed the bonding string and are
 					// not written as parameters of their own.
-					if (int.Parse(iItem.ItemType) != 7 && int.Parse(iItem.ItemType) != 8) {
+					if (int.Parse(iItem.ItemType) != (int)ITEM_TYPE.ITEM_BONDING_TABLE_ADDRESS && int.Parse(iItem.ItemType) != (int)ITEM_TYPE.ITEM_BONDING_TABLE_PINCODE) {
 						ParamData.Value = CurrentData;
 
 						if (ParamGroup.Parameter == null) {
