@@ -241,7 +241,7 @@ namespace BCP_Setting_Tool
 
                 // Only exactly 256 bytes are accepted. On false, the properties keep their earlier
                 // values.
-                if (FooterData.Count != (int)Footer.FOOTER_SIZE)
+                if (FooterData.Count != Footer.FOOTER_SIZE)
                 {
                     return false;
                 }

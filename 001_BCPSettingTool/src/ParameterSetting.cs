@@ -77,7 +77,7 @@ namespace BCP_Setting_Tool
 
         #region 通信スレッド
 
-        // Wire format of the parameter views (the stand-in answers the same):
+        // Wire format of the parameter views:
         //   set: ControlCode[0] "PS;" Name=Value;Name=Value;... ControlCode[1] ControlCode[2]
         //        one frame per command of a checked group (SetCommand table: Command is the
         //        format, {n} the value of ParameterList[n]); the printer stores each pair and
@@ -489,23 +489,23 @@ namespace BCP_Setting_Tool
             List<int> CodeList = MainForm.AppConfig.WLANAuthList.FindAll(Match).ConvertAll(Code);
             ComboBox Combo = (ComboBox)Item.ItemControl;
             Combo.Items.Clear();
-            int Select = -1;
-            foreach (SelectItem Select1 in Item.selectItem)
+            int SelectIndex = -1;
+            foreach (SelectItem Select in Item.selectItem)
             {
-                if (CodeList.Contains(Select1.iCode))
+                if (CodeList.Contains(Select.iCode))
                 {
-                    Combo.Items.Add(Select1.Name);
-                    if (Select1.Name == Item.Default)
+                    Combo.Items.Add(Select.Name);
+                    if (Select.Name == Item.Default)
                     {
-                        Select = Combo.Items.Count - 1;
+                        SelectIndex = Combo.Items.Count - 1;
                     }
                 }
             }
-            if (Select < 0 && Combo.Items.Count > 0)
+            if (SelectIndex < 0 && Combo.Items.Count > 0)
             {
-                Select = 0;
+                SelectIndex = 0;
             }
-            Combo.SelectedIndex = Select;
+            Combo.SelectedIndex = SelectIndex;
         }
 
         /// <summary>

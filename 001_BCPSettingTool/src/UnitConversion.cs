@@ -27,14 +27,14 @@ namespace BCP_Setting_Tool
             }
             int iUnit = (((ComboBox)Item.ItemControl).SelectedIndex >= 1) ? 1 : 0;
 
-            foreach (ItemData UnitItem in View.ItemList)
+            foreach (ItemData SwitchItem in View.ItemList)
             {
-                if (!IsSwitchUnitItem(UnitItem) || (UnitItem.UnitControl.SelectUnit == iUnit))
+                if (!IsSwitchUnitItem(SwitchItem) || (SwitchItem.UnitControl.SelectUnit == iUnit))
                 {
                     continue;
                 }
-                NumericUpDown MmCtrl = (NumericUpDown)UnitItem.ItemControl;
-                NumericUpDown InchCtrl = (NumericUpDown)UnitItem.UnitControl.InchControl;
+                NumericUpDown MmCtrl = (NumericUpDown)SwitchItem.ItemControl;
+                NumericUpDown InchCtrl = (NumericUpDown)SwitchItem.UnitControl.InchControl;
 
                 if (iUnit == 0)
                 {
@@ -42,9 +42,9 @@ namespace BCP_Setting_Tool
                     SetMillimeterFromInch(MmCtrl, InchCtrl);
                     InchCtrl.Hide();
                     MmCtrl.Show();
-                    if (UnitItem.ItemUnit != null)
+                    if (SwitchItem.ItemUnit != null)
                     {
-                        UnitItem.ItemUnit.Text = UnitItem.Unit;
+                        SwitchItem.ItemUnit.Text = SwitchItem.Unit;
                     }
                 }
                 else
@@ -53,12 +53,12 @@ namespace BCP_Setting_Tool
                     SetValue(InchCtrl, MmCtrl.Value / MM_PER_INCH);
                     MmCtrl.Hide();
                     InchCtrl.Show();
-                    if ((UnitItem.ItemUnit != null) && (UnitItem.UnitControl.Unit.Count > 1) && (UnitItem.UnitControl.Unit[1].Name != ""))
+                    if ((SwitchItem.ItemUnit != null) && (SwitchItem.UnitControl.Unit.Count > 1) && (SwitchItem.UnitControl.Unit[1].Name != ""))
                     {
-                        UnitItem.ItemUnit.Text = UnitItem.UnitControl.Unit[1].Name;
+                        SwitchItem.ItemUnit.Text = SwitchItem.UnitControl.Unit[1].Name;
                     }
                 }
-                UnitItem.UnitControl.SelectUnit = iUnit;
+                SwitchItem.UnitControl.SelectUnit = iUnit;
             }
         }
 
@@ -72,11 +72,11 @@ namespace BCP_Setting_Tool
             {
                 return;
             }
-            foreach (ItemData UnitItem in View.ItemList)
+            foreach (ItemData SwitchItem in View.ItemList)
             {
-                if (IsSwitchUnitItem(UnitItem) && (UnitItem.UnitControl.SelectUnit != 0))
+                if (IsSwitchUnitItem(SwitchItem) && (SwitchItem.UnitControl.SelectUnit != 0))
                 {
-                    SetMillimeterFromInch((NumericUpDown)UnitItem.ItemControl, (NumericUpDown)UnitItem.UnitControl.InchControl);
+                    SetMillimeterFromInch((NumericUpDown)SwitchItem.ItemControl, (NumericUpDown)SwitchItem.UnitControl.InchControl);
                 }
             }
         }
@@ -91,11 +91,11 @@ namespace BCP_Setting_Tool
             {
                 return;
             }
-            foreach (ItemData UnitItem in View.ItemList)
+            foreach (ItemData SwitchItem in View.ItemList)
             {
-                if (IsSwitchUnitItem(UnitItem) && (UnitItem.UnitControl.SelectUnit != 0))
+                if (IsSwitchUnitItem(SwitchItem) && (SwitchItem.UnitControl.SelectUnit != 0))
                 {
-                    SetValue((NumericUpDown)UnitItem.UnitControl.InchControl, ((NumericUpDown)UnitItem.ItemControl).Value / MM_PER_INCH);
+                    SetValue((NumericUpDown)SwitchItem.UnitControl.InchControl, ((NumericUpDown)SwitchItem.ItemControl).Value / MM_PER_INCH);
                 }
             }
         }

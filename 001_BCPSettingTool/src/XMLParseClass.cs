@@ -203,7 +203,7 @@ namespace BCP_Setting_Tool
                 }
             }
 
-            return (ItemData)null;
+            return null;
         }
     }
 
