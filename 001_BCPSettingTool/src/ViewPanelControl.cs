@@ -386,7 +386,7 @@ namespace BCP_Setting_Tool
 			ctl.HorizontalScrollbar		= true;
 			if ((itemData.Flag & 16) != 0) 
 			{
-				ctl.ItemCheck			+= new ItemCheckEventHandler(this.checkedList_Click);
+				ctl.ItemCheck			+= new ItemCheckEventHandler(this.checkedList_ItemCheck);
 			}
 			itemData.ItemControl	= ctl;
 			ViewPanel.Controls.Add(itemData.ItemControl);
@@ -431,8 +431,8 @@ namespace BCP_Setting_Tool
 			}
 			NumericUpDownEx InchCtrl = new NumericUpDownEx();
 
-			InchCtrl.Location	= ((NumericUpDown)Item.ItemControl).Location;
-			InchCtrl.Size		= ((NumericUpDown)Item.ItemControl).Size;
+			InchCtrl.Location	= Item.ItemControl.Location;
+			InchCtrl.Size		= Item.ItemControl.Size;
 			Item.UnitControl.InchControl = InchCtrl;
 			// The inch control takes the item's own state (EnabledChanged also comes when a parent is enabled again).
 			InchCtrl.Enabled = Item.ItemControl.Enabled;
@@ -876,18 +876,16 @@ namespace BCP_Setting_Tool
 		///********************************************************************************/
 		private bool NumericUpDownSetFormat(NumericUpDown UpDown, string Format)
 		{
-			string[] Data;
-			char Separator = ',';
-			Data = Format.Split(Separator);
+			string[] Data = Format.Split(',');
 
 			if (Data[0] == "1") //Hexadecimal Data Disp
 			{
 				UpDown.Hexadecimal = true;
 				UpDown.DecimalPlaces = 0;
-				UpDown.Increment	= (decimal)Convert.ToInt32(Data[2], 16);
-				UpDown.Minimum		= (decimal)Convert.ToInt32(Data[3], 16);
-				UpDown.Maximum		= (decimal)Convert.ToInt32(Data[4], 16);
-				UpDown.Value		= (decimal)Convert.ToInt32(Data[5], 16);
+				UpDown.Increment	= Convert.ToInt32(Data[2], 16);
+				UpDown.Minimum		= Convert.ToInt32(Data[3], 16);
+				UpDown.Maximum		= Convert.ToInt32(Data[4], 16);
+				UpDown.Value		= Convert.ToInt32(Data[5], 16);
 				UpDown.Text			= ((int)UpDown.Value).ToString("X2");
 			}
 			else
@@ -1090,7 +1088,7 @@ namespace BCP_Setting_Tool
 
 			for (int i = 0; i < itemData.selectItem.Count; i++)
 			{
-				ctl.Items.Add(itemData.selectItem[i].Name, (CheckState)(itemData.ExtendDefault == "false" ? CheckState.Unchecked : CheckState.Checked));
+				ctl.Items.Add(itemData.selectItem[i].Name, itemData.ExtendDefault == "false" ? CheckState.Unchecked : CheckState.Checked);
 				if (itemData.selectItem[i].Name == itemData.Default)
 				{
 					ctl.SelectedIndex = i;
@@ -1125,7 +1123,7 @@ namespace BCP_Setting_Tool
 						}
 						if (Item.SubControl != null)
 						{
-							((Control)Item.SubControl).Hide();
+							Item.SubControl.Hide();
 						}
 						continue;
 					}
@@ -1142,7 +1140,7 @@ namespace BCP_Setting_Tool
 						}
 						if (Item.SubControl != null)
 						{
-							((Control)Item.SubControl).Show();
+							Item.SubControl.Show();
 						}
 					}
 				}
@@ -1269,7 +1267,7 @@ namespace BCP_Setting_Tool
 					}
 					if (Item.Title == "DLDownloadModeCheckBox") 
 					{
-						((CheckBox)Item.ItemControl).Visible = true;
+						Item.ItemControl.Visible = true;
 					}
 					contextMenu = new ContextMenuStrip();
 					foreach (GetLogCommand getLogCommand in MainForm.AppConfig.GetLogCommandList)
@@ -1294,8 +1292,7 @@ namespace BCP_Setting_Tool
 			if (!fFILEEnable) 
 			{
 				MainForm.AppConfig.fFILEEnable = true;
-				InterfaceData data = MainForm.AppConfig.CreateInterfaceData(MainForm.AppConfig.fFILEEnable, "FILE");
-				MainForm.AppConfig.IFList.Add(data);
+				MainForm.AppConfig.IFList.Add(MainForm.AppConfig.CreateInterfaceData(MainForm.AppConfig.fFILEEnable, "FILE"));
 				MainForm.PrinterView.DispInterfaceList();
 			}
 			ChaekAllItemStatusFlag();
@@ -1870,9 +1867,7 @@ namespace BCP_Setting_Tool
 		{
 			try
 			{
-				string[] Data;
-				char Separator = ',';
-				Data = Item.DataFormat.Split(Separator);
+				string[] Data = Item.DataFormat.Split(',');
 
 				if (Data[0] == "1")
 				{
@@ -2012,17 +2007,17 @@ namespace BCP_Setting_Tool
 			if (Item.Title == "BondingList") 
 			{
 				// BondingListのデータのとき
-				string[] Item2 = Value.Split(',');
-				if (Item2.Length == 20) 
+				string[] sItem = Value.Split(',');
+				if (sItem.Length == 20) 
 				{
 					int j = 0;
 					for (int i = 0; i < 10; i++) 
 					{
-						ctl.Rows[i].Cells[1].Value = Item2[j];
+						ctl.Rows[i].Cells[1].Value = sItem[j];
 						j++;
-						ctl.Rows[i].Cells[2].Value = Item2[j];
+						ctl.Rows[i].Cells[2].Value = sItem[j];
 						j++;
-						if (Item2[0] == "************") 
+						if (sItem[0] == "************") 
 						{
 							break;
 						}
@@ -2084,8 +2079,7 @@ namespace BCP_Setting_Tool
 			ItemData Item = GetItemDataByMainControl((Control)sender);
 			if (Item != null) 
 			{
-				string Key = Item.Title;
-				switch (Key)
+				switch (Item.Title)
 				{
 					case "DelInterface":
 						MainForm.PrinterView.DelInterface(Item);
@@ -2323,25 +2317,25 @@ namespace BCP_Setting_Tool
                             MainForm.ToolTTFView.NewEmulation = true;
                             switch (emulationItem.selectItem[((ComboBox)emulationItem.ItemControl).SelectedIndex].iCode)
 							{
-								case 0:     //Z_MODE
+								case (int)NewEmulationMode.Z_MODE:
 									MainForm.ToolTTFView.EmulationMode = NewEmulationMode.Z_MODE;
 									break;
-								case 2:     //S_MODE
+								case (int)NewEmulationMode.S_MODE:
 									MainForm.ToolTTFView.EmulationMode = NewEmulationMode.S_MODE;
 									break;
-								case 3:     //D_MODE
+								case (int)NewEmulationMode.D_MODE:
 									MainForm.ToolTTFView.EmulationMode = NewEmulationMode.D_MODE;
 									break;
-								case 4:     //E_MODE
+								case (int)NewEmulationMode.E_MODE:
 									MainForm.ToolTTFView.EmulationMode = NewEmulationMode.E_MODE;
 									break;
-								case 5:     //I_MODE
+								case (int)NewEmulationMode.I_MODE:
 									MainForm.ToolTTFView.EmulationMode = NewEmulationMode.I_MODE;
 									break;
-								case 8:     //AUTO_1
+								case (int)NewEmulationMode.AUTO_1:
 									MainForm.ToolTTFView.EmulationMode = NewEmulationMode.AUTO_1;
 									break;
-								case 9:     //AUTO_2
+								case (int)NewEmulationMode.AUTO_2:
 									MainForm.ToolTTFView.EmulationMode = NewEmulationMode.AUTO_2;
 									break;
                                 default:
@@ -2575,7 +2569,7 @@ namespace BCP_Setting_Tool
 			FolderBrowserDialog dlg = new FolderBrowserDialog();
 			if (dlg.ShowDialog(MainForm) == DialogResult.OK) 
 			{
-				((TextBox)Item.ItemControl).Text = dlg.SelectedPath.ToString();
+				((TextBox)Item.ItemControl).Text = dlg.SelectedPath;
 				return true;
 			}
 			return false;
@@ -2702,7 +2696,7 @@ namespace BCP_Setting_Tool
         /// CheckedListBox.CheckOnClick=trueのときだけ有効
         /// クリック直前の状態判定
         /// </summary>
-        private void checkedList_Click(object sender, ItemCheckEventArgs e)
+        private void checkedList_ItemCheck(object sender, ItemCheckEventArgs e)
         {
             CheckedListBox List = (CheckedListBox)sender;
             ItemData AutoData = MainForm.AppConfig.GetItemDataByTitle("EmuAutoSelect");   // モード自動切替え選択リスト
@@ -2788,7 +2782,7 @@ namespace BCP_Setting_Tool
 				set
 				{
 					//用意したパンチングのゼロを「0～」の先頭に返す（パディング数はソースコード化しているので必要に応じて変更）
-					base.Text = value.ToString().PadLeft(PadCount, '0');
+					base.Text = value.PadLeft(PadCount, '0');
 				}
 			}
 			protected override void UpdateEditText()
