@@ -156,15 +156,15 @@ namespace BCP_Setting_Tool
             ModelList.Clear();
             if (Setting.Printers != null && Setting.Printers.Printer != null)
             {
-                foreach (PrinterList Tool in Setting.Printers.Printer)
+                foreach (PrinterList Printer in Setting.Printers.Printer)
                 {
-                    ModelData Model = ModelList.Find(m => m.Name == Tool.ModelName);
+                    ModelData Model = ModelList.Find(m => m.Name == Printer.ModelName);
                     if (Model == null)
                     {
-                        Model = new ModelData() { Name = Tool.ModelName, Default = Tool.Name };
+                        Model = new ModelData() { Name = Printer.ModelName, Default = Printer.Name };
                         ModelList.Add(Model);
                     }
-                    Model.PrinterList.Add(new PrinterData() { Name = Tool.Name, FileName = Tool.FileName, Title = Tool.Name });
+                    Model.PrinterList.Add(new PrinterData() { Name = Printer.Name, FileName = Printer.FileName, Title = Printer.Name });
                 }
             }
 
@@ -950,9 +950,9 @@ namespace BCP_Setting_Tool
             Unit.Unit.Add(new SwitchUnit.UnitRange()
             {
                 Name = "inch",
-                Min = Math.Round(Min / 25.4m, 2),
-                Max = Math.Round(Max / 25.4m, 2),
-                Value = Math.Round(Value / 25.4m, 2)
+                Min = Math.Round(Min / UnitConversion.MM_PER_INCH, 2),
+                Max = Math.Round(Max / UnitConversion.MM_PER_INCH, 2),
+                Value = Math.Round(Value / UnitConversion.MM_PER_INCH, 2)
             });
             return Unit;
         }

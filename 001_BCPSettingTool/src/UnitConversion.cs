@@ -12,7 +12,7 @@ namespace BCP_Setting_Tool
     /// </summary>
     public class UnitConversion
     {
-        private const decimal MM_PER_INCH = 25.4m;     // 1inch = 25.4mm
+        internal const decimal MM_PER_INCH = 25.4m;     // 1inch = 25.4mm
 
         /// <summary>
         /// 単位切替（単位アイテムの選択変更時）
