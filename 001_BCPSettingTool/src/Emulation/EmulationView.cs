@@ -204,8 +204,7 @@ namespace BCP_Setting_Tool.Emulation
         {
             SModeParamFileName = FileName;
             // The cast assumes that the "SModeFilename1" item exists and is a TextBox.
-            TextBox obj = (TextBox)MainForm.AppConfig.GetItemDataByTitle("SModeFilename1").ItemControl;
-            obj.Text = SModeParamFileName;
+            ((TextBox)MainForm.AppConfig.GetItemDataByTitle("SModeFilename1").ItemControl).Text = SModeParamFileName;
         }
 
         /// <summary>
@@ -353,32 +352,32 @@ namespace BCP_Setting_Tool.Emulation
         {
             MainForm.WaitCommDlgActive();
             // 画面のタイトル取得
-            string type = "";
+            string strTitle = "";
             switch (ProcessType)
             {
                 case 5: // I
-                    type = "IModeSetParamTitle";
+                    strTitle = "IModeSetParamTitle";
                     break;
                 case 4: // E
-                    type = "EModeSetParamTitle";
+                    strTitle = "EModeSetParamTitle";
                     break;
                 case 2: // D
-                    type = "DModeSetParamTitle";
+                    strTitle = "DModeSetParamTitle";
                     break;
                 case 3: // S
-                    type = "SModeSetParamTitle";
+                    strTitle = "SModeSetParamTitle";
                     break;
                 case 0: // Z-system
-                    type = "ZModeSetSystemParamTitle";
+                    strTitle = "ZModeSetSystemParamTitle";
                     break;
                 case 1: // Z-default
-                    type = "ZModeSetDefaultParamTitle";
+                    strTitle = "ZModeSetDefaultParamTitle";
                     break;
             }
             InterfaceData IFData = (InterfaceData)Data;
 
             // 通信クラスのインスタンス作成（Emulation）
-            CommunicationPrinter Communication = new CommunicationPrinter(MainForm, type);
+            CommunicationPrinter Communication = new CommunicationPrinter(MainForm, strTitle);
 
             // まずIIDLEを無効に
             if (!DisableEmulation(Communication, IFData)) { return; }
@@ -426,8 +425,8 @@ namespace BCP_Setting_Tool.Emulation
         /// <param name="Data">ドライバー情報</param>
         public void GetParamThread(Object Data)
         {
-            GetSModeParameterCompletedDelegate function = new GetSModeParameterCompletedDelegate(DispGetParameter);
-            GetZModeParamCompletedDelegate function2 = new GetZModeParamCompletedDelegate(ZDispGetParameter);
+            GetSModeParameterCompletedDelegate Sfunction = new GetSModeParameterCompletedDelegate(DispGetParameter);
+            GetZModeParamCompletedDelegate Zfunction = new GetZModeParamCompletedDelegate(ZDispGetParameter);
             DMode.GetDModeParameterCompletedDelegate Dfunction = new DMode.GetDModeParameterCompletedDelegate(GetDModeParameterCompleted);
             BCP_Setting_Tool.EMode.GetEModeParameterCompletedDelegate Efunction = new BCP_Setting_Tool.EMode.GetEModeParameterCompletedDelegate(GetEModeParameterCompleted);
             BCP_Setting_Tool.IMode.GetIModeParameterCompletedDelegate Ifunction = new BCP_Setting_Tool.IMode.GetIModeParameterCompletedDelegate(GetIModeParameterCompleted);
@@ -522,11 +521,11 @@ namespace BCP_Setting_Tool.Emulation
                         MainForm.Invoke(Dfunction, new object[] { ResponseData });
                         break;
                     case 3: // S
-                        MainForm.Invoke(function, new object[] { ResponseData });
+                        MainForm.Invoke(Sfunction, new object[] { ResponseData });
                         break;
                     case 0: // Z-system
                     case 1: // Z-default
-                        MainForm.Invoke(function2, new object[] { ResponseData, ProcessType });
+                        MainForm.Invoke(Zfunction, new object[] { ResponseData, ProcessType });
                         break;
                 }
             }
@@ -649,8 +648,8 @@ namespace BCP_Setting_Tool.Emulation
                     sMessage = "ZModeInitDataDLMessage";
                     break;
             }
-            string ZMessage = MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, sMessage);
-            MainForm.CommDlg.Invoke(Message, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName, ZMessage });
+            string sConnectMessage = MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, sMessage);
+            MainForm.CommDlg.Invoke(Message, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName, sConnectMessage });
 
             // ISetter を転送（controlcode付きのコマンド文字列を起こしてから通信）
             byte[] tData = Utility.SetCommandData(MainForm.ParameterView.CreateEmulationDLCommand(ProcessType, this.DownloadData.Length) + this.DownloadData, MainForm.AppConfig.Option.ControlCode);

@@ -142,8 +142,8 @@ namespace BCP_Setting_Tool.Emulation
             char[] RS = { (char)0x0D, (char)0x0A };
             if (iCAIndex >= 0)
             {
-                string[] ICommand = SplitData[iCAIndex + 2].Split(RS);
-                foreach (string line in ICommand)
+                string[] CACommand = SplitData[iCAIndex + 2].Split(RS);
+                foreach (string line in CACommand)
                 {
                     if (line != "")
                     {
@@ -156,8 +156,8 @@ namespace BCP_Setting_Tool.Emulation
             }
             if (iSBIndex >= 0)
             {
-                string[] MCommand = SplitData[iSBIndex + 2].Split(RS);
-                foreach (string line in MCommand)
+                string[] SBCommand = SplitData[iSBIndex + 2].Split(RS);
+                foreach (string line in SBCommand)
                 {
                     if (line != "")
                     {
@@ -257,9 +257,8 @@ namespace BCP_Setting_Tool.Emulation
         /// <returns>戻り値：エラーの場合は-999999</returns>
         private int ToAsciiIndex(string Data)
         {
-            System.Globalization.CultureInfo invariantCulture = System.Globalization.CultureInfo.InvariantCulture;
             int result;
-            if (Int32.TryParse(Data, System.Globalization.NumberStyles.HexNumber, invariantCulture, out result))
+            if (Int32.TryParse(Data, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out result))
             {
                 return result - 10;
             }
