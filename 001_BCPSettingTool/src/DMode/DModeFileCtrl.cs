@@ -218,11 +218,11 @@ namespace BCP_Setting_Tool.DMode
         {
             List<string> SaveData   = new List<string>();
             
-            foreach(List<string> Format in FileData) {
+            foreach(List<string> Row in FileData) {
                 // The file layout is alternating lines, name then value, which the import splits
                 // back into pairs.
-                SaveData.Add(Format[0]);
-                SaveData.Add(Format[1]);
+                SaveData.Add(Row[0]);
+                SaveData.Add(Row[1]);
             }
 
             return Utility.WriteFileStringArray(sFileName, SaveData);
@@ -437,7 +437,7 @@ namespace BCP_Setting_Tool.DMode
         {
             // The cast truncates toward zero. For example, 1.239 with weight 100 is 123.9 and
             // becomes "123".
-            return ((int)(((NumericUpDown)Item.ItemControl).Value * (decimal)iWeight)).ToString();
+            return ((int)(((NumericUpDown)Item.ItemControl).Value * iWeight)).ToString();
         }
         //=========================
         // 数値設定
@@ -460,11 +460,11 @@ namespace BCP_Setting_Tool.DMode
             try {
                 if (((NumericUpDown)Item.ItemControl).DecimalPlaces > 0)
                 {
-                    ((NumericUpDown)Item.ItemControl).Value = (decimal)((double)double.Parse(Data) / iWeight);
+                    ((NumericUpDown)Item.ItemControl).Value = (decimal)(double.Parse(Data) / iWeight);
                 }
                 else
                 {
-                    ((NumericUpDown)Item.ItemControl).Value = (decimal)((int)int.Parse(Data) / iWeight);
+                    ((NumericUpDown)Item.ItemControl).Value = (decimal)(int.Parse(Data) / iWeight);
                 }
             }
             catch (Exception) {
@@ -476,7 +476,7 @@ namespace BCP_Setting_Tool.DMode
                 }
                 else
                 {
-                    ((NumericUpDown)Item.ItemControl).Value = (decimal)int.Parse(Item.Default);
+                    ((NumericUpDown)Item.ItemControl).Value = int.Parse(Item.Default);
                 }
             }
         }

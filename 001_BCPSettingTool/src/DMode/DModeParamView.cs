@@ -165,7 +165,7 @@ namespace BCP_Setting_Tool.DMode
             selectdlg.ZModeStartUp = MainForm.ZModeDLView.ZModeStartUpEnabled;
             if (selectdlg.ShowDialog() == DialogResult.OK)
             {
-                MainForm.ZModeDLView.ReadBuffer = MainForm.ZModeParamView.ZModeParamView.CreateZModeDownloadDataCommand((byte)2, MainForm.AppConfig.MaintenanceBlockSize, selectdlg.ZModeStartBlock);
+                MainForm.ZModeDLView.ReadBuffer = MainForm.ZModeParamView.ZModeParamView.CreateZModeDownloadDataCommand((byte)ZMode.ZModeDownloadView.DownloadType.DModeInitial, MainForm.AppConfig.MaintenanceBlockSize, selectdlg.ZModeStartBlock);
                 MainForm.ZModeDLView.ZModeStartUpEnabled = selectdlg.ZModeStartUp;
                 MainForm.ZModeDLView.ZModeDownloadType = (int)ZMode.ZModeDownloadView.DownloadType.DModeInitial;
                 return MainForm.ZModeDLView.ReadBuffer != null;

@@ -204,11 +204,11 @@ namespace BCP_Setting_Tool.EMode
         {
             List<string> SaveData   = new List<string>();
             
-            foreach(List<string> Format in FileData) {
+            foreach(List<string> Row in FileData) {
                 // The file layout is alternating lines, name then value. The import side splits
                 // the lines back into pairs in the same order.
-                SaveData.Add(Format[0]);
-                SaveData.Add(Format[1]);
+                SaveData.Add(Row[0]);
+                SaveData.Add(Row[1]);
             }
 
             return Utility.WriteFileStringArray(sFileName, SaveData);
@@ -427,7 +427,7 @@ namespace BCP_Setting_Tool.EMode
         {
             // The cast truncates toward zero. For example, 12.34 with weight 10 is 123.4 and
             // becomes "123".
-            return ((int)(((NumericUpDown)Item.ItemControl).Value * (decimal)iWeight)).ToString();
+            return ((int)(((NumericUpDown)Item.ItemControl).Value * iWeight)).ToString();
         }
         //=========================
         // 数値設定
@@ -450,11 +450,11 @@ namespace BCP_Setting_Tool.EMode
             try {
                 if (((NumericUpDown)Item.ItemControl).DecimalPlaces > 0)
                 {
-                    ((NumericUpDown)Item.ItemControl).Value = decimal.Parse(Data) / (decimal)iWeight;
+                    ((NumericUpDown)Item.ItemControl).Value = decimal.Parse(Data) / iWeight;
                 }
                 else
                 {
-                    ((NumericUpDown)Item.ItemControl).Value = (decimal)((int)int.Parse(Data) / iWeight);
+                    ((NumericUpDown)Item.ItemControl).Value = (decimal)(int.Parse(Data) / iWeight);
                 }
             }
             catch (Exception) {
@@ -467,7 +467,7 @@ namespace BCP_Setting_Tool.EMode
                 }
                 else
                 {
-                    ((NumericUpDown)Item.ItemControl).Value = (decimal)int.Parse(Item.Default);
+                    ((NumericUpDown)Item.ItemControl).Value = int.Parse(Item.Default);
                 }
             }
         }
