@@ -213,14 +213,14 @@ namespace BCP_Setting_Tool
 
         private void AddWithLabel(string MessageID, Control Ctl, int Width, ref int Top)
         {
-            Label Text = new Label();
-            Text.Text = AppConfig.GetDispMessage(MessageID);
-            Text.Location = new Point(14, Top + 3);
-            Text.Size = new Size(180, 20);
+            Label Caption = new Label();
+            Caption.Text = AppConfig.GetDispMessage(MessageID);
+            Caption.Location = new Point(14, Top + 3);
+            Caption.Size = new Size(180, 20);
             Ctl.Location = new Point(200, Top);
             Ctl.Size = new Size(Width, 20);
             Ctl.Name = MessageID;
-            this.Controls.Add(Text);
+            this.Controls.Add(Caption);
             this.Controls.Add(Ctl);
             Top += 30;
         }

@@ -231,8 +231,7 @@ namespace BCP_Setting_Tool
             //  発行後のステータス応答（ステータス応答ありの場合）
             if (fWaitStatus)
             {
-                string sStatus = CommPrinter.GetPrinterStatus(20000, true);
-                if (sStatus != "00")
+                if (CommPrinter.GetPrinterStatus(20000, true) != "00")
                 {
                     CommPrinter.ErrorCancelPostProcese();
                     return;

@@ -55,10 +55,9 @@ namespace BCP_Setting_Tool
 
                 using (ZipArchive archive = ZipFile.Open(ZipFileName, ZipArchiveMode.Update))
                 {
-                    foreach (var entry in DeleteFileNames)
+                    foreach (var entryName in DeleteFileNames)
                     {
-                        var fileEntry = archive.GetEntry(entry);
-                        fileEntry.Delete();
+                        archive.GetEntry(entryName).Delete();
                     }
                 }
 

@@ -117,8 +117,7 @@ namespace BCP_Setting_Tool.IMode
         /// </summary>
         private void DefaultAllItem()
         {
-            ViewData workViewData = MainForm.AppConfig.GetViewDataByName("IModeInitialValue");
-            MainForm.ViewPanelCtrl.SetDefaultViewAllItem(workViewData);
+            MainForm.ViewPanelCtrl.SetDefaultViewAllItem(MainForm.AppConfig.GetViewDataByName("IModeInitialValue"));
         }
         /// <summary>
         /// IModeFileData作成
