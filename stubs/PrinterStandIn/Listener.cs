@@ -15,7 +15,7 @@ namespace PrinterStandIn
     /// Printer.TakeData. Each frame goes to Printer.Handle, and its answer (if any) is written back
     /// on the same connection. A block frame "LP;" carries binary data: its length comes from the
     /// block header, then the 0xFF fill, ControlCode[1], ControlCode[2] and a checksum byte follow;
-    /// it goes to Printer.Block.
+    /// it goes to Printer.StoreBlock.
     /// Tests start it in-process on port 0 and read the port it got from Port.
     /// </summary>
     public class Listener
@@ -130,7 +130,7 @@ namespace PrinterStandIn
                             }
                             else
                             {
-                                byte[] Reply = Printer.Block(Block.ToArray(), b);
+                                byte[] Reply = Printer.StoreBlock(Block.ToArray(), b);
                                 Log("<- LP; block of " + Block.Count + " bytes");
                                 Block = null;
                                 if (Reply != null)

@@ -479,7 +479,7 @@ namespace PrinterStandIn
     
         // --- BASIC area blocks and the Z mode ---
         // A block download is "LDB;block,kind" and then the block frame "LP;" name(12) length(2,
-        // big-endian) 0xF0 kind data 0xFF-fill LF NUL checksum, which Listener hands to Block.
+        // big-endian) 0xF0 kind data 0xFF-fill LF NUL checksum, which Listener hands to StoreBlock.
         byte[] LoadBlockStart(string Args)
         {
             int[] Values = Numbers(Args);
@@ -493,7 +493,7 @@ namespace PrinterStandIn
         /// another kind or a checksum that does not make the sum 0 is refused: the next status
         /// request answers "06".
         /// </summary>
-        public byte[] Block(byte[] Payload, byte CheckSum)
+        public byte[] StoreBlock(byte[] Payload, byte CheckSum)
         {
             lock (this)
             {
