@@ -44,8 +44,7 @@ namespace BCPSettingTool.Tests
         public static Form1 Start(int lanPort, params InterfaceData[] entries)
         {
             Tool.Fresh();
-            Form1 form = Tool.Start();
-            return Use(form, lanPort, entries);
+            return Use(Tool.Start(), lanPort, entries);
         }
 
         public static Form1 Use(Form1 form, int lanPort, params InterfaceData[] entries)

@@ -29,8 +29,7 @@ namespace BCPSettingTool.Tests
 
         internal static void PressKeys(Form1 form, Keys keys)
         {
-            MethodInfo m = typeof(Form1).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance);
-            m.Invoke(form, new object[] { new Message(), keys });
+            typeof(Form1).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new Message(), keys });
         }
 
         /// <summary>A click on an unchecked group check box (it checks it and runs its handler).</summary>

@@ -27,8 +27,8 @@ namespace BCPSettingTool.Tests
             return path;
         }
 
-        static Control C(Form1 form, string title) { return form.AppConfig.GetItemDataByTitle(title).ItemControl; }
-        static void Press(Form1 form, string title) { ((Button)C(form, title)).PerformClick(); }
+        static Control ItemControl(Form1 form, string title) { return form.AppConfig.GetItemDataByTitle(title).ItemControl; }
+        static void Press(Form1 form, string title) { ((Button)ItemControl(form, title)).PerformClick(); }
 
         /// <summary>Answers a file dialog with that path.</summary>
         static Func<Form, Action> FileDialog(string path)
@@ -63,26 +63,26 @@ namespace BCPSettingTool.Tests
                 Tool.ShowView(form, "EModeInitialValue");
                 string input = TempFile("e-in.txt", "E_SPEED", "H", "E_DARKNESS", "20", "E_LENGTH", "500", "E_NAME", "SHOP", "E_VERSION", "1.0");
                 Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(input));
-                Assert.Equal("High", C(form, "EModeSpeed").Text);
-                Assert.Equal(20m, ((NumericUpDown)C(form, "EModeDarkness")).Value);
-                Assert.Equal(50.0m, ((NumericUpDown)C(form, "EModeLabelLength")).Value);
-                Assert.Equal("SHOP", C(form, "EModeName").Text);
-                Assert.Equal(input, C(form, "EModeFilename1").Text);
+                Assert.Equal("High", ItemControl(form, "EModeSpeed").Text);
+                Assert.Equal(20m, ((NumericUpDown)ItemControl(form, "EModeDarkness")).Value);
+                Assert.Equal(50.0m, ((NumericUpDown)ItemControl(form, "EModeLabelLength")).Value);
+                Assert.Equal("SHOP", ItemControl(form, "EModeName").Text);
+                Assert.Equal(input, ItemControl(form, "EModeFilename1").Text);
 
-                ((NumericUpDown)C(form, "EModeDarkness")).Value = 25;
+                ((NumericUpDown)ItemControl(form, "EModeDarkness")).Value = 25;
                 string output = TempFile("e-out.txt");
                 Ui.WithDialogs(() => Press(form, "EModeExport"), FileDialog(output));
                 Assert.Equal(new[] { "E_SPEED", "H", "E_DARKNESS", "25", "E_LENGTH", "500", "E_NAME", "SHOP", "E_VERSION", "1.0" }, File.ReadAllLines(output));
-                Assert.Equal(output, C(form, "EModeFilename1").Text);
+                Assert.Equal(output, ItemControl(form, "EModeFilename1").Text);
 
                 Ui.WithDialogs(() => Press(form, "EModeInitial"), Answer("Yes"));
-                Assert.Equal("Low", C(form, "EModeSpeed").Text);
-                Assert.Equal("", C(form, "EModeFilename1").Text);
+                Assert.Equal("Low", ItemControl(form, "EModeSpeed").Text);
+                Assert.Equal("", ItemControl(form, "EModeFilename1").Text);
 
                 // A file row whose item no view holds refuses the file.
                 form.AppConfig.EModeFileFormat.FormatData.First(x => x.ItemName == "E_NAME").Title = "NoSuchItem";
                 Ui.WithDialogs(() => Press(form, "EModeImport"), Answer("No"), FileDialog(input));
-                Assert.Equal("", C(form, "EModeFilename1").Text);
+                Assert.Equal("", ItemControl(form, "EModeFilename1").Text);
 
                 // E_VERSION ("No Setting") keeps the imported value, which the screen does not hold,
                 // so closing asks whether to save.
@@ -100,19 +100,19 @@ namespace BCPSettingTool.Tests
                 Tool.ShowView(form, "IModeInitialValue");
                 string input = TempFile("i-in.txt", "I_SPEED", "M", "I_DARKNESS", "5", "I_HOST", "host-a");
                 Ui.WithDialogs(() => Press(form, "IModeImport"), FileDialog(input));
-                Assert.Equal("Middle", C(form, "IModeSpeed").Text);
-                Assert.Equal(5m, ((NumericUpDown)C(form, "IModeDarkness")).Value);
-                Assert.Equal("host-a", C(form, "IModeHost").Text);
+                Assert.Equal("Middle", ItemControl(form, "IModeSpeed").Text);
+                Assert.Equal(5m, ((NumericUpDown)ItemControl(form, "IModeDarkness")).Value);
+                Assert.Equal("host-a", ItemControl(form, "IModeHost").Text);
 
-                C(form, "IModeHost").Text = "host-b";
+                ItemControl(form, "IModeHost").Text = "host-b";
                 string output = TempFile("i-out.txt");
                 Ui.WithDialogs(() => Press(form, "IModeExport"), FileDialog(output));
                 Assert.Equal(new[] { "I_SPEED", "M", "I_DARKNESS", "5", "I_HOST", "host-b" }, File.ReadAllLines(output));
 
                 Ui.WithDialogs(() => Press(form, "IModeInitial"), Answer("Yes"));
-                Assert.Equal("Low", C(form, "IModeSpeed").Text);
-                Assert.Equal("", C(form, "IModeHost").Text);
-                Assert.Equal("", C(form, "IModeFilename1").Text);
+                Assert.Equal("Low", ItemControl(form, "IModeSpeed").Text);
+                Assert.Equal("", ItemControl(form, "IModeHost").Text);
+                Assert.Equal("", ItemControl(form, "IModeFilename1").Text);
                 form.Close();
             });
         }
@@ -127,26 +127,26 @@ namespace BCPSettingTool.Tests
                 Tool.ShowView(form, "DModeInitialValue");
                 string input = TempFile("d-in.txt", "D_SPEED", "M", "D_DARKNESS", "12", "D_OPTION", "1,0");
                 Ui.WithDialogs(() => Press(form, "DModeImport"), FileDialog(input));
-                Assert.Equal("Middle", C(form, "DModeSpeed").Text);
-                Assert.Equal(12m, ((NumericUpDown)C(form, "DModeDarkness")).Value);
-                Assert.Equal("On", C(form, "DModeCutter").Text);
-                Assert.Equal("Off", C(form, "DModePeeler").Text);
-                Assert.Equal(input, C(form, "DModeFilename1").Text);
+                Assert.Equal("Middle", ItemControl(form, "DModeSpeed").Text);
+                Assert.Equal(12m, ((NumericUpDown)ItemControl(form, "DModeDarkness")).Value);
+                Assert.Equal("On", ItemControl(form, "DModeCutter").Text);
+                Assert.Equal("Off", ItemControl(form, "DModePeeler").Text);
+                Assert.Equal(input, ItemControl(form, "DModeFilename1").Text);
 
-                ((ComboBox)C(form, "DModePeeler")).SelectedIndex = 1;
+                ((ComboBox)ItemControl(form, "DModePeeler")).SelectedIndex = 1;
                 string output = TempFile("d-out.txt");
                 Ui.WithDialogs(() => Press(form, "DModeExport"), FileDialog(output));
                 Assert.Equal(new[] { "D_SPEED", "M", "D_DARKNESS", "12", "D_OPTION", "1,1" }, File.ReadAllLines(output));
 
                 Ui.WithDialogs(() => Press(form, "DModeInitial"), Answer("Yes"));
-                Assert.Equal("Low", C(form, "DModeSpeed").Text);
-                Assert.Equal("Off", C(form, "DModeCutter").Text);
-                Assert.Equal("", C(form, "DModeFilename1").Text);
+                Assert.Equal("Low", ItemControl(form, "DModeSpeed").Text);
+                Assert.Equal("Off", ItemControl(form, "DModeCutter").Text);
+                Assert.Equal("", ItemControl(form, "DModeFilename1").Text);
 
                 // A file row whose item no view holds refuses the file.
                 form.AppConfig.DModeFileFormat.FormatData.First(x => x.ItemName == "D_DARKNESS").Title = "NoSuchItem";
                 Ui.WithDialogs(() => Press(form, "DModeImport"), Answer("No"), FileDialog(input));
-                Assert.Equal("", C(form, "DModeFilename1").Text);
+                Assert.Equal("", ItemControl(form, "DModeFilename1").Text);
                 Ui.WithDialogs(() => form.Close(), Answer("No"));
             });
         }
@@ -162,20 +162,20 @@ namespace BCPSettingTool.Tests
                 string input = TempFile("s-in.txt");
                 File.WriteAllText(input, SFrame("SP:4\r\nCS:42\r\n", "SL:600\r\nDK:20\r\n"), Encoding.GetEncoding("Shift_JIS"));
                 Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
-                Assert.Equal("4 ips", C(form, "SModeSpeed").Text);
-                Assert.Equal("UK", C(form, "SModeCharSet").Text);     // 0x42 - 10 = 56
-                Assert.Equal(10m, ((NumericUpDown)C(form, "SModeSleep")).Value);
-                Assert.Equal(20m, ((NumericUpDown)C(form, "SModeDarkness")).Value);
-                Assert.Equal(input, C(form, "SModeFilename1").Text);
+                Assert.Equal("4 ips", ItemControl(form, "SModeSpeed").Text);
+                Assert.Equal("UK", ItemControl(form, "SModeCharSet").Text);     // 0x42 - 10 = 56
+                Assert.Equal(10m, ((NumericUpDown)ItemControl(form, "SModeSleep")).Value);
+                Assert.Equal(20m, ((NumericUpDown)ItemControl(form, "SModeDarkness")).Value);
+                Assert.Equal(input, ItemControl(form, "SModeFilename1").Text);
 
-                ((NumericUpDown)C(form, "SModeDarkness")).Value = 21;
+                ((NumericUpDown)ItemControl(form, "SModeDarkness")).Value = 21;
                 string output = TempFile("s-out.txt");
                 Ui.WithDialogs(() => Press(form, "SModeExport"), FileDialog(output));
                 Assert.Equal(SFrame("SP:4\r\nCS:42\r\n", "SL:600\r\nDK:21\r\n"), File.ReadAllText(output, Encoding.GetEncoding("Shift_JIS")));
 
                 Ui.WithDialogs(() => Press(form, "SModeInitial"), Answer("Yes"));
-                Assert.Equal("2 ips", C(form, "SModeSpeed").Text);
-                Assert.Equal(15m, ((NumericUpDown)C(form, "SModeDarkness")).Value);
+                Assert.Equal("2 ips", ItemControl(form, "SModeSpeed").Text);
+                Assert.Equal(15m, ((NumericUpDown)ItemControl(form, "SModeDarkness")).Value);
                 form.Close();
             });
         }
@@ -188,13 +188,13 @@ namespace BCPSettingTool.Tests
                 Tool.Fresh();
                 Form1 form = Tool.Start();
                 Tool.ShowView(form, "EModeInitialValue");
-                ((NumericUpDown)C(form, "EModeDarkness")).Value = 3;
+                ((NumericUpDown)ItemControl(form, "EModeDarkness")).Value = 3;
                 string other = TempFile("i-file.txt", "I_SPEED", "H", "I_DARKNESS", "30", "I_HOST", "x");
                 // The changed screen is offered for saving first ("No": go on without saving).
                 Ui.WithDialogs(() => Press(form, "EModeImport"), Answer("No"), FileDialog(other));
-                Assert.Equal(3m, ((NumericUpDown)C(form, "EModeDarkness")).Value);
-                Assert.Equal("Low", C(form, "EModeSpeed").Text);
-                Assert.Equal("", C(form, "EModeFilename1").Text);
+                Assert.Equal(3m, ((NumericUpDown)ItemControl(form, "EModeDarkness")).Value);
+                Assert.Equal("Low", ItemControl(form, "EModeSpeed").Text);
+                Assert.Equal("", ItemControl(form, "EModeFilename1").Text);
                 Ui.WithDialogs(() => form.Close(), Answer("No"));
             });
         }
@@ -211,14 +211,14 @@ namespace BCPSettingTool.Tests
                 Tool.ShowView(form, "EModeInitialValue");
                 string odd = TempFile("e-odd.txt", "E_SPEED", "H", "E_DARKNESS");
                 Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(odd));
-                Assert.Equal("Low", C(form, "EModeSpeed").Text);
-                Assert.Equal("", C(form, "EModeFilename1").Text);
+                Assert.Equal("Low", ItemControl(form, "EModeSpeed").Text);
+                Assert.Equal("", ItemControl(form, "EModeFilename1").Text);
 
                 string extra = TempFile("e-extra.txt", "E_SPEED", "M", "E_DARKNESS", "7", "E_COLOUR", "red");
                 Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(extra));
-                Assert.Equal("Middle", C(form, "EModeSpeed").Text);
-                Assert.Equal(7m, ((NumericUpDown)C(form, "EModeDarkness")).Value);
-                Assert.Equal(extra, C(form, "EModeFilename1").Text);
+                Assert.Equal("Middle", ItemControl(form, "EModeSpeed").Text);
+                Assert.Equal(7m, ((NumericUpDown)ItemControl(form, "EModeDarkness")).Value);
+                Assert.Equal(extra, ItemControl(form, "EModeFilename1").Text);
                 Ui.WithDialogs(() => form.Close(), Answer("No"));
             });
         }
@@ -233,7 +233,7 @@ namespace BCPSettingTool.Tests
                 Tool.ShowView(form, "EModeInitialValue");
                 string input = TempFile("e-unit.txt", "E_SPEED", "L", "E_DARKNESS", "10", "E_LENGTH", "500", "E_NAME", "A", "E_VERSION", "2");
                 Ui.WithDialogs(() => Press(form, "EModeImport"), FileDialog(input));
-                ((ComboBox)C(form, "E-MODE_UnitType")).SelectedIndex = 1;     // inch
+                ((ComboBox)ItemControl(form, "E-MODE_UnitType")).SelectedIndex = 1;     // inch
                 // The inch value has a control of its own, shown in place of the mm one.
                 Assert.Equal(1.97m, ((NumericUpDown)form.AppConfig.GetItemDataByTitle("EModeLabelLength").UnitControl.InchControl).Value);
 
@@ -255,14 +255,14 @@ namespace BCPSettingTool.Tests
                 string input = TempFile("s-bad.txt");
                 File.WriteAllText(input, SFrame("SP:4\r\n", "DK:20\r\n") + "\r\n");
                 Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
-                Assert.Equal("2 ips", C(form, "SModeSpeed").Text);
-                Assert.Equal("", C(form, "SModeFilename1").Text);
+                Assert.Equal("2 ips", ItemControl(form, "SModeSpeed").Text);
+                Assert.Equal("", ItemControl(form, "SModeFilename1").Text);
 
                 // An export leaves out a section without lines.
                 File.WriteAllText(input, PAFrame("CA,6,SP:4\r\n"));
                 Ui.WithDialogs(() => Press(form, "SModeImport"), FileDialog(input));
-                Assert.Equal("4 ips", C(form, "SModeSpeed").Text);
-                Assert.Equal(input, C(form, "SModeFilename1").Text);
+                Assert.Equal("4 ips", ItemControl(form, "SModeSpeed").Text);
+                Assert.Equal(input, ItemControl(form, "SModeFilename1").Text);
                 Ui.WithDialogs(() => form.Close(), Answer("No"));
             });
         }
@@ -298,15 +298,15 @@ namespace BCPSettingTool.Tests
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
                     Tool.ShowView(form, "SModeInitialValue");
-                    ((NumericUpDown)C(form, "SModeDarkness")).Value = 22;
+                    ((NumericUpDown)ItemControl(form, "SModeDarkness")).Value = 22;
                     List<string> lines = Transfer(form, "SModeDownload", "Start in S mode");
                     Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "SModeSetParamTitle") }, lines);
                     Assert.Equal(SFrame("SP:2\r\nCS:41\r\n", "SL:300\r\nDK:22\r\n"), FileText(printer, "SPARAM.TXT"));
                     Assert.Equal(2, printer.Printer.Emulation);
 
-                    ((NumericUpDown)C(form, "SModeDarkness")).Value = 1;
+                    ((NumericUpDown)ItemControl(form, "SModeDarkness")).Value = 1;
                     Transfer(form, "SModeParameterGet", "Do not start");
-                    Assert.Equal(22m, ((NumericUpDown)C(form, "SModeDarkness")).Value);
+                    Assert.Equal(22m, ((NumericUpDown)ItemControl(form, "SModeDarkness")).Value);
                     Assert.Equal(-1, printer.Printer.Emulation);
                     Assert.False(printer.Printer.InSettingMode);
                     Ui.WithDialogs(() => form.Close(), Answer("No"));
@@ -323,16 +323,16 @@ namespace BCPSettingTool.Tests
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
                     Tool.ShowView(form, "DModeInitialValue");
-                    ((ComboBox)C(form, "DModeSpeed")).SelectedIndex = 2;
-                    ((ComboBox)C(form, "DModeCutter")).SelectedIndex = 1;
+                    ((ComboBox)ItemControl(form, "DModeSpeed")).SelectedIndex = 2;
+                    ((ComboBox)ItemControl(form, "DModeCutter")).SelectedIndex = 1;
                     Transfer(form, "DModeDownloadNew", "Do not start");
                     Assert.Equal("D_SPEED\r\nH\r\nD_DARKNESS\r\n10\r\nD_OPTION\r\n1,0\r\n", FileText(printer, "DPARAM.TXT"));
                     Assert.Equal(-1, printer.Printer.Emulation);
 
                     Ui.WithDialogs(() => Press(form, "DModeInitial"), Answer("Yes"));
                     Transfer(form, "DModeParameterGetNew", "Do not start");
-                    Assert.Equal("High", C(form, "DModeSpeed").Text);
-                    Assert.Equal("On", C(form, "DModeCutter").Text);
+                    Assert.Equal("High", ItemControl(form, "DModeSpeed").Text);
+                    Assert.Equal("On", ItemControl(form, "DModeCutter").Text);
                     form.Close();
                 }
             });
@@ -347,16 +347,16 @@ namespace BCPSettingTool.Tests
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
                     Tool.ShowView(form, "EModeInitialValue");
-                    C(form, "EModeName").Text = "LINE 2";
+                    ItemControl(form, "EModeName").Text = "LINE 2";
                     Transfer(form, "EModeDownloadNew", "Start in auto mode 1");
                     Assert.Equal("E_SPEED\r\nL\r\nE_DARKNESS\r\n10\r\nE_LENGTH\r\n762\r\nE_NAME\r\nLINE 2\r\nE_VERSION\r\n\r\n", FileText(printer, "EPARAM.TXT"));
                     Assert.Equal(8, printer.Printer.Emulation);
                     Assert.Contains("EA;", printer.Printer.OperationLog);
 
-                    C(form, "EModeName").Text = "";
-                    ((ComboBox)C(form, "E-MODE_UnitType")).SelectedIndex = 1;     // inch
+                    ItemControl(form, "EModeName").Text = "";
+                    ((ComboBox)ItemControl(form, "E-MODE_UnitType")).SelectedIndex = 1;     // inch
                     Transfer(form, "EModeParameterGetNew", "Start in auto mode 2");
-                    Assert.Equal("LINE 2", C(form, "EModeName").Text);
+                    Assert.Equal("LINE 2", ItemControl(form, "EModeName").Text);
                     // The Get refreshes the view while the main form is disabled; the inch box is usable after.
                     Assert.True(form.AppConfig.GetItemDataByTitle("EModeLabelLength").UnitControl.InchControl.Enabled);
                     Assert.Equal(9, printer.Printer.Emulation);
@@ -378,14 +378,14 @@ namespace BCPSettingTool.Tests
                     // Nothing stored yet: the printer says so and the screen stays.
                     List<string> lines = new List<string>();
                     Ui.WithDialogs(() => Job.Click(form, "IModeParameterGetNew"), Start("Do not start"), f => f is CommDlg ? null : Ui.Click(f, "OK"), Job.Finished(lines));
-                    C(form, "IModeHost").Text = "host-1";
+                    ItemControl(form, "IModeHost").Text = "host-1";
                     Transfer(form, "IModeDownloadNew", "Start in I mode");
                     Assert.Equal("I_SPEED\r\nL\r\nI_DARKNESS\r\n10\r\nI_HOST\r\nhost-1\r\n", FileText(printer, "IPARAM.TXT"));
                     Assert.Equal(5, printer.Printer.Emulation);
 
-                    C(form, "IModeHost").Text = "";
+                    ItemControl(form, "IModeHost").Text = "";
                     Transfer(form, "IModeParameterGetNew", "Do not start");
-                    Assert.Equal("host-1", C(form, "IModeHost").Text);
+                    Assert.Equal("host-1", ItemControl(form, "IModeHost").Text);
                     // What was read back is the kept state: closing asks nothing.
                     form.Close();
                 }
@@ -403,14 +403,14 @@ namespace BCPSettingTool.Tests
                     // Without auto switching the start is asked with Yes / No / Cancel.
                     form.AppConfig.Option.EmulationAuto = false;
                     Tool.ShowView(form, "ZModeInitialValue");
-                    ((NumericUpDown)C(form, "CharGap")).Value = 7;
+                    ((NumericUpDown)ItemControl(form, "CharGap")).Value = 7;
                     Transfer(form, "ZModeDefaultDownloadNew", "Yes");
                     Assert.Contains("ZDEFAULT.TXT", printer.Printer.Files.Keys);
                     Assert.Equal(0, printer.Printer.Emulation);
 
-                    ((NumericUpDown)C(form, "CharGap")).Value = 0;
+                    ((NumericUpDown)ItemControl(form, "CharGap")).Value = 0;
                     Transfer(form, "ZModeDefaultParameterGetNew", "No");
-                    Assert.Equal(7m, ((NumericUpDown)C(form, "CharGap")).Value);
+                    Assert.Equal(7m, ((NumericUpDown)ItemControl(form, "CharGap")).Value);
                     // What was read back is the kept state: closing asks nothing.
                     form.Close();
                 }
@@ -426,13 +426,13 @@ namespace BCPSettingTool.Tests
                 {
                     Form1 form = Job.Start(printer.Port, Job.Lan());
                     Tool.ShowView(form, "ToolSetting");
-                    ((ComboBox)C(form, "EmulationType")).SelectedIndex = 3;     // E mode
+                    ((ComboBox)ItemControl(form, "EmulationType")).SelectedIndex = 3;     // E mode
                     List<string> lines = Job.Run(form, "EmulationON", false);
                     Assert.Equal(new[] { "LAN|127.0.0.1|" + Job.End(form, "EmulationOnTitle") }, lines);
                     Assert.Equal(4, printer.Printer.Emulation);
                     Assert.Equal(new[] { "SS", "EM;4", "SE" }, printer.Printer.OperationLog);
 
-                    ((ComboBox)C(form, "EmulationType")).SelectedIndex = 6;     // Auto 2
+                    ((ComboBox)ItemControl(form, "EmulationType")).SelectedIndex = 6;     // Auto 2
                     Job.Run(form, "EmulationON", false);
                     Assert.Equal(9, printer.Printer.Emulation);
                     Assert.Equal(new[] { "SS", "EA;", "EM;9", "SE" }, printer.Printer.OperationLog.Skip(3));

@@ -219,8 +219,7 @@ namespace BCPSettingTool.Tests
             int bar = -1;
             Ui.WithDialogs(() => Click(form, "StartFirmwareDownload"), Job.Yes(), f =>
             {
-                Func<Form, Action> finished = Job.Finished(lines);
-                Action ok = finished(f);
+                Action ok = Job.Finished(lines)(f);
                 if (ok != null) bar = Ui.All(f).OfType<ProgressBar>().First().Value;
                 return ok;
             });

@@ -42,7 +42,7 @@ namespace BCPSettingTool.Tests
                 .Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))).ToArray();
         }
 
-        static uint Big(byte[] b, int at)
+        static uint BigEndian32(byte[] b, int at)
         {
             return (uint)(b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]);
         }
@@ -109,7 +109,7 @@ namespace BCPSettingTool.Tests
 
                 // Data: count, 128-byte entries (name, offset, size), the files, 0xFF to the ROM size.
                 byte[] data = b.Skip(288).Take(size).ToArray();
-                Assert.Equal(3u, Big(data, 0));
+                Assert.Equal(3u, BigEndian32(data, 0));
                 string[] names = { "html/index.htm", "html/sub/page.xml", "image/logo.png" };
                 string[] files = { Path.Combine(src, "html", "index.htm"), Path.Combine(src, "html", "sub", "page.xml"), Path.Combine(src, "image", "logo.png") };
                 uint at = 4 + 3 * 128;
@@ -118,8 +118,8 @@ namespace BCPSettingTool.Tests
                     int entry = 4 + i * 128;
                     Assert.Equal(names[i], Encoding.UTF8.GetString(data, entry, 120).TrimEnd('\0'));
                     byte[] content = File.ReadAllBytes(files[i]);
-                    Assert.Equal(at, Big(data, entry + 120));
-                    Assert.Equal((uint)content.Length, Big(data, entry + 124));
+                    Assert.Equal(at, BigEndian32(data, entry + 120));
+                    Assert.Equal((uint)content.Length, BigEndian32(data, entry + 124));
                     Assert.Equal(content, data.Skip((int)at).Take(content.Length).ToArray());
                     at += (uint)content.Length;
                 }
@@ -129,15 +129,15 @@ namespace BCPSettingTool.Tests
                 byte[] block = b.Skip(288 + size).ToArray();
                 Assert.All(block.Take(262144 - 256), x => Assert.Equal(0, x));
                 byte[] footer = block.Skip(262144 - 256).ToArray();
-                Assert.Equal(1280u, Big(footer, 0));
-                Assert.Equal(0x00400000u, Big(footer, 4));
+                Assert.Equal(1280u, BigEndian32(footer, 0));
+                Assert.Equal(0x00400000u, BigEndian32(footer, 4));
                 Assert.Equal("HTML", Encoding.ASCII.GetString(footer, 80, 16).Trim());
                 Assert.Equal("P1", Encoding.ASCII.GetString(footer, 96, 4).Trim());
                 Assert.Equal("HTML", Encoding.ASCII.GetString(footer, 100, 8).Trim());
                 Assert.Equal("ZENLAVO LOADF", Encoding.ASCII.GetString(footer, 240, 13));
                 Assert.Equal(0x58, footer[255]);
                 // The checksum makes data and footer sum to zero; the header carries the sum itself.
-                Assert.Equal(0, (data.Sum(x => (int)x) + footer.Sum(x => (int)x)) % 256);
+                Assert.Equal(0, (data.Sum(x => x) + footer.Sum(x => x)) % 256);
                 Assert.Equal(string.Format("{0:X2}00", (256 - footer[254]) % 256), Encoding.ASCII.GetString(b, 96, 4));
                 form.Close();
             });
