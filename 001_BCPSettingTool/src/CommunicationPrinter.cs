@@ -702,7 +702,7 @@ namespace BCP_Setting_Tool
                     return false;
                 }
                 Index += Size;
-                int curPercent = (int)((double)PerWidth * ((double)(Index - Offset) / (double)(Data.Length - Offset)));
+                int curPercent = (int)(PerWidth * ((double)(Index - Offset) / (Data.Length - Offset)));
                 UpProgressPercent(curPercent - prePercent);
                 prePercent = curPercent;
             }
@@ -763,7 +763,7 @@ namespace BCP_Setting_Tool
         /// <summary>
         /// パラメータクリアコマンド
         /// </summary>
-        public byte[] CounterParameterCommand(int Destination)
+        public byte[] ParameterClearCommand(int Destination)
         {
             return Utility.SetCommandData("PC;" + Destination, MainForm.AppConfig.Option.ControlCode);
         }

@@ -72,7 +72,7 @@ namespace BCP_Setting_Tool
 
             if (Dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                bool fMCUaStoreMode = false;
+                bool fAsciiMode = false;
                 // Japanese and English output, and any printer whose name does not start with
                 // "B-EP", is written as ASCII; other languages on B-EP printers use UTF-8 so their
                 // characters survive.
@@ -80,11 +80,11 @@ namespace BCP_Setting_Tool
                     (MainForm.AppConfig.SelectLanguage == "ENG") ||
                     (MainForm.AppConfig.SelectPrinter.Substring(0, 4) != "B-EP"))
                 {
-                    fMCUaStoreMode = true;
+                    fAsciiMode = true;
                 }
 
                 System.IO.StreamWriter Writer = new System.IO.StreamWriter(Dialog.FileName, false,
-                    ((fMCUaStoreMode == true) ? System.Text.Encoding.ASCII : System.Text.Encoding.UTF8));
+                    ((fAsciiMode == true) ? System.Text.Encoding.ASCII : System.Text.Encoding.UTF8));
 
                 ItemData DiagItem = MainForm.AppConfig.GetItemDataByTitle("DiagnosticsData");
                 if (DiagItem != null)
@@ -452,7 +452,7 @@ namespace BCP_Setting_Tool
             // display format.
             for (int i = 0; i < (int)MaintenanceEP.JM_OSI; i++)
             {
-                sValue[i] = ((double)int.Parse(sValue[i]) / 1000.0 ).ToString("F3");
+                sValue[i] = (int.Parse(sValue[i]) / 1000.0 ).ToString("F3");
                 if (sValue[i].Length < 10)
                 {
                     sValue[i] = sSpace.Substring(0, 10 - sValue[i].Length) + sValue[i];
@@ -559,8 +559,7 @@ namespace BCP_Setting_Tool
             }
 
             //  実行コマンド
-            byte[] Send = CommPrinter.MemoryAllocateCommand(TTFArea, GaijiArea, BasicArea, FormArea, GraphicArea);
-            if (CommPrinter.Send(Send) == false)
+            if (CommPrinter.Send(CommPrinter.MemoryAllocateCommand(TTFArea, GaijiArea, BasicArea, FormArea, GraphicArea)) == false)
             {
                 CommPrinter.ErrorCancelPostProcese();
                 return;
@@ -731,8 +730,7 @@ namespace BCP_Setting_Tool
             }
 
             //  実行コマンド
-            byte[] Send = CommPrinter.MemoryFormatCommand(iDrive, iFormat);
-            if (CommPrinter.Send(Send) == false)
+            if (CommPrinter.Send(CommPrinter.MemoryFormatCommand(iDrive, iFormat)) == false)
             {
                 CommPrinter.ErrorCancelPostProcese();
                 return;
@@ -824,8 +822,7 @@ namespace BCP_Setting_Tool
 
             //  クリア要求データ送信
             //  実行コマンド
-            byte[] Send = CommPrinter.CounterClearCommand(ClearCounterType);
-            if (CommPrinter.Send(Send) == false)
+            if (CommPrinter.Send(CommPrinter.CounterClearCommand(ClearCounterType)) == false)
             {
                 CommPrinter.ErrorCancelPostProcese();
                 return;
@@ -917,8 +914,7 @@ namespace BCP_Setting_Tool
 
             //  クリア要求データ送信
             //  実行コマンド
-            byte[] Send = CommPrinter.CounterParameterCommand(Destination);
-            if (CommPrinter.Send(Send) == false)
+            if (CommPrinter.Send(CommPrinter.ParameterClearCommand(Destination)) == false)
             {
                 CommPrinter.ErrorCancelPostProcese();
                 return;
@@ -1106,8 +1102,7 @@ namespace BCP_Setting_Tool
             }
 
             //  実行コマンド
-            byte[] Send = CommPrinter.ModeChangeCommand(CommandMode);
-            if (CommPrinter.Send(Send) == false)
+            if (CommPrinter.Send(CommPrinter.ModeChangeCommand(CommandMode)) == false)
             {
                 CommPrinter.ErrorCancelPostProcese();
                 return;
