@@ -808,7 +808,7 @@ namespace BCP_Setting_Tool {
                         }
                         // Progress is worked out from index before it moves past this packet, so
                         // the bar lags by one packet until the final top-up.
-                        int curPercent = (int)((double)PerWidth * ((double)index / (double)DLData.BinaryData.Length));
+                        int curPercent = (int)(PerWidth * ((double)index / DLData.BinaryData.Length));
                         Comm.UpProgressPercent(curPercent - prePercent);
                         prePercent = curPercent;
                         if (divideSend) {
@@ -873,7 +873,7 @@ namespace BCP_Setting_Tool {
                         if (divideSend) {
                             Comm.FirmwareDLSendWait(20, DeviceType.DEVICE_TYPE_USB);
                         }
-                        int curPercent = (int)((double)PerWidth * ((double)index / (double)DLData.BinaryData.Length));
+                        int curPercent = (int)(PerWidth * ((double)index / DLData.BinaryData.Length));
                         Comm.UpProgressPercent(curPercent - prePercent);
                         prePercent = curPercent;
                         if (divideSend) {
