@@ -233,7 +233,7 @@ namespace BCP_Setting_Tool.ZMode
                 int nCheck = 0;
                 foreach (string sData in param)
                 {
-                    SetReceiveParameter((string)SysParamData.ParameterList[nCheck++], sData, null);
+                    SetReceiveParameter(SysParamData.ParameterList[nCheck++], sData, null);
 
                     // Stops once every parameter name has been used, so extra fields can't index
                     // past the list.
@@ -289,11 +289,9 @@ namespace BCP_Setting_Tool.ZMode
             {
                 if (Path.GetExtension(fd.FileName).ToLower() != ".xml")
                 {
-                    string importdata = "";
                     using (StreamReader reader = new StreamReader(fd.FileName))
                     {
-                        importdata = reader.ReadToEnd();
-                        GetZModeDefaultParameterCompleted(importdata);
+                        GetZModeDefaultParameterCompleted(reader.ReadToEnd());
                     }
                 }
                 else
@@ -666,8 +664,8 @@ namespace BCP_Setting_Tool.ZMode
             foreach (string SetCommand in Grp.CommandList)
             {
                 SetCommandEntry.ZModeCommandData CommandData = GetZModeCommandData(SetCommand);
-                MatchCollection Match = Regex.Matches(importdata, CommandData.MatchFormat, RegexOptions.Multiline);
-                foreach (Match matche in Match)
+                MatchCollection Matches = Regex.Matches(importdata, CommandData.MatchFormat, RegexOptions.Multiline);
+                foreach (Match matche in Matches)
                 {
                     foreach (string ParameterData in CommandData.ParameterList)
                     {
@@ -729,31 +727,32 @@ namespace BCP_Setting_Tool.ZMode
 
         public bool DownloadZModeParameter()
         {
-            // The number of download choices in the dialog goes up by one when D mode is enabled,
-            // because D mode parameters can then be sent too.
-            int EnableFlagCount = fDModeEnable ? 3 : 2;
-            ZModeParamDownloadDlg selectdlg = new ZModeParamDownloadDlg(MainForm.AppConfig, EnableFlagCount, false);
+            // The default start block goes up by one when D mode is enabled, because the D mode
+            // parameter block then comes first.
+            int DefaultStartBlock = fDModeEnable ? 3 : 2;
+            ZModeParamDownloadDlg selectdlg = new ZModeParamDownloadDlg(MainForm.AppConfig, DefaultStartBlock, false);
             selectdlg.ZModeStartUp = MainForm.ZModeDLView.ZModeStartUpEnabled;
             if (selectdlg.ShowDialog() == DialogResult.OK)
             {
-                MainForm.ZModeDLView.ReadBuffer = CreateZModeDownloadDataCommand((byte)0, MainForm.AppConfig.MaintenanceBlockSize, selectdlg.ZModeStartBlock);
+                MainForm.ZModeDLView.ReadBuffer = CreateZModeDownloadDataCommand((byte)ZModeDownloadView.DownloadType.SystemParameter, MainForm.AppConfig.MaintenanceBlockSize, selectdlg.ZModeStartBlock);
                 MainForm.ZModeDLView.ZModeStartUpEnabled = selectdlg.ZModeStartUp;
-                MainForm.ZModeDLView.ZModeDownloadType = 0;
+                MainForm.ZModeDLView.ZModeDownloadType = (int)ZModeDownloadView.DownloadType.SystemParameter;
                 return true;
             }
             return false;
         }
         public bool DownloadZModeDefaultParameter()
         {
-            // The defaults download offers one more choice than the system parameters download.
-            int EnableFlagCount = fDModeEnable ? 4 : 3;
-            ZModeParamDownloadDlg selectdlg = new ZModeParamDownloadDlg(MainForm.AppConfig, EnableFlagCount, false);
+            // The defaults block follows the system parameters block, so its default start block is
+            // one higher.
+            int DefaultStartBlock = fDModeEnable ? 4 : 3;
+            ZModeParamDownloadDlg selectdlg = new ZModeParamDownloadDlg(MainForm.AppConfig, DefaultStartBlock, false);
             selectdlg.ZModeStartUp = MainForm.ZModeDLView.ZModeStartUpEnabled;
             if (selectdlg.ShowDialog() == DialogResult.OK)
             {
-                MainForm.ZModeDLView.ReadBuffer = CreateZModeDownloadDataCommand((byte)1, MainForm.AppConfig.MaintenanceBlockSize, selectdlg.ZModeStartBlock);
+                MainForm.ZModeDLView.ReadBuffer = CreateZModeDownloadDataCommand((byte)ZModeDownloadView.DownloadType.InitAndTable, MainForm.AppConfig.MaintenanceBlockSize, selectdlg.ZModeStartBlock);
                 MainForm.ZModeDLView.ZModeStartUpEnabled = selectdlg.ZModeStartUp;
-                MainForm.ZModeDLView.ZModeDownloadType = 1;
+                MainForm.ZModeDLView.ZModeDownloadType = (int)ZModeDownloadView.DownloadType.InitAndTable;
                 return true;
             }
             return false;
@@ -822,39 +821,37 @@ namespace BCP_Setting_Tool.ZMode
             send_buff.AddRange(bytename);
             send_buff.AddRange(bytesize);
 
-            byte[] bytedata = Encoding.Default.GetBytes(sendData);
-            send_buff.AddRange(bytedata);
+            send_buff.AddRange(Encoding.Default.GetBytes(sendData));
 
             // Fills with 0xFF up to the block size. If the data is bigger than the block, this
             // count is negative and Enumerable.Repeat throws.
-            byte[] fillbyte = Enumerable.Repeat((byte)0xFF, iBlockSize - send_buff.Count).ToArray();
-            send_buff.AddRange(fillbyte);
+            send_buff.AddRange(Enumerable.Repeat((byte)0xFF, iBlockSize - send_buff.Count).ToArray());
 
             // The checksum covers only the name, header, data and fill, because the LP command and
             // the trailer are added after it is computed.
-            byte fCheckSum = 0;
+            byte CheckSum = 0;
             foreach (byte buff in send_buff.ToArray())
-                fCheckSum += buff;
+                CheckSum += buff;
 
             // This is the two's complement of the byte sum, so the covered bytes plus the checksum
             // add up to 0 mod 256. For example, a sum of 0x34 gives 0xCC.
-            fCheckSum = (byte)(0 - fCheckSum);
+            CheckSum = (byte)(0 - CheckSum);
             // The LP prefix is inserted in front only after the checksum, so it stays out of the
             // sum.
             send_buff.InsertRange(0, startcommand);
             send_buff.Add( MainForm.AppConfig.Option.ControlCode[1]);
             send_buff.Add( MainForm.AppConfig.Option.ControlCode[2]);
-            send_buff.Add(fCheckSum);
+            send_buff.Add(CheckSum);
 
             string strParam = string.Format("LDB;{0:00},{1:00}", iStartBlock, 2);
-            List<byte> strSendCommand = new List<byte>();
-            strSendCommand.Add(MainForm.AppConfig.Option.ControlCode[0]);
-            strSendCommand.AddRange(Encoding.Default.GetBytes(strParam));
-            strSendCommand.Add( MainForm.AppConfig.Option.ControlCode[1]);
-            strSendCommand.Add( MainForm.AppConfig.Option.ControlCode[2]);
+            List<byte> ldbcommand = new List<byte>();
+            ldbcommand.Add(MainForm.AppConfig.Option.ControlCode[0]);
+            ldbcommand.AddRange(Encoding.Default.GetBytes(strParam));
+            ldbcommand.Add( MainForm.AppConfig.Option.ControlCode[1]);
+            ldbcommand.Add( MainForm.AppConfig.Option.ControlCode[2]);
 
             // The LDB command is inserted in front last, so it ends up before the LP prefix.
-            send_buff.InsertRange(0, strSendCommand.ToArray());
+            send_buff.InsertRange(0, ldbcommand.ToArray());
             return send_buff.ToArray();
         }
         public void GetZModeParameterThread(object Data)
@@ -910,7 +907,7 @@ namespace BCP_Setting_Tool.ZMode
             int nCheck = 0;
             foreach (string Paramdata in param)
             {
-                SetReceiveParameter((string)SysParamData.ParameterList[nCheck++], Paramdata, null);
+                SetReceiveParameter(SysParamData.ParameterList[nCheck++], Paramdata, null);
 
                 if (SysParamData.ParameterList.Length <= nCheck)
                     break;
