@@ -560,8 +560,7 @@ namespace BCP_Setting_Tool
             MainForm.CommDlg.Invoke(commAddMessage, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName,
                 MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, "BasicAllocateMessage") });
 
-            byte[] Send = CommPrinter.MemoryAllocateCommand(TTFArea, GaijiArea, BasicArea, FormArea, GraphicArea);
-            if (CommPrinter.Send(Send) == false)
+            if (CommPrinter.Send(CommPrinter.MemoryAllocateCommand(TTFArea, GaijiArea, BasicArea, FormArea, GraphicArea)) == false)
             {
                 CommPrinter.ErrorCancelPostProcese();
                 return false;

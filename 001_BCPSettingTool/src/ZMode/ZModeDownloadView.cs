@@ -58,8 +58,8 @@ namespace BCP_Setting_Tool.ZMode
                  "ZModeSystemParamDLMessage", "ZModeInitDataDLMessage",
                  "Dummy", "SendFileTitle" };
             }
-            // -1 makes DownloadParamThread fall back to its default title and type.
-            ZModeDownloadType = -1;  
+            // Default makes DownloadParamThread fall back to its default title and type.
+            ZModeDownloadType = (int)DownloadType.Default;
         }
 
         protected override void AddGridViewRowInitData(DataGridView Grid)
@@ -68,15 +68,15 @@ namespace BCP_Setting_Tool.ZMode
 
             Grid.Rows.Clear();
             // The "-D" suffix selects the row defaults meant for the grid that has the D-mode row.
-            string widemode = fDModeEnable ? "-D":"";
+            string DModeSuffix = fDModeEnable ? "-D":"";
 
             // Each resource holds one row's cell values, separated by commas.
-            string[] SystemDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault1"+widemode).Split(',');
-            string[] ErrorDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault2"+ widemode).Split(',');
-            string[] SaleOpenDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault4"+ widemode).Split(',');
-            string[] PluDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault5"+ widemode).Split(',');
-            string[] DModeInitDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault7"+ widemode).Split(',');
-            string[] SendFileDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault6"+ widemode).Split(',');
+            string[] SystemDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault1"+DModeSuffix).Split(',');
+            string[] ErrorDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault2"+ DModeSuffix).Split(',');
+            string[] SaleOpenDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault4"+ DModeSuffix).Split(',');
+            string[] PluDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault5"+ DModeSuffix).Split(',');
+            string[] DModeInitDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault7"+ DModeSuffix).Split(',');
+            string[] SendFileDefault = MainForm.AppConfig.GetDispMessage("BasicListDefault6"+ DModeSuffix).Split(',');
 
             Grid.Rows.Add(SystemDefault);
             Grid.Rows.Add(ErrorDefault);
@@ -118,10 +118,10 @@ namespace BCP_Setting_Tool.ZMode
             // Each clear rebuilds the grid here, so the handlers are removed before they are added.
             Grid.EditingControlShowing -= new DataGridViewEditingControlShowingEventHandler(GridView_EditingControlShowing);
             Grid.CellEnter -= new DataGridViewCellEventHandler(DataGridView_CellEnter);
-            Grid.CellEndEdit -= new DataGridViewCellEventHandler(DataGridView1_CellEndEdit);
+            Grid.CellEndEdit -= new DataGridViewCellEventHandler(DataGridView_CellEndEdit);
             Grid.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(GridView_EditingControlShowing);
             Grid.CellEnter += new DataGridViewCellEventHandler(DataGridView_CellEnter);
-            Grid.CellEndEdit += new DataGridViewCellEventHandler(DataGridView1_CellEndEdit);
+            Grid.CellEndEdit += new DataGridViewCellEventHandler(DataGridView_CellEndEdit);
         }
 
         public override void ClearBasicFileList(DataGridView Grid)
@@ -156,7 +156,7 @@ namespace BCP_Setting_Tool.ZMode
             }
         }
 
-        private void DataGridView1_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+        private void DataGridView_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             if(dataGridViewComboBox != null)
             {
@@ -432,7 +432,7 @@ namespace BCP_Setting_Tool.ZMode
         }
 
         /// <summary>
-        /// This sends one parameter block chosen by ZModeDownloadType. downloadType is the matching
+        /// This sends one parameter block chosen by ZModeDownloadType. RowIndex is the matching
         /// grid row index: 2 for system parameters, 3 for initial data and 4 for D-mode initial
         /// data.
         /// </summary>
@@ -440,7 +440,7 @@ namespace BCP_Setting_Tool.ZMode
         {
             bool Result = true;
 
-            int downloadType = 2;
+            int RowIndex = 2;
 
             BASICEncode BASICEncode = new BASICEncode(MainForm.AppConfig.MaintenanceBlockSize, MainForm.AppConfig.BASICData.encodeType);
             MainForm.WaitCommDlgActive();
@@ -449,25 +449,25 @@ namespace BCP_Setting_Tool.ZMode
             {
                 case (int)DownloadType.SystemParameter:
                     titleID = "ZModeSetSystemParamTitle";
-                    downloadType = 2;
+                    RowIndex = 2;
                     break;
                 case (int)DownloadType.InitAndTable:
                     titleID = "ZModeSetDefaultParamTitle";
-                    downloadType = 3;
+                    RowIndex = 3;
                     break;
                 case (int)DownloadType.DModeInitial:
                     titleID = "DModeSetParamTitle";
-                    downloadType = 4;
+                    RowIndex = 4;
                     break;
                 default:
                     titleID = "ZModeDownloadTitle";
-                    downloadType = 2;
+                    RowIndex = 2;
                     break;
              }
 
             // The type is reset at once, so a later call falls back to the default unless the type
             // is set again.
-            ZModeDownloadType = -1;
+            ZModeDownloadType = (int)DownloadType.Default;
 
             InterfaceData IFData = (InterfaceData)Data;
             CommunicationPrinter CommPrinter = new CommunicationPrinter(MainForm, titleID);
@@ -483,7 +483,7 @@ namespace BCP_Setting_Tool.ZMode
                 Result = false;
             }
             CommPrinter.ClearSerialReciveData();
-            if (Result && DownloadBasic(CommPrinter, downloadType, 2) == false)
+            if (Result && DownloadBasic(CommPrinter, RowIndex, 2) == false)
             {
                 Result = false;
             }

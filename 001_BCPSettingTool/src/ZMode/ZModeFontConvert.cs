@@ -246,8 +246,7 @@ namespace BCP_Setting_Tool.ZMode
             char c = '0';
             foreach (var font in tmpDefault)
             {
-                char currentc = c++;
-                AddFontList(currentc.ToString(), font, ref DefaultList);
+                AddFontList((c++).ToString(), font, ref DefaultList);
             }
 
             //ZModeFontChangeTableからList作成

@@ -231,8 +231,7 @@ namespace BCP_Setting_Tool.ZMode
                     param.Drive,
                 };
 
-                ListViewItem listViewItem = new ListViewItem(item);
-                this.listView.Items.Add(listViewItem);
+                this.listView.Items.Add(new ListViewItem(item));
                 // This is set on every row, but it only needs to be set once.
                 this.listView.FullRowSelect = true;
             }
