@@ -701,7 +701,7 @@ namespace BCP_Setting_Tool
             SetPinCodePassword(false);
         }
 
-        private const int BONDING_COUNT = 10;      // ボンディングリストの行数
+        internal const int BONDING_COUNT = 10;      // ボンディングリストの行数
 
         /// <summary>
         /// ボンディングリストの作成（カラムは定義のBondingList：No.、アドレス、PINコード）

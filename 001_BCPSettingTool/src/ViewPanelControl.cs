@@ -1908,8 +1908,7 @@ namespace BCP_Setting_Tool
 			try
 			{
 				string subField = "(0?[0-9]?[0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5])";
-				Regex regEx = new Regex("^(" + subField + "\\.){3}" + subField + "$");
-				if (!regEx.IsMatch(Value)) 
+				if (!Regex.IsMatch(Value, "^(" + subField + "\\.){3}" + subField + "$")) 
 				{
 					return(false);
 				}
@@ -2011,7 +2010,7 @@ namespace BCP_Setting_Tool
 				if (sItem.Length == 20) 
 				{
 					int j = 0;
-					for (int i = 0; i < 10; i++) 
+					for (int i = 0; i < ParameterSetting.BONDING_COUNT; i++) 
 					{
 						ctl.Rows[i].Cells[1].Value = sItem[j];
 						j++;
@@ -2169,9 +2168,8 @@ namespace BCP_Setting_Tool
 					case "StartFirmwareDownload":
 						if (MainForm.FirmDLView.ReadDownloadFiles()) 
 						{
-							string Message = (MainForm.AppConfig.SelectPrinter.Substring(0, 4) == "B-EP")?
-								"BEPStartDLMessage": "FirmDownloadMessage";
-							MainForm.StartCommControlThread(ProccessNumber.FIRMWAER_DOWNLOAD , Message);
+							MainForm.StartCommControlThread(ProccessNumber.FIRMWAER_DOWNLOAD , (MainForm.AppConfig.SelectPrinter.Substring(0, 4) == "B-EP")?
+								"BEPStartDLMessage": "FirmDownloadMessage");
 						}
 						break;
 					case "StartBASICDownload":
@@ -2608,8 +2606,7 @@ namespace BCP_Setting_Tool
 				{
 					if (!string.IsNullOrEmpty(value)) 
 					{
-						Regex regex = new Regex("[^ -~]");
-						if (regex.IsMatch(value) || ((TextBox)Item.ItemControl).MaxLength < value.Length) 
+						if (Regex.IsMatch(value, "[^ -~]") || ((TextBox)Item.ItemControl).MaxLength < value.Length) 
 						{
 							return false;
 						}
@@ -2622,8 +2619,7 @@ namespace BCP_Setting_Tool
 				ItemData itemData = MainForm.AppConfig.GetItemDataByTitle("WEPKeyInputType");
 				if (itemData != null &&  ((ComboBox)itemData.ItemControl).SelectedIndex != 0) 
 				{
-					Regex regex = new Regex("[^ -~]");
-					if(regex.IsMatch(value) || ((TextBox)Item.ItemControl).MaxLength < value.Length) 
+					if(Regex.IsMatch(value, "[^ -~]") || ((TextBox)Item.ItemControl).MaxLength < value.Length) 
 					{
 						return false;
 					}
@@ -2638,8 +2634,7 @@ namespace BCP_Setting_Tool
 			{
 				return(false);
 			}
-			Regex r = new Regex(Item.DataFormat);
-			if (r.IsMatch(value)) 
+			if (Regex.IsMatch(value, Item.DataFormat)) 
 			{
 				return(false);
 			}
@@ -2704,8 +2699,7 @@ namespace BCP_Setting_Tool
             {
                 return;
             }
-            int iCount = List.CheckedItems.Count;
-            if (AutoData.MaxLength > iCount) // 選択上限未満なら何もしない
+            if (AutoData.MaxLength > List.CheckedItems.Count) // 選択上限未満なら何もしない
             {
                 return;
             }
