@@ -2785,7 +2785,7 @@ namespace XML_Editor
 
 		private bool ReadSModeElement(XmlTextReader Reader)
 		{
-			// SMode is assigned only after its end tag, so a ZMode section cut short leaves
+			// SMode is assigned only after its end tag, so an SMode section cut short leaves
 			// Printer.SMode unchanged.
 			SModeElement SMode = new SModeElement();
 			while (Reader.Read())
