@@ -555,7 +555,7 @@ namespace BCP_Setting_Tool
 				// Shared across the whole item loop, so bonding entries from one group build one
 				// string in table order, e.g. "addr1,pin1,addr2," followed by the end item's
 				// decrypted value.
-				string BondingAddress = "";
+				string BondingTable = "";
 
 				//グループの項目分だけループ
 				foreach (ImportItem iItem in ItemList) {
@@ -616,15 +616,15 @@ namespace BCP_Setting_Tool
 							break;
 
 						case ITEM_TYPE.ITEM_BONDING_TABLE_ADDRESS:	//ボンディングアドレス
-							BondingAddress = BondingAddress + CurrentData + ",";
+							BondingTable = BondingTable + CurrentData + ",";
 							break;
 
 						case ITEM_TYPE.ITEM_BONDING_TABLE_PINCODE: //ボンディング暗証番号
-							BondingAddress = BondingAddress + OldDataDecrypt(CurrentData) + ",";
+							BondingTable = BondingTable + OldDataDecrypt(CurrentData) + ",";
 							break;
 
 						case ITEM_TYPE.ITEM_BONDING_TABLE_END: //ボンディングテーブル終端
-							CurrentData = Utility.EncryptString(BondingAddress + OldDataDecrypt(CurrentData));
+							CurrentData = Utility.EncryptString(BondingTable + OldDataDecrypt(CurrentData));
 							break;
 
 						case ITEM_TYPE.ITEM_AUTHENTICATION1:	//Authentication1

@@ -233,7 +233,7 @@ namespace BCP_Setting_Tool {
 
         // フッター定義から指定したデータの読み出し位置をバイト数で返送
         public int FooterFieldOffset(String FData) {
-            int Size = 0;
+            int Offset = 0;
 
             string JsonString = Utility.DecryptFile(Path.Combine(MainForm.AppConfig.ApplicationRootPath, "json", MainForm.AppConfig.FooterFileName));
             binfooter = (BinFooter)CommandDefinition.GetDefineFromJson(JsonString, typeof(BinFooter));
@@ -242,55 +242,55 @@ namespace BCP_Setting_Tool {
             switch(FData) {
             case "Date":
                 foreach(BinFooter.CommandData Command in binfooter.Command) {
-                    Size += Command.CommandCode;
+                    Offset += Command.CommandCode;
                     if(Command.CommandName == "Date")
-                        return Size -= Command.CommandCode;
+                        return Offset -= Command.CommandCode;
                 }
                 break;
             case "ModelName":
                 foreach(BinFooter.CommandData Command in binfooter.Command) {
-                    Size += Command.CommandCode;
+                    Offset += Command.CommandCode;
                     if(Command.CommandName == "ModelName")
-                        return Size -= Command.CommandCode;
+                        return Offset -= Command.CommandCode;
                 }
                 break;
             case "Version":
                 foreach(BinFooter.CommandData Command in binfooter.Command) {
-                    Size += Command.CommandCode;
+                    Offset += Command.CommandCode;
                     if(Command.CommandName == "Version")
-                        return Size -= Command.CommandCode;
+                        return Offset -= Command.CommandCode;
                 }
                 break;
             case "SectionType":
                 foreach(BinFooter.CommandData Command in binfooter.Command) {
-                    Size += Command.CommandCode;
+                    Offset += Command.CommandCode;
                     if(Command.CommandName == "SectionType")
-                        return Size -= Command.CommandCode;
+                        return Offset -= Command.CommandCode;
                 }
                 break;
             case "PCBoardInformation":
                 foreach(BinFooter.CommandData Command in binfooter.Command) {
-                    Size += Command.CommandCode;
+                    Offset += Command.CommandCode;
                     if(Command.CommandName == "PCBoardInformation")
-                        return Size -= Command.CommandCode;
+                        return Offset -= Command.CommandCode;
                 }
                 break;
             case "TypeInformation":
                 foreach(BinFooter.CommandData Command in binfooter.Command) {
-                    Size += Command.CommandCode;
+                    Offset += Command.CommandCode;
                     if(Command.CommandName == "TypeInformation")
-                        return Size -= Command.CommandCode;
+                        return Offset -= Command.CommandCode;
                 }
                 break;
             case "FixedData":
                 foreach(BinFooter.CommandData Command in binfooter.Command) {
-                    Size += Command.CommandCode;
+                    Offset += Command.CommandCode;
                     if(Command.CommandName == "FixedData")
-                        return Size -= Command.CommandCode;
+                        return Offset -= Command.CommandCode;
                 }
                 break;
             }
-            return Size;
+            return Offset;
         }
 
         // フッター定義から指定したデータのバイト数を取得
@@ -978,8 +978,8 @@ namespace BCP_Setting_Tool {
         public bool CheckBEXDownload() {
             bool LanRes = CheckAllLANInterface();
             int ifCount = MainForm.AppConfig.EnableInterfaceCount();
-            bool SameSection = CheckSameSection();
-            if ((ifCount == 1 && !SameSection) || ((ifCount > 1) && !LanRes && !SameSection))
+            bool SectionRes = CheckSameSection();
+            if ((ifCount == 1 && !SectionRes) || ((ifCount > 1) && !LanRes && !SectionRes))
                 return false;
             return true;
         }

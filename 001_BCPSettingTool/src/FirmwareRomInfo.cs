@@ -188,7 +188,7 @@ namespace BCP_Setting_Tool
                 public static readonly RomParam PCInfo = new RomParam() { Offset = 96, Length = 4 };
                 //機種_PC & 機種_model
                 public static readonly RomParam ModelInfo = new RomParam() { Offset = 100, Length = 8 };
-                //プラグイン named RecoveryType
+                //ロードファイル識別文字列
                 public static readonly RomParam TTECLOADFILE = new RomParam() { Offset = 240, Length = 13 };
                 //チェックサム
                 public static readonly RomParam checksum = new RomParam() { Offset = 254, Length = 1 };
@@ -214,7 +214,7 @@ namespace BCP_Setting_Tool
             public String PCInfo { get; set; }
             //機種情報_Model
             public String ModelInfo { get; set; }
-            //プラグイン named RecoveryType
+            //ロードファイル識別文字列
             public String TTECLOADFILE { get; set; }
             //チェックサム
             public byte checksum { get; set; }
@@ -307,7 +307,7 @@ namespace BCP_Setting_Tool
                 // Subtraction binds tighter than &, so this is (256 - sum) & 0xFF. Adding this
                 // byte makes Data plus footer sum to zero modulo 256. For example, a sum of 0x37
                 // gives 0xC9, and a sum of 0 gives 0.
-                checksum = bHooter[bHooter.Length - 2] = (byte)(Footer.FOOTER_SIZE - (calc & 0x00FF) & 0x00FF);
+                checksum = bHooter[bHooter.Length - 2] = (byte)(0x100 - (calc & 0x00FF) & 0x00FF);
 
                 return bHooter.ToArray();
             }
