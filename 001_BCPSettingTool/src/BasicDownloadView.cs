@@ -620,8 +620,8 @@ namespace BCP_Setting_Tool
         protected bool DownloadBasic(CommunicationPrinter CommPrinter, int RowIndex, int ProcCount)
         {
             CommAddMessage commAddMessage = new CommAddMessage(MainForm.CommDlg.SetMessage);
-            string Message = MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, sMsgID[Math.Min(RowIndex, sMsgID.Length - 1)]);
-            MainForm.CommDlg.Invoke(commAddMessage, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName, Message });
+            MainForm.CommDlg.Invoke(commAddMessage, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName,
+                MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, sMsgID[Math.Min(RowIndex, sMsgID.Length - 1)]) });
 
             if (ReadBuffer == null || ReadBuffer.Length == 0)
             {

@@ -88,8 +88,7 @@ namespace BCP_Setting_Tool.ZMode
             }
 
             // The on/off row carries only a label. Its column 3 becomes a drop-down below.
-            string[] ZModeInitDefault = { MainForm.AppConfig.GetDispMessage("ZModeOnOffLabel"), "", "", "", "", "" };
-            Grid.Rows.Add(ZModeInitDefault);
+            Grid.Rows.Add(new string[] { MainForm.AppConfig.GetDispMessage("ZModeOnOffLabel"), "", "", "", "", "" });
             dataGridViewComboBoxCell = new DataGridViewComboBoxCell();
             dataGridViewComboBoxCell.Items.Add(MainForm.AppConfig.GetDispMessage("ZModeOnOffNone"));
             dataGridViewComboBoxCell.Items.Add(MainForm.AppConfig.GetDispMessage("ZModeOnSetting"));
@@ -374,8 +373,8 @@ namespace BCP_Setting_Tool.ZMode
                     // A row whose file yields no data is skipped.
                     if (SendData != null)
                     {
-                        string SendDataMessage = MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, "SendFileMessage");
-                        MainForm.CommDlg.Invoke(commAddMessage, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName, SendDataMessage });
+                        MainForm.CommDlg.Invoke(commAddMessage, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName,
+                            MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, "SendFileMessage") });
 
                         CommPrinter.SendDataProc(SendData, iProcCount);
                     }
@@ -391,20 +390,20 @@ namespace BCP_Setting_Tool.ZMode
                         }
                         int StartBlock = int.Parse(Grid[1, i].Value.ToString());
                         string FileName = Grid[3, i].Value.ToString();
-                        // Rows 2, 3 and 4 map to encode types 0, 1 and 2, and all other rows to 3.
+                        // Rows 2, 3 and 4 map to data types 0, 1 and 2, and all other rows to 3.
                         // Row 4 reaches this point only when the D-mode row exists, since
                         // otherwise it is the on/off row.
-                        Byte EncodeType = 3;
+                        Byte DataType = 3;
                         switch (i)
                         {
                             case 2:
-                                EncodeType = 0;
+                                DataType = 0;
                                 break;
                             case 3:
-                                EncodeType = 1;
+                                DataType = 1;
                                 break;
                             case 4:
-                                EncodeType = 2;
+                                DataType = 2;
                                 break;
                             default:
                                 break;
@@ -412,7 +411,7 @@ namespace BCP_Setting_Tool.ZMode
 
                         int UseSize;
                         // Rows 0 and 1 are BASIC programs, and row 0 is the main one.
-                        if (EncodeBasic(FileName, i < 2, i == 0, StartBlock, out UseSize, EncodeType) == false)
+                        if (EncodeBasic(FileName, i < 2, i == 0, StartBlock, out UseSize, DataType) == false)
                         {
                             CommPrinter.ErrorCancelPostProcese(false);
                             return;
@@ -525,8 +524,8 @@ namespace BCP_Setting_Tool.ZMode
             CommAddMessage commAddMessage = new CommAddMessage(MainForm.CommDlg.SetMessage);
             string commandResourceStr = OnOff == true ? "ZModeON" : "ZModeOFF";
             string dispMessagStr = OnOff == true ? MainForm.AppConfig.GetDispMessage("ZModeOnSetting") : MainForm.AppConfig.GetDispMessage("ZModeOffSetting");
-            string commendStr = MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, " , ", dispMessagStr);
-            MainForm.CommDlg.Invoke(commAddMessage, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName, commendStr });
+            MainForm.CommDlg.Invoke(commAddMessage, new object[] { CommPrinter.IFData.Name, CommPrinter.IFData.DeviceName,
+                MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID, " , ", dispMessagStr) });
 
             if (CommPrinter.Send(MainForm.AppConfig.GetCommandCode(commandResourceStr), 500))
             {
@@ -545,10 +544,10 @@ namespace BCP_Setting_Tool.ZMode
         }
 
         /// <summary>
-        /// Encodes a file into ReadBuffer and reports the blocks used. encodeType applies only to
+        /// Encodes a file into ReadBuffer and reports the blocks used. DataType applies only to
         /// data files. On failure the encoder's message is shown and false is returned.
         /// </summary>
-        protected bool EncodeBasic(string FileName, bool fBasicProgram, bool fMainProgram, int StartBlock, out int UseBlock, byte encodeType = 3)
+        protected bool EncodeBasic(string FileName, bool fBasicProgram, bool fMainProgram, int StartBlock, out int UseBlock, byte DataType = 3)
         {
             BASICEncode BASICEncode = new BASICEncode(MainForm.AppConfig.MaintenanceBlockSize, MainForm.AppConfig.BASICData.encodeType);
             if (fBasicProgram)
@@ -561,7 +560,7 @@ namespace BCP_Setting_Tool.ZMode
             }
             else
             {
-                if (BASICEncode.EncodeData(FileName, StartBlock, out ReadBuffer, out UseBlock, encodeType) == false)
+                if (BASICEncode.EncodeData(FileName, StartBlock, out ReadBuffer, out UseBlock, DataType) == false)
                 {
                     ShowBasicErrorMsg(BASICEncode.GetLastErrorMessage(),-1);
                     return false;

@@ -761,10 +761,10 @@ namespace BCP_Setting_Tool.ZMode
         /// Builds one download block. Layout: the LDB start command (control code 0, "LDB;" with
         /// the start block and a block count of 2, then control codes 1 and 2), then control code 0
         /// and "LP;", a 12-byte file name, a 4-byte header, the text data, 0xFF fill up to the
-        /// block size, control codes 1 and 2, and a checksum byte. encType 0 is the system
+        /// block size, control codes 1 and 2, and a checksum byte. DataType 0 is the system
         /// parameters, 1 the defaults and 2 the D mode parameters; any other value returns null.
         /// </summary>
-        public byte[] CreateZModeDownloadDataCommand(byte encType, int iBlockSize, int iStartBlock)
+        public byte[] CreateZModeDownloadDataCommand(byte DataType, int iBlockSize, int iStartBlock)
         {
             List<byte> send_buff = new List<byte>();
 
@@ -781,18 +781,18 @@ namespace BCP_Setting_Tool.ZMode
             //1024;原寸数、BlockSize;K数
             iBlockSize *= 1024;
 
-            if (encType == 1)
+            if (DataType == 1)
             {
                 FileName = "ZDEFAULT.TXT";
                 sendData = CreateZModeDefaultData();
             }
-            else if (encType == 2)
+            else if (DataType == 2)
             {
                 //Zモードのダウンロード時、Dモードパラメーターも受け取る
                 FileName = "DPARAM.TXT";
                 sendData = MainForm.DModeParamView.CreateDModeDLData();
             }
-            else if (encType == 0)
+            else if (DataType == 0)
             {
                 FileName = "ZEBRAPRM.TXT";
                 //システムパラメーターのコマンドを作成
