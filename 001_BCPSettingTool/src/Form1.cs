@@ -738,8 +738,7 @@ namespace BCP_Setting_Tool
             {
                 return ParameterView.ImportParameterFile(FileName);
             }
-            ConvertParameterFile Convert = new ConvertParameterFile(AppConfig.SelectPrinter);
-            string TempFile = Convert.ConvertOldExportFile(Path.Combine(AppConfig.ApplicationRootPath, "xml", "ConvertTable.xm_"), FileName,
+            string TempFile = new ConvertParameterFile(AppConfig.SelectPrinter).ConvertOldExportFile(Path.Combine(AppConfig.ApplicationRootPath, "xml", "ConvertTable.xm_"), FileName,
                 AppConfig.BASICData.encodeType == BasicEncodeType.BEP, AppConfig.WLANAuthList);
             if (TempFile == "")
             {
@@ -852,8 +851,7 @@ namespace BCP_Setting_Tool
             {
                 return;
             }
-            ZipCtrl Zip = new ZipCtrl();
-            if (!Zip.ImportCustomFile(Dlg.FileName))
+            if (!new ZipCtrl().ImportCustomFile(Dlg.FileName))
             {
                 MessageBox.Show(AppConfig.GetDispMessage("FileOpenErrorMessage"), AppConfig.AppInfo.AppTitle,
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -873,8 +871,7 @@ namespace BCP_Setting_Tool
             {
                 return;
             }
-            ZipCtrl Zip = new ZipCtrl();
-            if (!Zip.ExportCustomFile(Dlg.FileName))
+            if (!new ZipCtrl().ExportCustomFile(Dlg.FileName))
             {
                 MessageBox.Show(AppConfig.GetDispMessage("FileWriteErrorMessage"), AppConfig.AppInfo.AppTitle,
                     MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -177,11 +177,11 @@ namespace BCP_Setting_Tool
         /// Compares by reference, so only the exact control instance held by an item counts as a
         /// match.
         /// </summary>
-        public bool IsItemData(Control itemdata)
+        public bool IsItemData(Control control)
         {
             foreach (ItemData itd in ItemList)
             {
-                if (itd.ItemControl == itemdata)
+                if (itd.ItemControl == control)
                 {
                     return true;
                 }
@@ -503,7 +503,7 @@ namespace BCP_Setting_Tool
     }
 
     /// <summary>
-    /// ONMコマンドパラメータクラス
+    /// XSコマンドパラメータクラス
     /// </summary>
     public class XSCommandParam
     {
