@@ -543,9 +543,7 @@ namespace BCP_Setting_Tool
         /// </remarks>
         protected bool MemoryAllocate(CommunicationPrinter CommPrinter, int ProcCount, bool fModeCheck)
         {
-            if (fModeCheck && CommPrinter.CheckCurrentPrintMode(PrintMode.TPCL | PrintMode.TPCL1 | PrintMode.LABEL |
-                                                  PrintMode.TPCL_S | PrintMode.TPCL1_S | PrintMode.LABEL_S |
-                                                  PrintMode.TPCL_LE | PrintMode.TPCL_LE1) == false)
+            if (fModeCheck && CommPrinter.CheckCurrentPrintMode(PrintMode.TPCL_ALL) == false)
             {
                 CommPrinter.ErrorCancelPostProcese();
                 return false;

@@ -281,9 +281,8 @@ namespace BCP_Setting_Tool
                 int iPcSvBlocks = iBlock - iTTF - iGaiji - iBasic - iForm - iGraphic;
 
                 //  表示部更新
-                String sMessage = MainForm.AppConfig.GetDispMessage("AllocateBlock");
                 EditMaintePCSaveArea.ItemControl.Text = string.Format("{0} KB ({1} {2})",
-                    iPcSvBlocks * MainForm.AppConfig.MaintenanceBlockSize, iPcSvBlocks, sMessage);
+                    iPcSvBlocks * MainForm.AppConfig.MaintenanceBlockSize, iPcSvBlocks, MainForm.AppConfig.GetDispMessage("AllocateBlock"));
             }
         }
         #endregion
@@ -293,7 +292,7 @@ namespace BCP_Setting_Tool
         /// <summary>
         /// メンテ情報取得Threadキック
         /// </summary>
-        /// <param name="Data">プリンタ通信クラス</param>
+        /// <param name="Data">通信するインターフェイス（InterfaceData）</param>
         public void GetMaintenanceThread(object Data)
         {
             // Every worker thread first waits for the communication dialog to be shown, so
@@ -386,7 +385,7 @@ namespace BCP_Setting_Tool
         /// <summary>
         /// メンテ情報取得Threadキック
         /// </summary>
-        /// <param name="Data">プリンタ通信クラス</param>
+        /// <param name="Data">通信するインターフェイス（InterfaceData）</param>
         public void GetMaintenanceEPThread(object Data)
         {
             MainForm.WaitCommDlgActive();
@@ -550,9 +549,7 @@ namespace BCP_Setting_Tool
                 return;
             }
 
-            if (CommPrinter.CheckCurrentPrintMode(PrintMode.TPCL | PrintMode.TPCL1 | PrintMode.LABEL |
-                                                  PrintMode.TPCL_S | PrintMode.TPCL1_S | PrintMode.LABEL_S | 
-                                                  PrintMode.TPCL_LE | PrintMode.TPCL_LE1) == false)
+            if (CommPrinter.CheckCurrentPrintMode(PrintMode.TPCL_ALL) == false)
             {
                 CommPrinter.ErrorCancelPostProcese();
                 return;
@@ -649,9 +646,7 @@ namespace BCP_Setting_Tool
             // This overload also returns the detected mode, which the negative-range handling
             // below uses.
             PrintMode iCurrentMode;
-            PrintMode uFormatMode = PrintMode.TPCL | PrintMode.TPCL1 | PrintMode.LABEL | PrintMode.RECEIPT | PrintMode.RECEIPT1 |
-                  PrintMode.TPCL_S | PrintMode.TPCL1_S | PrintMode.LABEL_S | PrintMode.TPCL_LE | PrintMode.TPCL_LE1;
-            if (CommPrinter.CheckCurrentPrintMode(uFormatMode, out iCurrentMode, false) == false)
+            if (CommPrinter.CheckCurrentPrintMode(PrintMode.TPCL_ALL | PrintMode.RECEIPT | PrintMode.RECEIPT1, out iCurrentMode, false) == false)
             {
                 CommPrinter.ErrorCancelPostProcese();
                 return;
@@ -866,8 +861,7 @@ namespace BCP_Setting_Tool
         public void SetParamClearParameter()
         {
             // 設置国、言語切替の取得
-            ViewData View = MainForm.AppConfig.GetViewDataByName("MaintenanceSetting");
-            ItemData Item = MainForm.AppConfig.GetItemDataByTitle(View.Title, "Destination");
+            ItemData Item = MainForm.AppConfig.GetItemDataByTitle(MainForm.AppConfig.GetViewDataByName("MaintenanceSetting").Title, "Destination");
             Destination = Item.selectItem[((System.Windows.Forms.ComboBox)Item.ItemControl).SelectedIndex].iCode;
         }
         #endregion
@@ -991,9 +985,8 @@ namespace BCP_Setting_Tool
             // result. Any status other than "00" is treated as a communication failure.
             if (sInfomation == "17")
             {
-                string sMessage = MainForm.AppConfig.GetDispMessage("HeadErrorMessage");
                 CommPrinter.PostProcese(MainForm.AppConfig.GetConnectionMessage(CommPrinter.TitleID,
-                                    "EndMessage", sMessage), false);
+                                    "EndMessage", MainForm.AppConfig.GetDispMessage("HeadErrorMessage")), false);
                 return;
             }
             else if (sInfomation != "00")
@@ -1092,10 +1085,7 @@ namespace BCP_Setting_Tool
 
             // ESC/POS mode is also accepted here, since changing the command mode must work from
             // every command mode.
-            if (CommPrinter.CheckCurrentPrintMode(PrintMode.TPCL | PrintMode.TPCL1 | PrintMode.ESCPOS |
-                                                  PrintMode.LABEL | PrintMode.RECEIPT | PrintMode.RECEIPT1 |
-                                                  PrintMode.TPCL_S | PrintMode.TPCL1_S | PrintMode.LABEL_S |
-                                                  PrintMode.TPCL_LE | PrintMode.TPCL_LE1) == false)
+            if (CommPrinter.CheckCurrentPrintMode(PrintMode.TPCL_ALL | PrintMode.ESCPOS | PrintMode.RECEIPT | PrintMode.RECEIPT1) == false)
             {
                 CommPrinter.ErrorCancelPostProcese();
                 return;
