@@ -57,7 +57,8 @@ namespace XML_Editor
 		//NetworkSetting
 		public List<AuthenticationElement> WLANAuthetication = new List<AuthenticationElement>();	//WLAN Authenticationデータ
 		/// <summary>
-		/// Each entry describes where a logged value's kind sits in a reply, by offset and size.
+		/// Each entry names a log command and says where the data length sits in its reply, by
+		/// offset and number of digits.
 		/// </summary>
 		public List<GetCommandElement> DataLogging = new List<GetCommandElement>();	//Data Logging情報
 
@@ -255,12 +256,12 @@ namespace XML_Editor
         public string Title { get; set; }		//アイテム名称
         public string type { get; set; }		//表示タイプ
         /// <summary>
-        /// Location, Offset and Size together say where an item's value lives in the data exchanged
-        /// with the printer, all kept as strings.
+        /// Location, Offset and Size place the item on its view, all kept as "x,y" strings: the item
+        /// sits at Location, its control is moved from there by Offset, and Size is the control's.
         /// </summary>
-        public string Location { get; set; }		//データ設定先
-        public string Offset { get; set; }		//データ設定先オフセットアドレス
-        public string Size { get; set; }		//datサイズ
+        public string Location { get; set; }		//表示位置
+        public string Offset { get; set; }		//コントロール位置のオフセット
+        public string Size { get; set; }		//コントロールサイズ
         public string DataType { get; set; }		//データタイプ
         public string Flag { get; set; }		//フラグ
         public string DataFormat { get; set; }		//保存データ形式
@@ -311,11 +312,11 @@ namespace XML_Editor
     public class MaintenanceElement
     {
         /// <summary>
-        /// BlockSize and NumBlock together split a maintenance transfer, so the total is BlockSize
-        /// times NumBlock; for example, 256 by 4 sends 1024 bytes in four commands.
+        /// BlockSize is the size of one memory block in KB, and NumBlock the number of blocks of the
+        /// PC save area.
         /// </summary>
-        public int BlockSize { get; set; }		//一度に送るコマンドのサイズ
-        public int NumBlock { get; set; }		//何回にわけて送るか
+        public int BlockSize { get; set; }		//1ブロックのサイズ(KB)
+        public int NumBlock { get; set; }		//総ブロック数
         public string Text { get; set; }		//説明
     }
 
@@ -356,9 +357,9 @@ namespace XML_Editor
     public class FirmSectionElement
     {
         /// <summary>
-        /// Despite the name, this holds the section's address.
+        /// The section's name (BOOT, MAIN ...), matched against the section of a firmware file.
         /// </summary>
-        public string Name { get; set; }		//区間アドレス
+        public string Name { get; set; }		//区間名
         public string Model { get; set; }		//対象機種
         public string PCBoard { get; set; }		//対象PCボード
         public string FixedData { get; set; }		//特定データ
@@ -465,8 +466,8 @@ namespace XML_Editor
     public class GetCommandElement
     {
         public string CommandName { get; set; }		//項目タグ名
-        public string LengthOffset { get; set; }		//種別データ位置
-        public string Length { get; set; }		//種別データサイズ
+        public string LengthOffset { get; set; }		//データ長の位置
+        public string Length { get; set; }		//データ長の桁数
         public string Text { get; set; }		//説明        
     }
 
