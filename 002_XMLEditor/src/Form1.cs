@@ -284,8 +284,7 @@ namespace XML_Editor
         /// <param name="Index"></param>
         private void AddNode(TreeNode ParentNode, string NodeText, int Index, object Data = null)
         {
-            TreeNode NewNode = new TreeNode() { Text = NodeText, ImageIndex = Index, SelectedImageIndex = Index, Tag = Data };
-            ParentNode.Nodes.Add(NewNode);
+            ParentNode.Nodes.Add(new TreeNode() { Text = NodeText, ImageIndex = Index, SelectedImageIndex = Index, Tag = Data });
         }
 
         /// <summary>
@@ -341,11 +340,11 @@ namespace XML_Editor
         /// <summary>
         /// Only the first view whose text matches is used. With no match, nothing is added.
         /// </summary>
-        private void AddViewAllItem(TreeNode Node, string ViewName)
+        private void AddViewAllItem(TreeNode Node, string ViewText)
         {
             foreach (ViewData element in Printer.View)
             {
-                if (element.Text == ViewName)
+                if (element.Text == ViewText)
                 {
                     foreach (ItemData Item in element.Item)
                     {
@@ -567,7 +566,7 @@ namespace XML_Editor
         /// </summary>
         private ViewData GetViewData(TreeNode Node)
         {
-            string parent = "";
+            string ViewKey = "";
             //１つ上親から抽出
             for (TreeNode ParentNode = Node; ParentNode.Parent != null; ParentNode = ParentNode.Parent)
             {
@@ -576,12 +575,12 @@ namespace XML_Editor
                 {
                     break;
                 }
-                parent = ParentNode.Text + " " + parent;
+                ViewKey = ParentNode.Text + " " + ViewKey;
             }
-            parent = parent.Trim();
+            ViewKey = ViewKey.Trim();
             foreach (ViewData ViewData in Printer.View)
             {
-                if (ViewData.Text == parent)
+                if (ViewData.Text == ViewKey)
                 {
                     return ViewData;
                 }
@@ -644,19 +643,19 @@ namespace XML_Editor
             return null;
         }
 
-        public ViewData GetViewDataToMenu(string Name, string Title)
+        public ViewData GetViewDataToMenu(string Name, string MenuText)
         {
             // A request for "DownloadBASIC" also accepts views named "DownloadZMode". The view
-            // text must be strictly longer than Title and end with it, and the first match in
+            // text must be strictly longer than MenuText and end with it, and the first match in
             // Printer.View order wins.
             string AltName = Name == "DownloadBASIC" ? "DownloadZMode" : Name;
             foreach (ViewData ViewData in Printer.View)
             {
                 if (ViewData.Name == Name || ViewData.Name == AltName)
                 {
-                    if(ViewData.Text.Length > Title.Length)
+                    if(ViewData.Text.Length > MenuText.Length)
                     {
-                        if(ViewData.Text.Substring(ViewData.Text.Length - Title.Length) == Title)
+                        if(ViewData.Text.Substring(ViewData.Text.Length - MenuText.Length) == MenuText)
                         {
                             return ViewData;
                         }
@@ -709,8 +708,7 @@ namespace XML_Editor
         private void button2_Click(object sender, EventArgs e)
         {
             // The default button is No, so pressing Enter does not restore.
-            DialogResult result = MessageBox.Show(Resources.RESTORE_MESSAGE, Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
-            if (result == DialogResult.Yes)
+            if (MessageBox.Show(Resources.RESTORE_MESSAGE, Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
             {
                 DeleteSubView();
 

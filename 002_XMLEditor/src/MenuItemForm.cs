@@ -288,8 +288,7 @@ namespace XML_Editor
 				// and the catch then shows the whole code.
 				if(MessageData.Command[Index].CommandName.Substring(0,16)=="BasicListDefault")
 				{
-					string[] Data=MessageData.Command[Index].CommandCode.Split(',');
-					return ChangeReturnCode(Data[0],false);
+					return ChangeReturnCode(MessageData.Command[Index].CommandCode.Split(',')[0],false);
 				}
 				else
 					return ChangeReturnCode(MessageData.Command[Index].CommandCode,false);

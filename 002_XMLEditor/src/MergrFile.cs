@@ -116,8 +116,7 @@ namespace XML_Editor
 			try
 			{
 				// Structure and codes stay those of Base; the texts of Other are laid over it.
-				PrinterInfo Merged = PC.MergePrinterConfig(Base, Other);
-				fResult = new SavePrinterInfo().SavePrinter(this.OutputFileData.Text, Merged);
+				fResult = new SavePrinterInfo().SavePrinter(this.OutputFileData.Text, PC.MergePrinterConfig(Base, Other));
 			}
 			catch( Exception )
 			{ /// SavePrinter throws when the output file cannot be created

@@ -51,8 +51,7 @@ namespace XML_Editor
 			// The text is re-encoded as UTF-16 because DataContractJsonSerializer detects the
 			// encoding of the byte stream itself.
 			MemoryStream stream = new MemoryStream(Encoding.Unicode.GetBytes(json));
-			DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(MessageEntry));
-			MessageEntry result = (MessageEntry)serializer.ReadObject(stream);
+			MessageEntry result = (MessageEntry)new DataContractJsonSerializer(typeof(MessageEntry)).ReadObject(stream);
 			// The decrypted copy is removed only after the object is fully read.
 			Utility.DeleteDecryptFile(DecryptFile);
 			return result;
@@ -72,8 +71,7 @@ namespace XML_Editor
 				reader.Close();
 
 				MemoryStream stream = new MemoryStream(Encoding.Unicode.GetBytes(json));
-				DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(MessageEntry));
-				MessageEntry result = (MessageEntry)serializer.ReadObject(stream);
+				MessageEntry result = (MessageEntry)new DataContractJsonSerializer(typeof(MessageEntry)).ReadObject(stream);
 				Utility.DeleteDecryptFile(DecryptFile);
 				return result;
 			}
