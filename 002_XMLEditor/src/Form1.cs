@@ -414,7 +414,7 @@ namespace XML_Editor
                 case 8: //BarItem
                     DispViewNameForm(e.Node);
                     break;
-                case 9: //bABItem
+                case 9: //SubBarItem
                     DispViewNameForm(e.Node);
                     break;
             }
