@@ -210,7 +210,7 @@ namespace BCP_Setting_Tool.Emulation
         /// <summary>
         /// Emulation時パラメータ設定処理
         /// </summary>
-        /// <param name="Type">0:system tab 1:default tab</param>
+        /// <param name="Type">処理種別 0:System 1:Default 2:D 3:S 4:E 5:I</param>
         /// <param name="Emulation">設定対象エミュレーション</param>
         /// <returns>Cancel以外はTrue</returns>
         public bool EmulationDownload(int Type, string Emulation)
@@ -473,8 +473,7 @@ namespace BCP_Setting_Tool.Emulation
             Communication.UpProgressPercent(20);
 
             // Emulation情報の取得
-            bool bRedyConfig = true;
-            bRedyConfig = EmulationGetParam(Communication);
+            bool bRedyConfig = EmulationGetParam(Communication);
             // 取得できたら、Emulationへの切替
             if (bRedyConfig)
             {
@@ -534,7 +533,7 @@ namespace BCP_Setting_Tool.Emulation
         /// <summary>
         /// ダウンロードしたDモードパラメータの取得
         /// </summary>
-        /// <param name="sFilePath">取得ファイルパス</param>
+        /// <param name="sData">応答データ</param>
         private void GetDModeParameterCompleted(string sData)
         {
             string[] delimiter = { "\r\n" };
@@ -549,7 +548,7 @@ namespace BCP_Setting_Tool.Emulation
         /// <summary>
         /// ダウンロードしたEモードパラメータの取得
         /// </summary>
-        /// <param name="sFilePath">取得ファイルパス</param>
+        /// <param name="sData">応答データ</param>
         private void GetEModeParameterCompleted(string sData)
         {
             string[] delimiter = { "\r\n" };
@@ -564,7 +563,7 @@ namespace BCP_Setting_Tool.Emulation
         /// <summary>
         /// ダウンロードしたIモードパラメータの取得
         /// </summary>
-        /// <param name="sFilePath">取得ファイルパス</param>
+        /// <param name="sData">応答データ</param>
         private void GetIModeParameterCompleted(string sData)
         {
             string[] delimiter = { "\r\n" };
@@ -621,7 +620,7 @@ namespace BCP_Setting_Tool.Emulation
         /// <summary>
         /// Emulaationパラメータダウンロード
         /// </summary>
-        /// <param name="EmulationCommPrinter">通信クラス</param>
+        /// <param name="CommPrinter">通信クラス</param>
         private bool EmulationDownloadProc(CommunicationPrinter CommPrinter)
         {
             // 機種情報表示
@@ -661,7 +660,7 @@ namespace BCP_Setting_Tool.Emulation
         /// <summary>
         /// Emulation用パラメータの取得
         /// </summary>
-        /// <param name="EmulationCommPrinter">通信クラス</param>
+        /// <param name="CommPrinter">通信クラス</param>
         private bool EmulationGetParam(CommunicationPrinter CommPrinter)
         {
             // 機種情報表示
