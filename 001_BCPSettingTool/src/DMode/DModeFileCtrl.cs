@@ -151,10 +151,10 @@ namespace BCP_Setting_Tool.DMode
             //==========================
             // アイテムを取り出してファイルデータ作成
             //==========================
-            foreach (List<string> DModeKey in FileData)
+            foreach (List<string> Row in FileData)
             {
                 // Rows whose name is not in the format are skipped without error.
-                FileFormatEntry.Format Format = GetDModeFormatToName(DModeKey[0], FileFormat);
+                FileFormatEntry.Format Format = GetDModeFormatToName(Row[0], FileFormat);
                 if (Format != null)
                 {
                     // Item is null if no control carries Format.Title, which refuses the data.
@@ -171,16 +171,16 @@ namespace BCP_Setting_Tool.DMode
                     {
                         case "Convert Code":
                             // An unknown file code leaves the combo box on its current selection.
-                            SetFileCode(Item, DModeKey[1], Format.ConvertList);
+                            SetFileCode(Item, Row[1], Format.ConvertList);
                             break;
                         case "Numeric":
-                            SetIntegerData(1, Item, DModeKey[1]);
+                            SetIntegerData(1, Item, Row[1]);
                             break;
                         case "Numeric-100":
-                            SetIntegerData(100, Item, DModeKey[1]);
+                            SetIntegerData(100, Item, Row[1]);
                             break;
                         case "String":
-                            SetStringData(Item, DModeKey[1]);
+                            SetStringData(Item, Row[1]);
                             break;
                         case "Convert Code Array" :
                             List<ItemData>  ItemList = new List<ItemData>();
@@ -190,7 +190,7 @@ namespace BCP_Setting_Tool.DMode
                             {
                                 ItemList.Add(form.AppConfig.GetItemDataByTitle(TitleName));
                             }
-                            SetStringArrayData(ItemList, DModeKey[1], Format.ConvertList);
+                            SetStringArrayData(ItemList, Row[1], Format.ConvertList);
                             break;
                         case "No Setting":
                         default:

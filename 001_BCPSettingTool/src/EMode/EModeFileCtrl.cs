@@ -144,11 +144,11 @@ namespace BCP_Setting_Tool.EMode
             //==========================
             // アイテムを取り出してファイルデータ作成
             //==========================
-            foreach (List<string> EModeKey in FileData)
+            foreach (List<string> Row in FileData)
             {
                 // Rows whose name is not in the format are skipped without error, so extra lines
                 // in a file are ignored.
-                FileFormatEntry.Format Format = GetEModeFormatToName(EModeKey[0], FileFormat);
+                FileFormatEntry.Format Format = GetEModeFormatToName(Row[0], FileFormat);
                 if (Format != null)
                 {
                     // Item is null if no control carries Format.Title, which refuses the data.
@@ -163,16 +163,16 @@ namespace BCP_Setting_Tool.EMode
                     {
                         case "Convert Code":
                             // An unknown file code leaves the combo box on its current selection.
-                            SetFileCode(Item, EModeKey[1], Format.ConvertList);
+                            SetFileCode(Item, Row[1], Format.ConvertList);
                             break;
                         case "Numeric":
-                            SetIntegerData(1, Item, EModeKey[1]);
+                            SetIntegerData(1, Item, Row[1]);
                             break;
                         case "Numeric-10":
-                            SetIntegerData(10, Item, EModeKey[1]);
+                            SetIntegerData(10, Item, Row[1]);
                             break;
                         case "String":
-                            SetStringData(Item, EModeKey[1]);
+                            SetStringData(Item, Row[1]);
                             break;
                         case "No Setting":
                         default:

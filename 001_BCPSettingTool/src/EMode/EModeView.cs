@@ -306,10 +306,8 @@ namespace BCP_Setting_Tool.EMode
         public List<List<string>> CreateWorkEModeFileData() {
             // This is a separate working copy. EModeFileData is not modified, which lets callers
             // compare the two.
-            List<List<string>> FileData = new List<List<string>>();
-
             // Starts from empty values so only what the controls supply is filled in.
-            FileData = EModeFileCtrl.EModeCreateFileData(MainForm.AppConfig.EModeFileFormat);
+            List<List<string>> FileData = EModeFileCtrl.EModeCreateFileData(MainForm.AppConfig.EModeFileFormat);
             if (FileData.Count != 0)
             {
                 if (!EModeFileCtrl.EModeSetFileItemData(MainForm.AppConfig.EModeFileFormat, FileData, MainForm))

@@ -79,9 +79,9 @@ namespace BCP_Setting_Tool.IMode
             {
                 return false;
             }
-            foreach (List<string> IModeKey in FileData)
+            foreach (List<string> Row in FileData)
             {
-                FileFormatEntry.Format Format = Array.Find(FileFormat.FormatData, delegate(FileFormatEntry.Format f) { return f.ItemName == IModeKey[0]; });
+                FileFormatEntry.Format Format = Array.Find(FileFormat.FormatData, delegate(FileFormatEntry.Format f) { return f.ItemName == Row[0]; });
                 if (Format == null)
                 {
                     continue;
@@ -95,13 +95,13 @@ namespace BCP_Setting_Tool.IMode
                 {
                     case "Convert Code":
                         // An unknown file code leaves the combo box on its current selection.
-                        SetFileCode(Item, IModeKey[1], Format.ConvertList);
+                        SetFileCode(Item, Row[1], Format.ConvertList);
                         break;
                     case "Numeric":
-                        SetIntegerData(Item, IModeKey[1]);
+                        SetIntegerData(Item, Row[1]);
                         break;
                     case "String":
-                        ((TextBox)Item.ItemControl).Text = IModeKey[1];
+                        ((TextBox)Item.ItemControl).Text = Row[1];
                         break;
                     default:
                         break;

@@ -147,8 +147,7 @@ namespace BCP_Setting_Tool.IMode
         {
             // This builds a throwaway copy from the current screen and leaves IModeFileData
             // unchanged.
-            List<List<string>> FileData = new List<List<string>>();
-            FileData = IModeFileCtrl.IModeCreateFileData(MainForm.AppConfig.IModeFileFormat);
+            List<List<string>> FileData = IModeFileCtrl.IModeCreateFileData(MainForm.AppConfig.IModeFileFormat);
             if (FileData.Count != 0)
             {
                 if (!IModeFileCtrl.IModeSetFileItemData(MainForm.AppConfig.IModeFileFormat, FileData, MainForm))
