@@ -2007,7 +2007,7 @@ namespace BCP_Setting_Tool
 			{
 				// BondingListのデータのとき
 				string[] sItem = Value.Split(',');
-				if (sItem.Length == 20) 
+				if (sItem.Length == 2 * ParameterSetting.BONDING_COUNT) 
 				{
 					int j = 0;
 					for (int i = 0; i < ParameterSetting.BONDING_COUNT; i++) 
